@@ -1,0 +1,42 @@
+using UnityEngine;
+
+namespace MibeRex
+{
+	/// <summary>
+	/// Mix of a guided missile and a bomb: the missile picks a target and a bomb fires there.
+	/// </summary>
+	public class MixGuidedBombFunction : MixSpecialBlockFunction
+	{
+		public override void DoMixSpecialBlocksAction(SpecialBlockFunction specialBlockFunction)
+		{
+			base.DoMixSpecialBlocksAction(specialBlockFunction);
+
+			// 유도폭탄에 기계적으로 폭탄
+			BlockGuidedMissileFunction guidedMissileFunction = SpecialBlockFunction.CreateSpecialBlockFunction(SPECIAL_BLOCK_TYPE.BLOCK_GUIDED_MISSILE) as BlockGuidedMissileFunction;
+			// The missile is initialised on whichever swapped piece is the missile, so targeting
+			// starts from its cell.
+			if (specialBlockFunction.MixedBlockA.SpecialBlockType == SPECIAL_BLOCK_TYPE.BLOCK_GUIDED_MISSILE)
+				guidedMissileFunction.Init(specialBlockFunction.MixedBlockA);
+			else
+				guidedMissileFunction.Init(specialBlockFunction.MixedBlockB);
+
+			BlockController guidedTarget = guidedMissileFunction.GetGuidedTarget();
+			// With no target found, nothing fires but the swapped pieces are still removed.
+			if (null != guidedTarget)
+			{
+				SpecialBlockFunction specialBlockFunction2 = SpecialBlockFunction.CreateSpecialBlockFunction(SPECIAL_BLOCK_TYPE.BLOCK_BOMB);
+
+				if (specialBlockFunction2 != null)
+				{
+					specialBlockFunction2.Init(guidedTarget);
+					specialBlockFunction2.DoSpecialBlockAction(false, QUAD_8DIRECTION.CENTER);
+				}
+			}
+
+			// 교환으로 폭발한 블럭은 통과
+			XCSingleton<GameManager>.instance.BombingBlock(specialBlockFunction.MixedBlockA.GetBlockData(), 1, specialBlockFunction.MixedBlockA.CellIndex.Index);
+			XCSingleton<GameManager>.instance.BombingBlock(specialBlockFunction.MixedBlockB.GetBlockData(), 1, specialBlockFunction.MixedBlockB.CellIndex.Index);
+		}
+
+	}
+}

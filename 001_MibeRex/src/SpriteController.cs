@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty Start and Update hooks.
+/// </summary>
+public class SpriteController : MonoBehaviour
+{
+    private void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}
