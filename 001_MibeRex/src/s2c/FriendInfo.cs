@@ -1,0 +1,20 @@
+// Network message, written in the style that protogen generates for protobuf-net.
+namespace s2c
+{
+    [global::ProtoBuf.ProtoContract(Name = @"FriendInfo")]
+    public partial class FriendInfo : global::ProtoBuf.IExtensible
+    {
+        private global::ProtoBuf.IExtension __pbn__extensionData;
+        global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+        {
+            return global::ProtoBuf.Extensible.GetExtensionObject(ref __pbn__extensionData, createIfMissing);
+        }
+
+        [global::ProtoBuf.ProtoMember(1, Name = @"username")]
+        [global::System.ComponentModel.DefaultValue("")]
+        public string username { get; set; } = "";
+
+        [global::ProtoBuf.ProtoMember(2, Name = @"stage")]
+        public global::System.Collections.Generic.List<StageClearInfo> stage { get; } = new global::System.Collections.Generic.List<StageClearInfo>();
+    }
+}

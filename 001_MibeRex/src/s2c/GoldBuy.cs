@@ -1,0 +1,22 @@
+// Network message, written in the style that protogen generates for protobuf-net.
+namespace s2c
+{
+    [global::ProtoBuf.ProtoContract(Name = @"GoldBuy")]
+    public partial class GoldBuy : global::ProtoBuf.IExtensible
+    {
+        private global::ProtoBuf.IExtension __pbn__extensionData;
+        global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+        {
+            return global::ProtoBuf.Extensible.GetExtensionObject(ref __pbn__extensionData, createIfMissing);
+        }
+
+        [global::ProtoBuf.ProtoMember(1, Name = @"err")]
+        public int err { get; set; }
+
+        [global::ProtoBuf.ProtoMember(2, Name = @"cash_total")]
+        public int cash_total { get; set; }
+
+        [global::ProtoBuf.ProtoMember(3, Name = @"gold_total")]
+        public int gold_total { get; set; }
+    }
+}

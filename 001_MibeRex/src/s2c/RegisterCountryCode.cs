@@ -1,0 +1,16 @@
+// Network message, written in the style that protogen generates for protobuf-net.
+namespace s2c
+{
+    [global::ProtoBuf.ProtoContract(Name = @"RegisterCountryCode")]
+    public partial class RegisterCountryCode : global::ProtoBuf.IExtensible
+    {
+        private global::ProtoBuf.IExtension __pbn__extensionData;
+        global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+        {
+            return global::ProtoBuf.Extensible.GetExtensionObject(ref __pbn__extensionData, createIfMissing);
+        }
+
+        [global::ProtoBuf.ProtoMember(1, Name = @"err")]
+        public int err { get; set; }
+    }
+}

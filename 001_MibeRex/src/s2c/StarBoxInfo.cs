@@ -1,0 +1,19 @@
+// Network message, written in the style that protogen generates for protobuf-net.
+namespace s2c
+{
+    [global::ProtoBuf.ProtoContract(Name = @"StarBoxInfo")]
+    public partial class StarBoxInfo : global::ProtoBuf.IExtensible
+    {
+        private global::ProtoBuf.IExtension __pbn__extensionData;
+        global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+        {
+            return global::ProtoBuf.Extensible.GetExtensionObject(ref __pbn__extensionData, createIfMissing);
+        }
+
+        [global::ProtoBuf.ProtoMember(1, Name = @"starbox_id")]
+        public int starbox_id { get; set; }
+
+        [global::ProtoBuf.ProtoMember(2, Name = @"received")]
+        public int received { get; set; }
+    }
+}
