@@ -24,7 +24,7 @@ public class GUIGameQuitPopup : MonoBehaviour
     #region ui function
     public void OpenGameQuitPopup(OnOKDelegate del, bool retry = false)
     {
-        if (MibeRex.GameManager.gameStageData.Type == GameStageData.STAGE_TYPE.ST_STORY)
+        if (MibeRex.GameManager.gameStageData.Type == GameStageData.STAGE_TYPE.ST_NORMAL)
         {
             m_storyMode.SetActive(true);
             m_bonusMode.SetActive(false);

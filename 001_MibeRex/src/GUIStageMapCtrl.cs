@@ -247,7 +247,7 @@ public class GUIStageMapCtrl : MonoBehaviour {
 
 				for (int j = 0; j < m_bonusStageMapListItems[i].gameStageData.OpenConditions.Length; ++j)
 				{
-					if (m_bonusStageMapListItems[i].gameStageData.OpenConditions[j].Type == GameStageData.OPEN_CONDITION.OC_STAGE_CLEAR
+					if (m_bonusStageMapListItems[i].gameStageData.OpenConditions[j].Type == GameStageData.OpenCondition.TYPE.SOC_STAGE_CLEAR
 						&& m_bonusStageMapListItems[i].gameStageData.OpenConditions[j].Param == m_newOpenedStage.gameStageData.InternalName)
 					{
 						m_newOpenedBonusStage = m_bonusStageMapListItems[i];
@@ -951,7 +951,7 @@ public class GUIStageMapCtrl : MonoBehaviour {
 		XCSingleton<ServerSyncManager>.instance.Clear();
 		XCSingleton<ServerSyncManager>.instance.SaveAll();
 
-		StageAllReset stageAllReset = new StageAllReset();
+		c2s.StageAllReset stageAllReset = new c2s.StageAllReset();
 		stageAllReset.session_key = XCSingleton<SessionManager>.instance.SessionKey;
 		XCSingleton<NetworkManager>.instance.SendPacket(stageAllReset);
 

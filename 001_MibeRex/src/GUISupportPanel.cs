@@ -51,7 +51,7 @@ public class GUISupportPanel : MonoBehaviour {
                 if (success == false) {
                     return;
                 }
-                GoldBuy gb = new GoldBuy();
+                c2s.GoldBuy gb = new c2s.GoldBuy();
                 gb.session_key = XCSingleton<SessionManager>.instance.SessionKey;
                 gb.shop_id = 0;
 

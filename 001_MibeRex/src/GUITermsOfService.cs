@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameMessage;
 using System.Security.Cryptography;
-using Protocol.ProtocolExtends;
 using UnityEngine.UI;
 
 public class GUITermsOfService : MonoBehaviour

@@ -5,6 +5,12 @@ public class GUIYesOrNoPanel : MonoBehaviour
 {
     public delegate void WindowBtnEvent(GUIYesOrNoPanel panel, int index);
 
+    public enum ButtonIndex
+    {
+        NO = 0,
+        YES = 1
+    }
+
     public event GUIYesOrNoPanel.WindowBtnEvent windowBtnEvent;
 
     public static GUIYesOrNoPanel instance

@@ -1,6 +1,5 @@
 using MibeRex;
 using ProtoBuf;
-using Project.Utility;
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MibeRex;
 using System.Collections;
 using Google2u;
 

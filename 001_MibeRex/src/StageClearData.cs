@@ -129,7 +129,7 @@ public class StageClearData : IFileData
 		{
 			foreach (KeyValuePair<int, StageClearInfo> stageClearInfo2 in m_stageClearInfos)
 			{
-				if (stageClearInfo2.Value.GameStageData.Type == GameStageData.KIND.STORY)
+				if (stageClearInfo2.Value.GameStageData.Type == GameStageData.STAGE_TYPE.ST_NORMAL)
 				{
 					stageClearInfo = stageClearInfo2.Value;
 					break;
@@ -304,7 +304,7 @@ public class StageClearData : IFileData
 
 	public void CheckNewOpenPort()
 	{
-		List<PortData> portList = DataManager.instance.Port.GetPortList();
+		Dictionary<int, PortData>.ValueCollection portList = DataManager.instance.Port.GetPortList();
 		foreach (PortData item in portList)
 		{
 			// A port opens once its start stage is cleared and it has no entry yet; the opening

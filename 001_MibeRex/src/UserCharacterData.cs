@@ -60,7 +60,7 @@ public class CharacterCardInfo
 		{
 			return 0;
 		}
-		CharacterLevelData levelData = DataManager.instance.CharacterLevel.GetLevelData(Level + 1);
+		LevelData levelData = DataManager.instance.CharacterLevel.GetLevelData(Level + 1);
 		return levelData.Card;
 	}
 }

@@ -144,7 +144,7 @@ public class UserDataManager : XCSingletonSeamless<UserDataManager>
     {
         GameStageData gameStagedata = DataManager.instance.GameStage.GetStageData(start.stage_id);
         // Only story stages cost a heart; other stage types start without using one.
-        if (gameStagedata.Type == GameStageData.TYPE.ST_STORY)
+        if (gameStagedata.Type == GameStageData.STAGE_TYPE.ST_NORMAL)
             UserData.UseHeart(1);
 
         SaveUserData();

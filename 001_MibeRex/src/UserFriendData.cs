@@ -37,7 +37,7 @@ public class FriendInfo
 				{
 					CurStageData = stageData;
 				}
-				else if(GameStageData.STAGE_TYPE.ST_MAIN == stageData.Type && stageData.ID > CurStageData.ID)
+				else if(GameStageData.STAGE_TYPE.ST_NORMAL == stageData.Type && stageData.ID > CurStageData.ID)
 				{
 					CurStageData = stageData;
 				}

@@ -1242,7 +1242,7 @@ namespace MibeRex
             // This local effect name hides the field of the same name. The field is read through
             // this. below.
             string explosionEffectName = "eff_break_block";
-            if (XCSingleton<GameManager>.instance.feverPhase == FEVER_PHASE.FEVER_IDLE)
+            if (XCSingleton<GameManager>.instance.feverPhase == FEVER_PHASE.FEVER_WAIT)
             {
                 GameObject damageEffectPref = m_blockData.GetDamageEffectPref(curHP);
                 if (damageEffectPref == null)
@@ -1950,7 +1950,7 @@ namespace MibeRex
 
             m_connectedBlockEffect = true;
 
-            if (XCSingleton<GameManager>.instance.feverPhase == FEVER_PHASE.FEVER_IDLE)
+            if (XCSingleton<GameManager>.instance.feverPhase == FEVER_PHASE.FEVER_WAIT)
             {
                 m_blockAnimation.PlayConnecting();
             }

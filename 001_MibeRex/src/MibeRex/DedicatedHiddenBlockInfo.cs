@@ -1,7 +1,6 @@
 namespace MibeRex
 {
 	using UnityEngine;
-	using Protocol;
 	
 	/// <summary>
 	/// Block type that spawns hidden, with its spawn chance and its own block data.

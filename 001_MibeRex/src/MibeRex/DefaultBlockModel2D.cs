@@ -161,7 +161,7 @@ namespace MibeRex
                 return;
 
             
-            var animationData = XCSingleton<ClientDataManager>.instance.GetBlockAnimationData(m_blockData.BlockDataName, (uint)stateInfo.shortNameHash, m_curHp);
+            var animationData = XCSingleton<ClientDataManager>.instance.GetBlockAnimationData(m_blockData.BlockDataName, stateInfo.shortNameHash, m_curHp);
             if (animationData != null)
             {
                 // Maps normalized time onto the frame list and clamps to the last frame, e.g. 4

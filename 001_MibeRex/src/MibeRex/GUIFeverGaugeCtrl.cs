@@ -28,7 +28,7 @@ namespace MibeRex
 		void Update ()
 		{
 			float value = 0.0f;
-			if (GameManager.instance.feverPhase == FEVER_PHASE.FEVER_NONE)
+			if (GameManager.instance.feverPhase == FEVER_PHASE.FEVER_WAIT)
 			{
 				m_spriteRenderer.color = m_normalColor;
 				value = (float)GameManager.instance.feverGauge / (float)GameManager.instance.feverGaugeMax;

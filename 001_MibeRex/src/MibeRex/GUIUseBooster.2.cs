@@ -1,7 +1,5 @@
 using UnityEngine;
-using MagicaLib;
 using MibeRex;
-using Protocol;
 
 namespace MibeRex
 {
@@ -47,7 +45,7 @@ namespace MibeRex
 		/// <summary>
 		/// Uses the default durations; IsChangeDuration stays false.
 		/// </summary>
-		public DamageToBlockInfo(BlockData blockData, CellIndex2 targetIndex, int damage, bool isBomb, QUAD_8DIRECTION bombDirection, int deletingTag, int deletingOrder)
+		public DamageToBlockInfo(BlockData blockData, CellIndex2 targetIndex, int damage, bool isBomb = false, QUAD_8DIRECTION bombDirection = QUAD_8DIRECTION.CENTER, int deletingTag = 0, int deletingOrder = 0)
 		{
 			BlockData = blockData;
 			TargetIndex = targetIndex;

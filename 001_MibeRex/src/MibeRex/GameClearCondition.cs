@@ -25,7 +25,7 @@ namespace MibeRex
 		{
 			Type = gcci.gameClearCondition;
 			
-			if( Type == GAME_CLEAR_CONDITION.BREAK_REQUIRED )
+			if( Type == GAME_CLEAR_CONDITION.BLOCK_REQUIRED )
 			{
 				BlockName = gcci.GetParam(0);
 				BlockNumber = int.Parse( gcci.GetParam(1) );
@@ -67,7 +67,7 @@ namespace MibeRex
 		/// </summary>
 		public bool CanShowClearConditionGUI()
 		{
-			if( Type == GAME_CLEAR_CONDITION.BREAK_REQUIRED || Type == GAME_CLEAR_CONDITION.HP_REQUIRED || Type == GAME_CLEAR_CONDITION.ONOFF_REQUIRED || Type == GAME_CLEAR_CONDITION.DESTROY_REQUIRED || Type == GAME_CLEAR_CONDITION.TAG_REQUIRED )
+			if( Type == GAME_CLEAR_CONDITION.BLOCK_REQUIRED || Type == GAME_CLEAR_CONDITION.HP_REQUIRED || Type == GAME_CLEAR_CONDITION.ONOFF_REQUIRED || Type == GAME_CLEAR_CONDITION.DESTROY_REQUIRED || Type == GAME_CLEAR_CONDITION.TAG_REQUIRED )
 			{
 				return true;
 			}
@@ -82,7 +82,7 @@ namespace MibeRex
 		//効果がつくゲーム終了条件
 		public bool HasClearConditionEffect()
 		{
-			if( Type == GAME_CLEAR_CONDITION.BREAK_REQUIRED || Type == GAME_CLEAR_CONDITION.DESTROY_REQUIRED || Type == GAME_CLEAR_CONDITION.TAG_REQUIRED )
+			if( Type == GAME_CLEAR_CONDITION.BLOCK_REQUIRED || Type == GAME_CLEAR_CONDITION.DESTROY_REQUIRED || Type == GAME_CLEAR_CONDITION.TAG_REQUIRED )
 			{
 				return true;
 			}
@@ -93,7 +93,7 @@ namespace MibeRex
 		//クリア条件にあったブロックデータなのか
 		public bool IsMatchedWithBlockData( bool isDamage, bool isDestroy, BlockData blockData )
 		{
-			if( isDamage && Type == GAME_CLEAR_CONDITION.BREAK_REQUIRED )
+			if( isDamage && Type == GAME_CLEAR_CONDITION.BLOCK_REQUIRED )
 			{
 				if( blockData.BlockDataName == BlockName )
 				{
@@ -121,7 +121,7 @@ namespace MibeRex
 		/// </summary>
 		public int GetMaxCount()
 		{
-			if( Type == GAME_CLEAR_CONDITION.BREAK_REQUIRED ) 
+			if( Type == GAME_CLEAR_CONDITION.BLOCK_REQUIRED ) 
 			{
 				return BlockNumber;
 			}
@@ -158,11 +158,11 @@ namespace MibeRex
 			// Break, destroy and tag counts are totals kept by GameCondition, while HP and switch
 			// counts are recounted from live blocks on every call.
 			GameCondition gc = XCSingleton<GameManager>.instance.gameCondition;
-			if( Type == GAME_CLEAR_CONDITION.BREAK_REQUIRED)
+			if( Type == GAME_CLEAR_CONDITION.BLOCK_REQUIRED)
 			{
 				return gc.GetBreakedBlockCount( BlockName );
 			}
-			// This is a plain if rather than else-if, but BREAK_REQUIRED has already returned, so
+			// This is a plain if rather than else-if, but BLOCK_REQUIRED has already returned, so
 			// the outcome is unchanged.
 			if( Type == GAME_CLEAR_CONDITION.FORM_REQUIRED )
 			{

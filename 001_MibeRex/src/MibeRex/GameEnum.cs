@@ -51,7 +51,8 @@ namespace MibeRex
 		BLOCK_GUIDED_MISSILE,
 		BLOCK_COLORING,		// PAINTING_BOMB
 		BLOCK_CROSS_BOMB,
-		SPECIAL_BLOCK_TYPE_MAX
+		SPECIAL_BLOCK_TYPE_MAX,
+		COIN,				// dragged alone, passes even alone; after MAX, so it has no table entry
 	}
 
 	public enum BLOCK_FUNCTION_TYPE

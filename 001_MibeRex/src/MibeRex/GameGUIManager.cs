@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using MagicaLib;
 using MibeRex;
 
 namespace MibeRex
@@ -230,7 +229,7 @@ namespace MibeRex
 					// Clamped at 0, e.g. max 30 with current 32 shows 0 instead of -2.
 					resultString = Mathf.Max (0, m_gameCondition.gameOverConditions[i].GetMaxCount () - m_gameCondition.CurrentTime).ToString ();
 				}
-				if(m_gameCondition.gameOverConditions[i].Type == GAME_OVER_CONDITION.TURN_CHECK)
+				if(m_gameCondition.gameOverConditions[i].Type == GAME_OVER_CONDITION.MOVE_LIMIT)
 				{
                     
                     resultString = Mathf.Max (0, m_gameCondition.gameOverConditions[i].GetMaxCount () - m_gameCondition.CurrentTurn).ToString ();

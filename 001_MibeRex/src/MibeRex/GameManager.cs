@@ -1678,7 +1678,7 @@ namespace MibeRex
             for (int i = 0; i < readyBoosters.Length; i++)
             {
                 BoosterData boosterData = readyBoosters[i];
-                BoosterDelegate.CreateBoosterDelegate(boosterData, null);
+                BoosterDelegate.CreateBoosterDelegate(boosterData, null, 0);
             }
 
             RefreshAllBlockMiddlePreview();            

@@ -1274,7 +1274,7 @@ new System.Collections.Generic.List<BlockController>();
                         addList = true;
                     }
                 }
-                else if (respawnConditionInfo[i].Type == RESPAWN_CONDITION.NO_CONDITION)
+                else if (respawnConditionInfo[i].Type == RESPAWN_CONDITION.NORMAL_CONDITION)
                 {
                     addList = true;
                 }

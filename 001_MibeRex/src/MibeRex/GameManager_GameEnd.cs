@@ -143,9 +143,9 @@ namespace MibeRex
                 {
                     continue;
                 }
-                for (int i = 0; i < item.OpenConditions.Count; i++)
+                for (int i = 0; i < item.OpenConditions.Length; i++)
                 {
-                    if (item.OpenConditions[i].Type == BoosterData.OpenCondition.TYPE.BOC_GAMECLEAR)
+                    if (item.OpenConditions[i].Type == BoosterData.OpenCondition.Type_e.STAGE_COMPLETE)
                     {
                         if (item.OpenConditions[i].Param == gameStageData.InternalName)
                         {

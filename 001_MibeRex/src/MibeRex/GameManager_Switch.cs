@@ -246,7 +246,7 @@ namespace MibeRex
         /// block-bomb are skipped. Timing comes from the special effect table, falling back to
         /// BLOCK_NORMAL.
         /// </summary>
-        public void BombingBlock(BlockData blockData, int damage, int index, QUAD_8DIRECTION direction, int deletingTag, int deletingOrder, string specialBlockEffectID = "")
+        public void BombingBlock(BlockData blockData, int damage, int index, QUAD_8DIRECTION direction = QUAD_8DIRECTION.CENTER, int deletingTag = 0, int deletingOrder = 0, string specialBlockEffectID = "")
         {
             BlockController blockController = GetBlockByIndex(index);
             if (blockController == null)

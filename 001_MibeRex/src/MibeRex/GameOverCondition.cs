@@ -41,7 +41,7 @@ namespace MibeRex
 				BlockName = goci.GetParam(0);
 				BlockNumber = int.Parse( goci.GetParam(1) );
 			}
-			else if( Type == GAME_OVER_CONDITION.TURN_LIMIT )
+			else if( Type == GAME_OVER_CONDITION.MOVE_LIMIT )
 			{
 				TurnNumber = int.Parse( goci.GetParam(0) );
 			}
@@ -72,7 +72,7 @@ namespace MibeRex
 			{
 				return BlockNumber;
 			}
-			else if( Type == GAME_OVER_CONDITION.TURN_LIMIT  ) 
+			else if( Type == GAME_OVER_CONDITION.MOVE_LIMIT  ) 
 			{
 				// Booster turns raise the limit, e.g. TurnNumber 20 plus AddTurnPoint 3 gives a
 				// limit of 23. The same bonus is also added to TIME_LIMIT.
@@ -107,7 +107,7 @@ namespace MibeRex
 			{
 				return gc.GetLosingBlockCount( BlockName );
 			}
-			else if( Type == GAME_OVER_CONDITION.TURN_LIMIT )
+			else if( Type == GAME_OVER_CONDITION.MOVE_LIMIT )
 			{
 				return gc.CurrentTurn;
 			}

@@ -407,7 +407,7 @@ namespace MibeRex
 
 		public List<BlockDataInfo> GetBlockDataInfosByLayer(BLOCK_LAYER layer)
 		{
-			if (layer == BLOCK_LAYER.DEEPER_BOTTOM)
+			if (layer == BLOCK_LAYER.DEEP_BOTTOM)
 			{
 				return DeeperBottom;
 			}
@@ -435,7 +435,7 @@ namespace MibeRex
 
 		public BlockDataInfo GetBlockDataInfo(BLOCK_LAYER layer, int x, int y)
 		{
-			if (layer == BLOCK_LAYER.DEEPER_BOTTOM)
+			if (layer == BLOCK_LAYER.DEEP_BOTTOM)
 			{
 				return GetDeeperBottom(x, y);
 			}

@@ -216,7 +216,7 @@ namespace MibeRex
                         m_mixSpecialBlocks.Add(new MixSpecialBlockInfo(draggingBlocks[i], targetBlock));
                         targetBlock.SetPreviewBlockIndex(-1, -1);
                     }
-                    else if (draggingBlocks[i].IsSpecial && draggingBlocks[i].SpecialBlockType == SPECIAL_BLOCK_TYPE.NONE)
+                    else if (draggingBlocks[i].IsSpecial && draggingBlocks[i].SpecialBlockType == SPECIAL_BLOCK_TYPE.BLOCK_NORMAL)
                     {
                         m_mixSpecialBlocks.Add(new MixSpecialBlockInfo(draggingBlocks[i], targetBlock));
                         targetBlock.SetPreviewBlockIndex(-1, -1);
@@ -454,7 +454,7 @@ namespace MibeRex
             m_currentInputMargin = Vector3.zero;
             m_blockCursorControllers.Clear();
             draggingBlocks.Clear();
-            XCSingleton<GameManager>.instance.RefreshAllBlockMiddlePreview(isPreview: true);
+            XCSingleton<GameManager>.instance.RefreshAllBlockMiddlePreview(true);
         }
 
         private void UpdateBlockAnimation()
@@ -642,7 +642,7 @@ namespace MibeRex
 
                 // A special block picked with fewer than MinBlockPickUp matching blocks cancels
                 // the pick.
-                if (selectedBlockNumber < GameManager.MinBlockPickUp && targetBlock.SpecialBlockType != SPECIAL_BLOCK_TYPE.NONE)
+                if (selectedBlockNumber < GameManager.MinBlockPickUp && targetBlock.SpecialBlockType != SPECIAL_BLOCK_TYPE.BLOCK_NORMAL)
                 {
                     ClearDraggingBlocks();
                 }

@@ -42,7 +42,7 @@ namespace MibeRex
 					continue;
 
 				if (block.IsNormalBlock == true)
-					block.PlayGridEffect(true);
+					block.PlayGridEffect(true, QUAD_8DIRECTION.CENTER);
 			}
 		}
 

@@ -74,7 +74,7 @@ namespace MibeRex
 				if (block.BlockType != targetSubBlockType)
 					continue;
 
-				block.PlayGridEffect(true);
+				block.PlayGridEffect(true, QUAD_8DIRECTION.CENTER);
 			}
 		}
 	}

@@ -36,7 +36,7 @@ namespace MibeRex
 					return;
 				}
 
-				if ( blockController.GetBlockData().RangeEffectStartCondition == RANGE_EFFECT_START_CONDITION.TURN)
+				if ( blockController.GetBlockData().RangeEffectStartCondition == RANGE_EFFECT_START_CONDITION.WAIT_TURN)
 				{
 					curTurn++;
 					// Uses >, so with an IntParam of 3 the effect fires on every fourth counted
@@ -110,7 +110,7 @@ namespace MibeRex
 		#region Make Block
 		public void MakeBlocks()
 		{
-			if ( blockController.GetBlockData().RangeEffectRangeType == RANGE_EFFECT_RANGE_TYPE.ALL_RANGE)
+			if ( blockController.GetBlockData().RangeEffectRangeType == RANGE_EFFECT_RANGE_TYPE.LINEAR_DIRECTION)
 			{
 				CellIndex2 myCell = blockController.CellIndex;
 
@@ -304,7 +304,7 @@ namespace MibeRex
 		#region Delete Block
 		public void DeleteBlocks()
 		{
-			if ( blockController.GetBlockData().RangeEffectRangeType == RANGE_EFFECT_RANGE_TYPE.ALL_RANGE)
+			if ( blockController.GetBlockData().RangeEffectRangeType == RANGE_EFFECT_RANGE_TYPE.LINEAR_DIRECTION)
 			{
 				CellIndex2 myCell = blockController.CellIndex;
 				BlockController middleBlock = XCSingleton<GameManager>.instance.GetBlockByXY(myCell.x, myCell.y, BLOCK_LAYER.MIDDLE );

@@ -1,7 +1,6 @@
 namespace MibeRex
 {
 	using UnityEngine;
-	using Protocol;
 	using System.Collections.Generic;
 	
 	/// <summary>

@@ -1,7 +1,6 @@
 namespace MibeRex
 {
 	using UnityEngine;
-	using Protocol;
 	
 	/// <summary>
 	/// Pre-level booster that doubles the default spawn probability of one block type, applied at

@@ -1,6 +1,5 @@
 using UnityEngine;
 using MibeRex;
-using MagicaLib;
 using System;
 
 namespace MibeRex

@@ -382,7 +382,7 @@ namespace MibeRex
                 } else if (draggingBlocks[i].IsSpecial == true && overlappedBlock.IsSpecial == true) {
                     m_mixSpecialBlocks.Add(new MixSpecialBlockInfo(draggingBlocks[i], overlappedBlock));
                     overlappedBlock.SetPreviewBlockIndex(-1, -1);
-                } else if (draggingBlocks[i].IsSpecial == true && draggingBlocks[i].SpecialBlockType == SpecialBlockType.COIN) {
+                } else if (draggingBlocks[i].IsSpecial == true && draggingBlocks[i].SpecialBlockType == SPECIAL_BLOCK_TYPE.COIN) {
                     m_mixSpecialBlocks.Add(new MixSpecialBlockInfo(draggingBlocks[i], overlappedBlock));
                     overlappedBlock.SetPreviewBlockIndex(-1, -1);
                 } else
@@ -888,13 +888,13 @@ namespace MibeRex
                     affectedBlocks.AddRange(draggingBlocks);
 
 
-                    if (pickedBlock.SpecialBlockType == SpecialBlockType.COIN) {
+                    if (pickedBlock.SpecialBlockType == SPECIAL_BLOCK_TYPE.COIN) {
                         draggingBlocks.Clear();
                         draggingBlocks.Add(pickedBlock);
                     }
 
                     // Too small a group is rejected, but a coin passes even alone.
-                    if ((numMatched < GameManager.MinBlockPickUp) && pickedBlock.SpecialBlockType != SpecialBlockType.COIN)
+                    if ((numMatched < GameManager.MinBlockPickUp) && pickedBlock.SpecialBlockType != SPECIAL_BLOCK_TYPE.COIN)
                     {
                         if (checkAgain == true) {
                             PlayUndraggableEffect(affectedBlocks);

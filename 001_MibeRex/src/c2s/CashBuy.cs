@@ -9,5 +9,12 @@ namespace c2s
         {
             return global::ProtoBuf.Extensible.GetExtensionObject(ref __pbn__extensionData, createIfMissing);
         }
+
+        [global::ProtoBuf.ProtoMember(1, Name = @"session_key")]
+        [global::System.ComponentModel.DefaultValue("")]
+        public string session_key { get; set; } = "";
+
+        [global::ProtoBuf.ProtoMember(2, Name = @"shop_id")]
+        public int shop_id { get; set; }
     }
 }

@@ -258,7 +258,7 @@ namespace MibeRex.GameTutorial
 			}
 			else if (CurrentTutorialItem.tutorialItemStartCondition == TUTORIAL_ITEM_START_CONDITION.GAME_START)
 			{
-				if (XCSingleton<GameManager>.instance.gamePhase == GAME_PHASE.WAIT_FOR_START_PHASE) {
+				if (XCSingleton<GameManager>.instance.gamePhase == GAME_PHASE.WAITFORSTART) {
 					StartTutorialItem (m_currentTutorialItemIndex);
 				}
 			}
@@ -297,7 +297,7 @@ namespace MibeRex.GameTutorial
 					{
 						// A stage sequence starts when the wait-for-start phase ends on the stage
 						// whose internal name matches.
-						if (m_cachedEndPhase == GAME_PHASE.WAIT_FOR_START_PHASE && m_tutorialSequences[i].tutorialTargetStage == GameManager.gameStageData.InternalName)
+						if (m_cachedEndPhase == GAME_PHASE.WAITFORSTART && m_tutorialSequences[i].tutorialTargetStage == GameManager.gameStageData.InternalName)
 						{
 							StartTutorialSequence(i);
 						}
@@ -467,7 +467,7 @@ namespace MibeRex.GameTutorial
 		{
 			if (m_isPlayingTutorialItem == true)
 			{
-				if (CurrentTutorialItem.tutorialCompleteCondition == TUTORIAL_ITEM_COMPLETE_CONDITION.TOUCH_ANYWHERE)
+				if (CurrentTutorialItem.tutorialCompleteCondition == TUTORIAL_ITEM_COMPLETE_CONDITION.TOUCH_SCREEN)
 				{
 					EndTutorialItem();
 				}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Opens the purchase popup of a booster.
+/// </summary>
+public interface BoosterBuyInterface
+{
+    void OpenBoosterBuy(BoosterData boosterData);
+}

@@ -1,0 +1,11 @@
+namespace JALMENIA.Advertisement {
+	public enum AdNetwork {
+		FacebookNative,
+		UnityAds,
+		AmazonMobileAds,
+		AdColony,
+		Chartboost,
+		TestAd,
+		Vungle
+	}
+}

@@ -1,0 +1,8 @@
+namespace JALMENIA.Advertisement {
+	public enum LoadState {
+		Undefined,
+		InProgress,
+		Loaded,
+		Failed
+	}
+}
