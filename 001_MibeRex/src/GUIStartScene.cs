@@ -126,6 +126,7 @@ public class GUIStartScene : MonoBehaviour {
 
     public void RefreshSoundManagerFiles() {
         Caching.CleanCache();
+        m_isLoadingFromServer = true;
         XCSingleton<
             MibeRex.SoundManager
         > .instance.DownloadSoundAssets(
@@ -133,7 +134,6 @@ public class GUIStartScene : MonoBehaviour {
                 DownloadingSoundFilesComplete
             )
         );
-        m_isLoadingFromServer = true;
     }
 
     public void DownloadingSoundFilesComplete() {

@@ -433,7 +433,7 @@ public class StageClearData : IFileData
 			AddPortInfo(portName, openTime, passed);
 		}
 		// The trailing save time is optional so files written without it still load.
-		if (reader.PeekChar() != -1)
+		if (reader.BaseStream.Position < reader.BaseStream.Length)
 		{
 			m_lastModifiedTime = reader.ReadInt64();
 		}

@@ -222,7 +222,7 @@ public class UserBoosterData : IFileData
 			long lastTime = reader.ReadInt64();
 			AddBoosterInfo(new BoosterInfo(boosterName, count, lastTime));
 		}
-		if (reader.PeekChar() != -1)
+		if (reader.BaseStream.Position < reader.BaseStream.Length)
 		{
 			m_lastModifiedTime = reader.ReadInt64();
 		}

@@ -166,7 +166,7 @@ public class UserCharacterData : IFileData
 			AddCharacterInfo(charName, num2, level, exp);
 		}
 		// The trailing save time is optional so files without it still load.
-		if (reader.PeekChar() != -1)
+		if (reader.BaseStream.Position < reader.BaseStream.Length)
 		{
 			m_lastModifiedTime = reader.ReadInt64();
 		}

@@ -228,7 +228,7 @@ public class UserData : IFileData
         
         // The trailing timestamp is optional. Data saved without it keeps the current
         // LastModifiedTime.
-        if (reader.PeekChar() != -1)
+        if (reader.BaseStream.Position < reader.BaseStream.Length)
             m_lastModifiedTime = reader.ReadInt64();
     }
 

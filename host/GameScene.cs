@@ -1,0 +1,207 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using MibeRex;
+
+// The game scene "MibeRex" and the prefabs its board and effects load through XCObjectPool.
+public static class GameScene
+{
+	static readonly string[] s_effects =
+	{
+		"eff_boost1_bubble", "eff_boost1_bubble_cursor", "eff_boost1_bubble_explosion", "eff_boost2_vortex",
+		"eff_cross", "eff_cross_plus", "eff_cross_big", "eff_vertical", "eff_vertical_big", "eff_horizon",
+		"eff_horizon_big", "eff_5x5", "eff_bomb", "eff_rainbow_fish", "eff_rainbow_fish_bomb", "eff_StoneBall",
+		"eff_end_block", "eff_break_block", "eff_break_block2", "eff_break_block_hugtime", "eff_fish_explosion",
+		"InGameBooster_1", "InGameBooster_2", "InGameBooster_3", "InGameBooster_4",
+	};
+
+	public static void RegisterPrefabs()
+	{
+		Engine.RegisterPrefab("MibeRex/block", delegate
+		{
+			BlockController block = Fill(new GameObject("block").AddComponent<BlockController>(), 1);
+			GameObject anim = SceneKit.Child(block.gameObject, "BlockAnimation");
+			DefaultBlockAnimation2D a = Fill(anim.AddComponent<DefaultBlockAnimation2D>(), 1);
+			block.m_blockAnimation = a;
+			return block.gameObject;
+		});
+		Engine.RegisterPrefab("MibeRex/hexgrid", delegate
+		{
+			GridController grid = Fill(new GameObject("hexgrid").AddComponent<GridController>(), 1);
+			for (int i = 0; i < 9; i++)
+			{
+				DirectionSprite d = new DirectionSprite();
+				d.sprites = new List<SpriteRenderer>();
+				for (int j = 0; j < 3; j++)
+					d.sprites.Add(SceneKit.Add<SpriteRenderer>(grid.gameObject, "border" + i + "_" + j));
+				grid.m_directionSprites.Add(d);
+				grid.m_gridSprite.Add(Resources.Load<Sprite>("MibeRex/Grid/grid_" + i));
+			}
+			for (int i = 0; i < 4; i++)
+				grid.m_cornerSprite.Add(Resources.Load<Sprite>("MibeRex/Grid/corner_" + i));
+			return grid.gameObject;
+		});
+		Register("MibeRex/Block_Score_Point", typeof(GUIShowScoreCtrl));
+		Register("MibeRex/StarMovingEffect", typeof(GUIGetNormalBlockEffectCtrl), typeof(TweenPosition));
+		Register("MibeRex/TurnMovingEffect", typeof(GUITurnMovingEffect), typeof(TweenPosition));
+		foreach (string name in s_effects)
+		{
+			string n = name;
+			Engine.RegisterPrefab("MibeRex/" + n, delegate
+			{
+				XCAutoTimeDesroyer_Particle effect = new GameObject(n).AddComponent<XCAutoTimeDesroyer_Particle>();
+				effect.m_duration = 0.5f;
+				return effect.gameObject;
+			});
+		}
+		Engine.RegisterPrefab("MibeRex/block_cursor", delegate { return Fill(new GameObject("block_cursor").AddComponent<BlockCursorController>(), 1).gameObject; });
+	}
+
+	public static void Build()
+	{
+		GameObject cameraObj = Root("Main Camera");
+		cameraObj.tag = "MainCamera";
+		Camera camera = cameraObj.AddComponent<Camera>();
+		Root("TileRoot").tag = "TileRoot";
+
+		ResourceManager resources = Place<ResourceManager>("ResourceManager");
+		resources.m_hexgridPref = Resources.Load<GameObject>("MibeRex/hexgrid");
+		resources.scoreIconImage = Resources.Load<Sprite>("MibeRex/Images/score_icon");
+		resources.m_defaultBlockData = new BlockData[(int)BLOCK_TYPE.BLOCK_TYPE_MAX];
+		for (int c = 0; c < resources.m_defaultBlockData.Length; c++)
+			resources.m_defaultBlockData[c] = resources.GetBlockData(((BLOCK_TYPE)c).ToString());
+		for (int s = 0; s < (int)SPECIAL_BLOCK_TYPE.SPECIAL_BLOCK_TYPE_MAX; s++)
+		{
+			SpecialBlockData special = new SpecialBlockData();
+			special.specialBlockType = (SPECIAL_BLOCK_TYPE)s;
+			special.blockData = new BlockData[(int)BLOCK_TYPE.BLOCK_TYPE_MAX];
+			for (int c = 0; c < special.blockData.Length; c++)
+				special.blockData[c] = resources.GetBlockData(special.specialBlockType + "_" + (c + 1));
+			resources.m_specialBlockData.Add(special);
+		}
+		Place<SpriteManager>("SpriteManager");
+		MibeRex.GameTutorial.TutorialManager tutorial = Place<MibeRex.GameTutorial.TutorialManager>("TutorialManager");
+
+		GameObject uiRoot = Root("UIRoot");
+		uiRoot.AddComponent<UIRoot>();
+		GameObject guiCameraObj = SceneKit.Child(uiRoot, "GUICamera");
+		Camera guiCamera = guiCameraObj.AddComponent<Camera>();
+		guiCameraObj.AddComponent<UICamera>();
+
+		GameGUIManager gui = Fill(SceneKit.Child(uiRoot, "GameGUIManager").AddComponent<GameGUIManager>(), 3);
+		gui.m_guiCamera = guiCamera;
+		gui.m_guiScoreEffectCtrl.gameObject.AddComponent<TweenScale>();
+		BackgroundPrefab background = gui.m_backgroundController.m_backgroundObject;
+		Fill(SceneKit.Child(background.gameObject, "strip").AddComponent<BackgroundItem>(), 1);
+		GameObject star = Prefab("MibeRex/Background/star", typeof(BackgroundObject)), starEffect = Prefab("MibeRex/Background/star_effect", typeof(ParticleSystem));
+		background.m_starObjectPrefabs = new[] { star, star, star };
+		background.m_starEffectPrefabs = new[] { starEffect, starEffect, starEffect };
+		background.m_coinObjectPrefab = Prefab("MibeRex/Background/coin", typeof(BackgroundObject));
+		background.m_coinEffectPrefab = Prefab("MibeRex/Background/coin_effect", typeof(ParticleSystem));
+		background.m_finishObjectPrefab = Prefab("MibeRex/Background/finish", typeof(BackgroundObject), typeof(BackgroundFinishLine));
+		background.m_friendObjectPrefab = Prefab("MibeRex/Background/friend", typeof(BackgroundObject), typeof(BackgroundFriend));
+		Popup<GUIGameOver>(uiRoot, "GUIGameOver").gameObject.SetActive(true);
+		GUIPauseCtrl pause = Popup<GUIPauseCtrl>(uiRoot, "GUIPause");
+		GUIGameClearCtrl clear = Popup<GUIGameClearCtrl>(uiRoot, "GUIGameClear");
+		Popup<GUIYesOrNoPanel>(uiRoot, "GUIYesOrNoPanel");
+		Popup<GUISystemPanel>(uiRoot, "GUISystemPanel");
+		Popup<GUIServerLoadingPanel>(uiRoot, "GUIServerLoadingPanel");
+		Popup<GUIBoosterInfo>(uiRoot, "GUIBoosterInfo");
+		GUIGetBoosterInfo getBooster = Popup<GUIGetBoosterInfo>(uiRoot, "GUIGetBoosterInfo");
+		SceneKit.Button(getBooster.gameObject, "CloseButton", getBooster, "OnClosePopup");
+		gui.m_guiGetBoosterInfo = getBooster;
+		Popup<GUIGoldShopPanel>(uiRoot, "GUIGoldShopPanel");
+		Popup<GUICashShopPanel>(uiRoot, "GUICashShopPanel");
+
+		GameManager game = Place<GameManager>("GameManager", false);
+		game.m_gameCamera = camera;
+		game.m_gameClearPanel = clear.gameObject;
+		game.m_pausePanel = pause.gameObject;
+		Fill(game, 2);
+
+		BackButtonManager back = Place<BackButtonManager>("BackButtonManager");
+		back.m_isOpenPause = true;
+		back.m_gameTutorialManager = tutorial;
+
+		foreach (GameObject root in s_roots)
+			root.SetActive(true);
+		s_roots.Clear();
+	}
+
+	static readonly List<GameObject> s_roots = new List<GameObject>();
+
+	static GameObject Root(string name)
+	{
+		GameObject go = SceneKit.Root(name);
+		s_roots.Add(go);
+		return go;
+	}
+
+	// A prefab the scene's fields hold: the project's components, null fields filled.
+	static GameObject Prefab(string path, params Type[] components)
+	{
+		Register(path, components);
+		return Resources.Load<GameObject>(path);
+	}
+
+	static void Register(string path, params Type[] components)
+	{
+		Engine.RegisterPrefab(path, delegate
+		{
+			GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+			foreach (Type t in components)
+				Fill(go.AddComponent(t), 1);
+			return go;
+		});
+	}
+
+	static T Place<T>(string name, bool fill = true) where T : Component
+	{
+		T c = Root(name).AddComponent<T>();
+		return fill ? Fill(c, 2) : c;
+	}
+
+	static T Popup<T>(GameObject uiRoot, string name) where T : Component
+	{
+		return Fill(SceneKit.Hidden(SceneKit.Child(uiRoot, name)).AddComponent<T>(), 2);
+	}
+
+	// Null GameObject/Component fields get blank children, depth levels down: GameObject fields inactive,
+	// component fields active (unlike SceneKit.Fill), as the HUD widgets and the board's parts run from the start.
+	static T Fill<T>(T c, int depth) where T : Component
+	{
+		for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttributes(typeof(SerializeField), true).Length == 0) || f.GetValue(c) != null)
+					continue;
+				Type ft = f.FieldType;
+				if (ft == typeof(GameObject))
+					f.SetValue(c, SceneKit.Hidden(SceneKit.Child(c.gameObject, f.Name)));
+				else if (ft == typeof(Transform))
+					f.SetValue(c, SceneKit.Child(c.gameObject, f.Name).transform);
+				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !IsSingleton(ft))
+				{
+					Component added = SceneKit.Child(c.gameObject, f.Name).AddComponent(ft);
+					f.SetValue(c, added);
+					if (depth > 1)
+						Fill(added, depth - 1);
+				}
+				else if (ft.IsArray && !ft.GetElementType().IsValueType)
+					f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+				else if (typeof(IList).IsAssignableFrom(ft) && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null)
+					f.SetValue(c, Activator.CreateInstance(ft));
+			}
+		return c;
+	}
+
+	static bool IsSingleton(Type t)
+	{
+		for (; t != null; t = t.BaseType)
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(XCSingleton<>))
+				return true;
+		return false;
+	}
+}
