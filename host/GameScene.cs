@@ -6,8 +6,13 @@ using UnityEngine;
 using MibeRex;
 
 // The game scene "MibeRex" and the prefabs its board and effects load through XCObjectPool.
-public static class GameScene
+public static partial class GameScene
 {
+	// Prefabs and scene parts that later jobs add: boosters (GameScene.Boosters.cs), fever, cards,
+	// bosses and friends (GameScene.Characters.cs), tutorials (GameScene.Tutorial.cs), board
+	// behaviours (GameScene.Board.cs), ads (GameScene.Ads.cs).
+	static partial void RegisterBoardPrefabs();
+
 	static readonly string[] s_effects =
 	{
 		"eff_boost1_bubble", "eff_boost1_bubble_cursor", "eff_boost1_bubble_explosion", "eff_boost2_vortex",
@@ -19,6 +24,7 @@ public static class GameScene
 
 	public static void RegisterPrefabs()
 	{
+		RegisterBoardPrefabs();
 		Engine.RegisterPrefab("MibeRex/block", delegate
 		{
 			BlockController block = Fill(new GameObject("block").AddComponent<BlockController>(), 1);

@@ -3,7 +3,7 @@ using UnityEngine;
 
 // "LobbyScene": LobbyGUIManager and the panels of the lobby entry, the user info (hearts, gold),
 // the server popup, the menu's Facebook logout and the back key's quit panel.
-public static class LobbyScene
+public static partial class LobbyScene
 {
 	public const string Name = "LobbyScene";
 
@@ -35,8 +35,17 @@ public static class LobbyScene
 		back.m_gameQuitPanel = SceneKit.Hidden(Panel(root, "GameQuitPanel"));
 		SceneKit.Button(back.m_gameQuitPanel, "YesButton", back, "OnYes");
 		SceneKit.Button(back.m_gameQuitPanel, "NoButton", back, "OnNo");
+		BuildStageInfo(root, manager);
+		BuildShops(root, manager);
+		BuildSettings(root, manager);
 		SceneKit.Activate(root);
 	}
+
+	// The panels of the stage info and the map (LobbyScene.Stage.cs), of hearts, friends, shops,
+	// coupon and support (LobbyScene.Shops.cs), of settings and system (LobbyScene.Settings.cs).
+	static partial void BuildStageInfo(GameObject root, LobbyGUIManager manager);
+	static partial void BuildShops(GameObject root, LobbyGUIManager manager);
+	static partial void BuildSettings(GameObject root, LobbyGUIManager manager);
 
 	public const string StageMapPath = "host/StageMap_theme1";
 
