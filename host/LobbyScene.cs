@@ -38,6 +38,7 @@ public static partial class LobbyScene
 		BuildStageInfo(root, manager);
 		BuildShops(root, manager);
 		BuildSettings(root, manager);
+		BuildBoxes(root, manager);
 		SceneKit.Activate(root);
 	}
 
@@ -46,6 +47,8 @@ public static partial class LobbyScene
 	static partial void BuildStageInfo(GameObject root, LobbyGUIManager manager);
 	static partial void BuildShops(GameObject root, LobbyGUIManager manager);
 	static partial void BuildSettings(GameObject root, LobbyGUIManager manager);
+	// Treasure boxes, star boxes, ports and field navigation (LobbyScene.Boxes.cs).
+	static partial void BuildBoxes(GameObject root, LobbyGUIManager manager);
 
 	public const string StageMapPath = "host/StageMap_theme1";
 

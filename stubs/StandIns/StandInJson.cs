@@ -1,4 +1,4 @@
-// Stand-ins' own helper (no outside code): a small JSON reader/writer; numbers keep their text.
+// Stand-ins' own helper (no outside code): the one JSON reader/writer of the stand-ins; numbers keep their text.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

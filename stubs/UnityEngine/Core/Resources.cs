@@ -69,7 +69,7 @@ namespace UnityEngine
 			{
 				if (file == null) return null;
 				Object so = ScriptableObject.CreateInstance(type);
-				Json.Fill(so, Json.Parse(File.ReadAllText(file)));
+				Json.Fill(so, StandInJson.Parse(File.ReadAllText(file)));
 				return so;
 			}
 			if (type == typeof(Texture)) type = typeof(Texture2D);
