@@ -49,7 +49,12 @@ public static partial class GameScene
 				grid.m_cornerSprite.Add(Resources.Load<Sprite>("MibeRex/Grid/corner_" + i));
 			return grid.gameObject;
 		});
-		Register("MibeRex/Block_Score_Point", typeof(GUIShowScoreCtrl));
+		Engine.RegisterPrefab("MibeRex/Block_Score_Point", delegate
+		{
+			GameObject point = Fill(new GameObject("Block_Score_Point").AddComponent<GUIShowScoreCtrl>(), 1).gameObject;
+			point.AddComponent<XCAutoTimeDesroyer_Particle>().m_duration = 1f;
+			return point;
+		});
 		Register("MibeRex/StarMovingEffect", typeof(GUIGetNormalBlockEffectCtrl), typeof(TweenPosition));
 		Register("MibeRex/TurnMovingEffect", typeof(GUITurnMovingEffect), typeof(TweenPosition));
 		foreach (string name in s_effects)
@@ -108,32 +113,82 @@ public static partial class GameScene
 		background.m_coinEffectPrefab = Prefab("MibeRex/Background/coin_effect", typeof(ParticleSystem));
 		background.m_finishObjectPrefab = Prefab("MibeRex/Background/finish", typeof(BackgroundObject), typeof(BackgroundFinishLine));
 		background.m_friendObjectPrefab = Prefab("MibeRex/Background/friend", typeof(BackgroundObject), typeof(BackgroundFriend));
-		Popup<GUIGameOver>(uiRoot, "GUIGameOver").gameObject.SetActive(true);
+		GUIGameOver over = Popup<GUIGameOver>(uiRoot, "GUIGameOver");
+		over.gameObject.SetActive(true);
 		GUIPauseCtrl pause = Popup<GUIPauseCtrl>(uiRoot, "GUIPause");
 		GUIGameClearCtrl clear = Popup<GUIGameClearCtrl>(uiRoot, "GUIGameClear");
-		Popup<GUIYesOrNoPanel>(uiRoot, "GUIYesOrNoPanel");
-		Popup<GUISystemPanel>(uiRoot, "GUISystemPanel");
+		LobbyScene.YesOrNoPanel(uiRoot);
+		LobbyScene.SystemPanel(uiRoot);
 		Popup<GUIServerLoadingPanel>(uiRoot, "GUIServerLoadingPanel");
 		Popup<GUIBoosterInfo>(uiRoot, "GUIBoosterInfo");
 		GUIGetBoosterInfo getBooster = Popup<GUIGetBoosterInfo>(uiRoot, "GUIGetBoosterInfo");
 		SceneKit.Button(getBooster.gameObject, "CloseButton", getBooster, "OnClosePopup");
 		gui.m_guiGetBoosterInfo = getBooster;
-		Popup<GUIGoldShopPanel>(uiRoot, "GUIGoldShopPanel");
-		Popup<GUICashShopPanel>(uiRoot, "GUICashShopPanel");
+		LobbyScene.GoldShopPanel(uiRoot);
+		LobbyScene.CashShopPanel(uiRoot);
 
 		GameManager game = Place<GameManager>("GameManager", false);
 		game.m_gameCamera = camera;
 		game.m_gameClearPanel = clear.gameObject;
 		game.m_pausePanel = pause.gameObject;
+		game.m_pauseButton = SceneKit.Button(uiRoot, "PauseButton", game, "Pause");
 		Fill(game, 2);
 
 		BackButtonManager back = Place<BackButtonManager>("BackButtonManager");
 		back.m_isOpenPause = true;
 		back.m_gameTutorialManager = tutorial;
+		back.m_gameQuitPanel = SceneKit.Hidden(LobbyScene.Panel(uiRoot, "GameQuitPanel"));
+		SceneKit.Button(back.m_gameQuitPanel, "YesButton", back, "OnYes");
+		SceneKit.Button(back.m_gameQuitPanel, "NoButton", back, "OnNo");
+		BuildEnd(uiRoot, game, gui, over, pause, clear);
 
 		foreach (GameObject root in s_roots)
 			root.SetActive(true);
 		s_roots.Clear();
+	}
+
+	// The end of a stage: the 5-turns warning, the pause panel and its quit popup, the game-over
+	// popups (continue, retry, the fail panel) and the clear panel with its stars and buttons.
+	static void BuildEnd(GameObject uiRoot, GameManager game, GameGUIManager gui, GUIGameOver over, GUIPauseCtrl pause, GUIGameClearCtrl clear)
+	{
+		gui.m_turnWarningPanel.AddComponent<UISprite>().spriteName = "turn_warning_5";
+		pause.gameObject.AddComponent<GUIInputBlocker>();
+		SceneKit.Button(pause.gameObject, "ResumeButton", pause, "Unpause");
+		SceneKit.Button(pause.gameObject, "RetryButton", pause, "Retry");
+		SceneKit.Button(pause.gameObject, "ExitButton", pause, "ExitGame");
+		GUIGameQuitPopup quit = pause.m_guiGameQuitPopup;
+		quit.transform.SetParent(uiRoot.transform, false);
+		SceneKit.Hidden(quit.gameObject).AddComponent<GUIInputBlocker>();
+		SceneKit.Button(quit.gameObject, "OKButton", quit, "OnOK");
+		SceneKit.Button(quit.gameObject, "CancelButton", quit, "OnCancel");
+
+		GameObject failPanel = game.m_gameOverPanel;
+		failPanel.AddComponent<GUIGameOverCtrl>();
+		SceneKit.Button(failPanel, "RetryButton", game, "Retry");
+		SceneKit.Button(failPanel, "ExitButton", game, "ExitGame");
+		EventDelegate.Callback giveUp = delegate { over.m_continuePopup.SetActive(false); over.m_retryPopup.SetActive(false); failPanel.SetActive(true); };
+		foreach (Component c in new Component[] { over.m_boosterIcon, over.m_boosterParamLabel, over.m_priceIcon, over.m_priceLabel, over.m_haveMoneyIcon, over.m_haveMoneyLabel, over.m_adPlayBtn })
+			c.transform.SetParent(over.m_continuePopup.transform, false);
+		over.m_continuePopup.AddComponent<GUIInputBlocker>();
+		SceneKit.Button(over.m_continuePopup, "ContinueButton", over, "OnContinue");
+		SceneKit.Button(over.m_continuePopup, "GiveUpButton", giveUp);
+		over.m_retryPopup.AddComponent<GUIInputBlocker>();
+		SceneKit.Button(over.m_retryPopup, "RetryButton", over, "OnRetry");
+		SceneKit.Button(over.m_retryPopup, "GiveUpButton", giveUp);
+
+		LobbyScene.FriendRank(clear.m_friendRank);
+		clear.m_clearStar = new GameObject[3];
+		clear.m_clearStarBack = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			clear.m_clearStarBack[i] = SceneKit.Child(clear.gameObject, "StarBack" + (i + 1));
+			clear.m_clearStar[i] = SceneKit.Child(clear.gameObject, "Star" + (i + 1), typeof(UISprite));
+			clear.m_clearStar[i].GetComponent<UISprite>().spriteName = "clear_star";
+			Fill(SceneKit.Child(clear.gameObject, "StarReward" + (i + 1)).AddComponent<GUIRewardItemCtrl>(), 1);
+		}
+		SceneKit.Button(clear.gameObject, "NextButton", game, "NextStage");
+		SceneKit.Button(clear.gameObject, "RetryButton", game, "Retry");
+		SceneKit.Button(clear.gameObject, "ExitButton", game, "ExitGame");
 	}
 
 	static readonly List<GameObject> s_roots = new List<GameObject>();

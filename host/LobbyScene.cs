@@ -13,6 +13,7 @@ public static partial class LobbyScene
 		UICamera camera = SceneKit.Child(root, "Camera", typeof(Camera), typeof(UICamera)).GetComponent<UICamera>();
 		GUITutorialManager tutorial = SceneKit.Child(root, "GUITutorialManager", typeof(Animator), typeof(GUITutorialManager)).GetComponent<GUITutorialManager>();
 
+		SceneKit.Child(root, "ResourceManager", typeof(MibeRex.ResourceManager));
 		GameObject lobby = SceneKit.Child(root, "LobbyGUIManager", typeof(LobbyGUIManager));
 		LobbyGUIManager manager = lobby.GetComponent<LobbyGUIManager>();
 		manager.m_uiCamera = new UICamera[] { camera };
@@ -56,23 +57,38 @@ public static partial class LobbyScene
 	// character; it has no ports.
 	public static GameObject StageMap()
 	{
-		GameObject map = SceneKit.Root("StageMap_theme1", typeof(UIPanel), typeof(UIScrollView), typeof(GUIStageMapCtrl));
+		return StageMap("theme1", "stage1", "stage2", "stage3");
+	}
+
+	static partial void StageMapBoxes(GameObject map, GameObject theme);
+
+	static GameObject StageMap(string themeName, params string[] stages)
+	{
+		GameObject map = SceneKit.Root("StageMap_" + themeName, typeof(UIPanel), typeof(UIScrollView), typeof(GUIStageMapCtrl));
 		GUIStageMapCtrl ctrl = map.GetComponent<GUIStageMapCtrl>();
 		GameObject list = SceneKit.Child(map, "StageList");
 		ctrl.m_stageListItemRoot = list.transform;
-		foreach (string stage in new string[] { "stage1", "stage2", "stage3" })
+		// A vertical map, a screen high, scrolled over its stages as they climb left and right.
+		map.GetComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
+		map.GetComponent<UIPanel>().baseClipRegion = new Vector4(0f, 0f, 640f, 1137f);
+		for (int i = 0; i < stages.Length; i++)
 		{
+			string stage = stages[i];
 			GameObject item = SceneKit.Child(list, stage, typeof(UISprite), typeof(UIButton), typeof(Animator), typeof(GUIStageMapListItem));
+			item.transform.localPosition = new Vector3(i % 2 == 0 ? -120f : 120f, 300f * i, 0f);
 			GUIStageMapListItem listItem = item.GetComponent<GUIStageMapListItem>();
 			listItem.m_stageDataName = stage;
 			listItem.m_stageNameLabel = SceneKit.Label(item, "Label", "");
+			listItem.m_starScoreIcon = new System.Collections.Generic.List<GameObject> { Sprite(item, "Star1", "map_star"), Sprite(item, "Star2", "map_star"), Sprite(item, "Star3", "map_star") };
 			item.GetComponent<UIButton>().onClick.Add(new EventDelegate(listItem, "OnStartGame"));
 		}
-		SceneKit.Child(map, "theme1", typeof(GUIStageMapThemeCtrl)).GetComponent<GUIStageMapThemeCtrl>().m_themeInternalName = "theme1";
-		GameObject character = SceneKit.Child(map, "UserCharacter", typeof(Animator));
+		GameObject theme = SceneKit.Child(map, themeName, typeof(GUIStageMapThemeCtrl));
+		theme.GetComponent<GUIStageMapThemeCtrl>().m_themeInternalName = themeName;
+		GameObject character = SceneKit.Child(map, "UserCharacter", typeof(Animator), typeof(MapCharacterAnimation));
 		ctrl.m_userCharacterAnim = character.GetComponent<Animator>();
 		ctrl.m_userCharacterTransform = character.transform;
 		ctrl.m_userCharacterPortraitTrnasform = SceneKit.Child(character, "Portrait").transform;
+		StageMapBoxes(map, theme);
 		SceneKit.Fill(map, "m_guiStageMapPortPrev", "m_guiStageMapPortNext", "m_followTransform");
 		map.SetActive(true);
 		return map;

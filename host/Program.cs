@@ -8,7 +8,7 @@ using UnityEngine;
 // DIR/standins.txt), --resources DIR (the Resources folder), --language NAME (device language).
 public static class Program
 {
-	const string Help = "commands: frames N | click NAME | touch X Y | drag X1 Y1 X2 Y2 [N] | back | show | quit";
+	const string Help = "commands: frames N | click NAME | touch X Y | drag X1 Y1 X2 Y2 [N] | touch cX,Y | drag cX,Y cX,Y [N] | back | type NAME TEXT | clock +H | show | quit";
 	static int s_errorsShown;
 
 	public static int Main(string[] args)
@@ -30,18 +30,24 @@ public static class Program
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
 		{
-			string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length == 0) continue;
-			string result;
-			try { result = Run(w); }
-			catch (FormatException) { result = "bad arguments: " + line; }
-			catch (IndexOutOfRangeException) { result = "bad arguments: " + line; }
+			if (line.Trim().Length == 0) continue;
+			string result = Run(line);
 			if (result == null) break;
 			ShowErrors();
 			Console.WriteLine(result);
 		}
 		Console.WriteLine(Engine.QuitRequested ? "the game quit" : "bye");
 		return 0;
+	}
+
+	// One typed command; its result line, or null for quit.
+	public static string Run(string line)
+	{
+		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0) return "";
+		try { return Run(w); }
+		catch (FormatException) { return "bad arguments: " + line; }
+		catch (IndexOutOfRangeException) { return "bad arguments: " + line; }
 	}
 
 	static string Run(string[] w)
@@ -60,25 +66,41 @@ public static class Program
 				Engine.RunFrame();
 				return hit ? "clicked " + name : "tap did not reach " + name;
 			case "touch":
-				Vector3 p = new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0f);
+				bool onCell = w[1].StartsWith("c");
+				Vector3 p;
+				if (!onCell) p = new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0f);
+				else if (!BoardView.TryCell(w[1], false, out p)) return "no board cell " + w[1];
 				Input.SetMouse(p, true);
 				Engine.RunFrame();
 				Input.SetMouse(p, false);
 				Engine.RunFrame();
-				return "touched " + w[1] + " " + w[2];
+				return onCell ? "touched " + w[1] + ": " + BoardView.Settle(1800) : "touched " + w[1] + " " + w[2];
 			case "drag":
-				Vector3 a = new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0f), b = new Vector3(float.Parse(w[3]), float.Parse(w[4]), 0f);
-				int steps = w.Length > 5 ? Math.Max(1, int.Parse(w[5])) : 10;
+				// Cells: the finger starts on the group and drops it on the target, then the board settles.
+				Vector3 a, b;
+				bool cells = w[1].StartsWith("c");
+				if (!cells) { a = new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0f); b = new Vector3(float.Parse(w[3]), float.Parse(w[4]), 0f); }
+				else if (!BoardView.TryCell(w[1], false, out a) || !BoardView.TryCell(w[2], true, out b)) return "no board cells " + w[1] + " " + w[2];
+				int steps = w.Length > (cells ? 3 : 5) ? Math.Max(1, int.Parse(w[cells ? 3 : 5])) : 10;
 				for (int i = 0; i <= steps; i++) { Input.SetMouse(Vector3.Lerp(a, b, (float)i / steps), true); Engine.RunFrame(); }
 				Input.SetMouse(b, false);
 				Engine.RunFrame();
-				return "dragged over " + steps + " frames";
+				return cells ? "dragged " + w[1] + " to " + w[2] + ": " + BoardView.Settle(1800) : "dragged over " + steps + " frames";
 			case "back":
 				Input.SetKeyDown(KeyCode.Escape);
 				Engine.RunFrame();
 				return "pressed back";
+			case "type":
+				GameObject field = FindActive(w[1]);
+				if (field == null || field.GetComponent<UIInput>() == null) return "no active input " + w[1];
+				field.GetComponent<UIInput>().value = string.Join(" ", w, 2, w.Length - 2);
+				Engine.RunFrame();
+				return "typed into " + w[1];
+			case "clock":
+				DeviceClock.Advance(int.Parse(w[1].TrimStart('+')));
+				return "the device clock is " + DeviceClock.HoursAhead + " h ahead: " + DateTime.Now.ToString("yyyy-MM-dd HH:mm");
 			case "show":
-				return ScenePrinter.Print().TrimEnd('\n');
+				return (ScenePrinter.Print() + (BoardView.Active ? BoardView.Print() : "")).TrimEnd('\n');
 			case "quit":
 				return null;
 			default:

@@ -9,6 +9,8 @@ public static class Scenes
 		Engine.RegisterScene(LoadingScene.Name, LoadingScene.Build);
 		Engine.RegisterScene(LobbyScene.Name, LobbyScene.Build);
 		Engine.RegisterPrefab(LobbyScene.StageMapPath, LobbyScene.StageMap);
+		LobbyScene.RegisterBoxPrefabs();
+		Engine.RegisterPrefab("MibeRex/RankStarMove", LobbyScene.RankStarMove);
 		GameScene.RegisterPrefabs();
 		Engine.RegisterScene("MibeRex", GameScene.Build);
 	}

@@ -1,6 +1,7 @@
 using UnityEngine;
 
-// The first scene: the title's Animator object with GUIStartScene, its buttons and the terms of service.
+// The first scene: the title's Animator object with GUIStartScene, its buttons and the terms of service,
+// and the UI fonts.
 public static class StartScene
 {
 	public const string Name = "StartScene";
@@ -30,5 +31,22 @@ public static class StartScene
 
 		LobbyScene.ServerLoadingPanel(root);
 		SceneKit.Activate(root);
+		UIFonts();
+	}
+
+	// FontSelector with the UI font of each language that has a string table; it stays for all scenes.
+	static void UIFonts()
+	{
+		GameObject go = SceneKit.Root("FontSelector", typeof(FontSelector));
+		FontSelector fonts = go.GetComponent<FontSelector>();
+		fonts.fontInfos = new FontSelector.FontInfo[2];
+		string[] codes = { "en", "ko" };
+		for (int i = 0; i < codes.Length; i++)
+		{
+			fonts.fontInfos[i].languageCode = codes[i];
+			fonts.fontInfos[i].uiFont = new Font();
+			fonts.fontInfos[i].uiFont.name = "UIFont_" + codes[i];
+		}
+		go.SetActive(true);
 	}
 }

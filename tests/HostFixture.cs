@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -13,9 +14,14 @@ public class HostFixture : IDisposable
 	public readonly string DataPath = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
 	public StandInSettings Settings = new StandInSettings();
 
+	// The game's resources, then the boards and blocks that only tests lay out (tests/Resources).
 	public static string ResourcesRoot
 	{
-		get { return Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(ThisFile())), "001_MibeRex", "Resources"); }
+		get
+		{
+			string tests = Path.GetDirectoryName(ThisFile());
+			return Path.Combine(Path.GetDirectoryName(tests), "001_MibeRex", "Resources") + Path.PathSeparator + Path.Combine(tests, "Resources");
+		}
 	}
 
 	static string ThisFile([System.Runtime.CompilerServices.CallerFilePath] string file = "") { return file; }
@@ -79,6 +85,65 @@ public class HostFixture : IDisposable
 	{
 		Click("StartButton");
 		RunUntil(() => Application.loadedLevelName == "LobbyScene" && Find("Loading UI Root") == null);
+	}
+
+	// Stage play (issue E). The game of the active game scene.
+	public static MibeRex.GameManager Game { get { return UnityEngine.Object.FindObjectOfType<MibeRex.GameManager>(); } }
+
+	public static T Private<T>(object owner, string field)
+	{
+		return (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+	}
+
+	// From the lobby, as a player: the stage on the map, its info panel's start, the loading, then a
+	// tap on the intro until the board takes input.
+	public void StartStage(string stage)
+	{
+		Click(stage);
+		Click("GameStartButton");
+		RunUntil(() => Application.loadedLevelName == "MibeRex" && Game != null && Game.gamePhase == MibeRex.GAME_PHASE.WAITFORSTART, 600);
+		for (int i = 0; i < 1200 && Game.gamePhase != MibeRex.GAME_PHASE.INPUTABLE; i++)
+		{
+			Input.SetMouse(Vector3.zero, i % 20 < 2);
+			Engine.RunFrame();
+		}
+		Input.SetMouse(Vector3.zero, false);
+		Assert.Equal(MibeRex.GAME_PHASE.INPUTABLE, Game.gamePhase);
+	}
+
+	// The game's own hint (filled when the board takes input): the group dragged onto its target
+	// cells, or the hinted special tapped, with the host's cell commands; then the board settles.
+	public string PlayHintedMove()
+	{
+		List<MibeRex.BlockController> from = Private<List<MibeRex.BlockController>>(Game, "m_hintFromBlocks");
+		List<MibeRex.CellIndex2> to = Private<List<MibeRex.CellIndex2>>(Game, "m_hintToCells");
+		MibeRex.BlockController special = Private<MibeRex.BlockController>(Game, "m_hintSpecialBlock");
+		Assert.True(from.Count > 0 || special != null, "no move hinted");
+		string result = from.Count > 0
+			? Program.Run(string.Format("drag c{0},{1} c{2},{3}", from[0].CellIndex.x, from[0].CellIndex.y, to[0].x, to[0].y))
+			: Program.Run(string.Format("touch c{0},{1}", special.CellIndex.x, special.CellIndex.y));
+		Assert.Empty(Engine.Errors);
+		return result;
+	}
+
+	public void PlayUntilEnd(int maxMoves)
+	{
+		for (int i = 0; i < maxMoves && !Game.IsGameEnd; i++)
+			PlayHintedMove();
+		Assert.True(Game.IsGameEnd, "the stage did not end");
+	}
+
+	// Packets the game sends to the server stand-in, recorded as FirebaseManager handles them.
+	public List<ProtoBuf.IExtensible> RecordPackets()
+	{
+		List<ProtoBuf.IExtensible> sent = new List<ProtoBuf.IExtensible>();
+		Dictionary<uint, FirebaseManager.PacketHandler> table = Private<Dictionary<uint, FirebaseManager.PacketHandler>>(XCSingleton<FirebaseManager>.instance, "ID_HANDLER_TABLE");
+		foreach (uint id in new List<uint>(table.Keys))
+		{
+			FirebaseManager.PacketHandler handler = table[id];
+			table[id] = (msg, result) => { sent.Add(msg); return handler(msg, result); };
+		}
+		return sent;
 	}
 
 	public void Dispose()

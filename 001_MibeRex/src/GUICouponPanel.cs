@@ -103,6 +103,7 @@ public class GUICouponPanel : MonoBehaviour
 				UserDataManager.instance.AddReward(couponData.Rewards[i].Type, UserDataManager.instance.ConvertRewardParam1(couponData.Rewards[i].Type, couponData.Rewards[i].Param1)
 						  						   , UserDataManager.instance.ConvertRewardParam2(couponData.Rewards[i].Type, couponData.Rewards[i].Param2));
 			}			
+			UserDataManager.instance.SaveAll();
 		}
 		else
 		{

@@ -58,7 +58,7 @@ public class GUISoundButton : MonoBehaviour
 				XCSingleton<MibeRex.SoundManager>.instance.OnBGM();				
 			}
 			
-			m_toggle.Set( XCSingleton<MibeRex.SoundManager>.instance.IsBGMOn );
+			m_toggle.Set( !XCSingleton<MibeRex.SoundManager>.instance.IsBGMOn );
 		}
 		else
 		{
@@ -71,7 +71,7 @@ public class GUISoundButton : MonoBehaviour
 				XCSingleton<MibeRex.SoundManager>.instance.OnVFX();				
 			}
 			
-			m_toggle.Set( XCSingleton<MibeRex.SoundManager>.instance.IsVFXOn );			
+			m_toggle.Set( !XCSingleton<MibeRex.SoundManager>.instance.IsVFXOn );			
 		}
 	}
 }

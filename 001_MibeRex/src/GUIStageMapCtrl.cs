@@ -777,7 +777,7 @@ public class GUIStageMapCtrl : MonoBehaviour {
 			{
 				GUIAppReview.Instance.Open();
 
-				while (GUIAppReview.Instance.gameObject.activeSelf)
+				while (GUIAppReview.Instance.m_appReviewPanel.activeSelf)
 				{
 					yield return null;
 				}

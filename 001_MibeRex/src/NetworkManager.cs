@@ -300,7 +300,10 @@ public class NetworkManager : XCSingletonSeamless<NetworkManager>
     void LoadSocialFriendDone()
     {
         if( SocialManager.instance.FriendList.Count == 0 )
+        {
+            LoadAllFinished(true);
             return;
+        }
 
         c2s.LoadFriends req = new c2s.LoadFriends();
         req.session_key = SessionManager.instance.SessionKey;
@@ -311,6 +314,7 @@ public class NetworkManager : XCSingletonSeamless<NetworkManager>
 
         SendPacket(req, (bool loadSuccess, ProtoBuf.IExtensible message) =>
         {
+            LoadAllFinished(loadSuccess);
             SocialManager.instance.getAppRequestFinishEvent += LoadAppRequestFinished;
             SocialManager.instance.LoadAppRequest();
         });

@@ -88,6 +88,7 @@ namespace Facebook.Unity
 			{
 				FacebookResult picture = new FacebookResult(r, null);
 				picture.Texture = new Texture2D();
+				picture.Texture.name = path;
 				return picture;
 			}
 			if (path == "me")

@@ -26,10 +26,10 @@ public abstract class UITweener : MonoBehaviour
 		if (!mStarted)
 		{
 			mStarted = true;
-			mStartTime = Time.time + delay;
+			mStartTime = (ignoreTimeScale ? Time.unscaledTime : Time.time) + delay;
 		}
-		if (Time.time < mStartTime) return;
-		mFactor += (duration > 0f ? Time.deltaTime / duration : 1f) * mDirection;
+		if ((ignoreTimeScale ? Time.unscaledTime : Time.time) < mStartTime) return;
+		mFactor += (duration > 0f ? (ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime) / duration : 1f) * mDirection;
 		if (style == Style.Loop)
 		{
 			if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);

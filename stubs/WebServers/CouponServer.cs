@@ -1,4 +1,4 @@
-// Stand-in for the coupon server GUICouponPanel posts to: "OK<coupon internal name>", or ERR01 unknown, ERR02 used, ERR99 empty.
+// Stand-in for the coupon server GUICouponPanel posts to: "OK<coupon internal name>", or ERR01 unknown, ERR03 already used, ERR99 empty.
 using System.Collections.Generic;
 
 namespace WebServerStandIns
@@ -14,7 +14,7 @@ namespace WebServerStandIns
 			if (!StandInSettings.Current.Coupons.TryGetValue(code, out internalName))
 				return "ERR01";
 			if (!Redeemed.TryRedeem("coupon|" + StandInSettings.Current.UserId + "|" + code))
-				return "ERR02";
+				return "ERR03";
 			return "OK" + internalName;
 		}
 	}

@@ -79,11 +79,13 @@ namespace UnityEngine
 
 		static string FindFile(string path)
 		{
-			foreach (string ext in s_textExt)
-			{
-				string f = Path.Combine(Engine.s_resourcesRoot, path + ext);
-				if (File.Exists(f)) return f;
-			}
+			// The root may list several folders, as a search path, looked in in order.
+			foreach (string root in Engine.s_resourcesRoot.Split(Path.PathSeparator))
+				foreach (string ext in s_textExt)
+				{
+					string f = Path.Combine(root, path + ext);
+					if (File.Exists(f)) return f;
+				}
 			return null;
 		}
 
