@@ -12,6 +12,14 @@ public static partial class GameScene
 	// bosses and friends (GameScene.Characters.cs), tutorials (GameScene.Tutorial.cs), board
 	// behaviours (GameScene.Board.cs), ads (GameScene.Ads.cs).
 	static partial void RegisterBoardPrefabs();
+	static partial void RegisterBoosterPrefabs();
+	static partial void RegisterCharacterPrefabs();
+	static partial void RegisterTutorialPrefabs();
+	static partial void RegisterAdPrefabs();
+	static partial void BuildBoosters(GameObject uiRoot, GameManager game, GameGUIManager gui);
+	static partial void BuildCharacters(GameObject uiRoot, GameManager game, GameGUIManager gui);
+	static partial void BuildTutorial(GameObject uiRoot, GameManager game, GameGUIManager gui, MibeRex.GameTutorial.TutorialManager tutorial);
+	static partial void BuildAds(GameObject uiRoot, GameManager game, GameGUIManager gui, GUIGameOver over);
 
 	static readonly string[] s_effects =
 	{
@@ -25,6 +33,10 @@ public static partial class GameScene
 	public static void RegisterPrefabs()
 	{
 		RegisterBoardPrefabs();
+		RegisterBoosterPrefabs();
+		RegisterCharacterPrefabs();
+		RegisterTutorialPrefabs();
+		RegisterAdPrefabs();
 		Engine.RegisterPrefab("MibeRex/block", delegate
 		{
 			BlockController block = Fill(new GameObject("block").AddComponent<BlockController>(), 1);
@@ -141,6 +153,10 @@ public static partial class GameScene
 		SceneKit.Button(back.m_gameQuitPanel, "YesButton", back, "OnYes");
 		SceneKit.Button(back.m_gameQuitPanel, "NoButton", back, "OnNo");
 		BuildEnd(uiRoot, game, gui, over, pause, clear);
+		BuildBoosters(uiRoot, game, gui);
+		BuildCharacters(uiRoot, game, gui);
+		BuildTutorial(uiRoot, game, gui, tutorial);
+		BuildAds(uiRoot, game, gui, over);
 
 		foreach (GameObject root in s_roots)
 			root.SetActive(true);
