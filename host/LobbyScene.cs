@@ -40,6 +40,10 @@ public static partial class LobbyScene
 		BuildShops(root, manager);
 		BuildSettings(root, manager);
 		BuildBoxes(root, manager);
+		BuildBoosters(root, manager);
+		BuildCharacters(root, manager);
+		BuildTutorial(root, manager, tutorial);
+		BuildAds(root, manager);
 		SceneKit.Activate(root);
 	}
 
@@ -50,6 +54,12 @@ public static partial class LobbyScene
 	static partial void BuildSettings(GameObject root, LobbyGUIManager manager);
 	// Treasure boxes, star boxes, ports and field navigation (LobbyScene.Boxes.cs).
 	static partial void BuildBoxes(GameObject root, LobbyGUIManager manager);
+	// Booster buying and NPC boosters (LobbyScene.Boosters.cs), characters (LobbyScene.Characters.cs),
+	// the lobby tutorial (LobbyScene.Tutorial.cs), ads (LobbyScene.Ads.cs).
+	static partial void BuildBoosters(GameObject root, LobbyGUIManager manager);
+	static partial void BuildCharacters(GameObject root, LobbyGUIManager manager);
+	static partial void BuildTutorial(GameObject root, LobbyGUIManager manager, GUITutorialManager tutorial);
+	static partial void BuildAds(GameObject root, LobbyGUIManager manager);
 
 	public const string StageMapPath = "host/StageMap_theme1";
 
