@@ -17,7 +17,7 @@ public static class BoardView
 	public static bool Active { get { return Game != null && Game.gameCondition != null; } }
 
 	// Normal: colour digit; special: letter + colour (R rainbow, B bomb, H row, V column,
-	// M missile, K colouring, X cross); others: name:HP. Blocks of other layers follow after '+'.
+	// M missile, K colouring, X cross), a lone normal block (face-off look) with ' after it; others: name:HP. Blocks of other layers follow after '+'.
 	public static string Print()
 	{
 		GameManager game = Game;
@@ -27,6 +27,12 @@ public static class BoardView
 			if (c != null) sb.AppendFormat("  clear {0}{1}: {2}/{3}\n", c.Type, string.IsNullOrEmpty(c.BlockName) ? "" : " " + c.BlockName, c.GetCurCount(), c.GetMaxCount());
 		foreach (GameOverCondition c in game.gameCondition.gameOverConditions)
 			if (c != null) sb.AppendFormat("  over {0}: {1}/{2} ({3} left)\n", c.Type, c.GetCurCount(), c.GetMaxCount(), c.GetMaxCount() - c.GetCurCount());
+		// Fever, the card's essence and the boss's HP, which the game shows as gauges.
+		sb.AppendFormat("  fever {0}\n", game.feverPhase == FEVER_PHASE.FEVER_PLAYING ? "playing, turn " + game.feverModeTurn + " of " + GameManager.s_feverModeTurn : game.feverGauge + "/" + game.feverGaugeMax);
+		if (game.characterController != null)
+			sb.AppendFormat("  card {0} essence {1}/{2}\n", game.characterController.name, game.characterController.CurrentEssense, game.characterController.MaxEssense);
+		if (game.bossController != null)
+			sb.AppendFormat("  boss {0} hp {1}/{2}{3}\n", game.bossController.name, game.bossController.hp, game.bossController.maxHp, game.bossController.isRageMode ? ", rage" : "");
 		// The hint glows after 5 s idle: the group to move and where, or a special to tap.
 		List<BlockController> from = Private<List<BlockController>>(game, "m_hintFromBlocks");
 		List<CellIndex2> to = Private<List<CellIndex2>>(game, "m_hintToCells");
@@ -66,7 +72,7 @@ public static class BoardView
 		if (b == null) return ".";
 		if (b.IsSpecial && b.SpecialBlockType >= 0 && b.SpecialBlockType < SPECIAL_BLOCK_TYPE.SPECIAL_BLOCK_TYPE_MAX)
 			return "RBHVMKX"[(int)b.SpecialBlockType] + ((int)b.BlockType + 1).ToString();
-		if (b.IsNormalBlock) return ((int)b.BlockType + 1).ToString();
+		if (b.IsNormalBlock) return ((int)b.BlockType + 1) + (b.BlockAnimation.m_isFaceSide ? "" : "'");
 		return b.GetBlockData().BlockDataName + ":" + b.CurHP;
 	}
 

@@ -25,7 +25,7 @@ public static partial class GameScene
 	{
 		"eff_boost1_bubble", "eff_boost1_bubble_cursor", "eff_boost1_bubble_explosion", "eff_boost2_vortex",
 		"eff_cross", "eff_cross_plus", "eff_cross_big", "eff_vertical", "eff_vertical_big", "eff_horizon",
-		"eff_horizon_big", "eff_5x5", "eff_bomb", "eff_rainbow_fish", "eff_rainbow_fish_bomb", "eff_StoneBall",
+		"eff_horizon_big", "eff_5x5", "eff_bomb", "eff_StoneBall",
 		"eff_end_block", "eff_break_block", "eff_break_block2", "eff_break_block_hugtime", "eff_fish_explosion",
 		"InGameBooster_1", "InGameBooster_2", "InGameBooster_3", "InGameBooster_4",
 	};
@@ -40,6 +40,8 @@ public static partial class GameScene
 		Engine.RegisterPrefab("MibeRex/block", delegate
 		{
 			BlockController block = Fill(new GameObject("block").AddComponent<BlockController>(), 1);
+			// The prefab's own value: a group's pieces fly into their new special block in 0.5 s (the class default is 8 s).
+			block.m_makingSpecialBlockDuration = 0.5f;
 			GameObject anim = SceneKit.Child(block.gameObject, "BlockAnimation");
 			DefaultBlockAnimation2D a = Fill(anim.AddComponent<DefaultBlockAnimation2D>(), 1);
 			block.m_blockAnimation = a;
@@ -67,8 +69,11 @@ public static partial class GameScene
 			point.AddComponent<XCAutoTimeDesroyer_Particle>().m_duration = 1f;
 			return point;
 		});
-		Register("MibeRex/StarMovingEffect", typeof(GUIGetNormalBlockEffectCtrl), typeof(TweenPosition));
+		Register("MibeRex/StarMovingEffect", typeof(GUIGetNormalBlockEffectCtrl), typeof(TweenPosition), typeof(StarMovingEffectFlight));
 		Register("MibeRex/TurnMovingEffect", typeof(GUITurnMovingEffect), typeof(TweenPosition));
+		// A rainbow's fish flies to each block of its colour (and to the mixed special's targets).
+		Register("MibeRex/eff_rainbow_fish", typeof(RainbowEffectController));
+		Register("MibeRex/eff_rainbow_fish_bomb", typeof(RainbowEffectController));
 		foreach (string name in s_effects)
 		{
 			string n = name;
@@ -124,14 +129,14 @@ public static partial class GameScene
 		background.m_coinObjectPrefab = Prefab("MibeRex/Background/coin", typeof(BackgroundObject));
 		background.m_coinEffectPrefab = Prefab("MibeRex/Background/coin_effect", typeof(ParticleSystem));
 		background.m_finishObjectPrefab = Prefab("MibeRex/Background/finish", typeof(BackgroundObject), typeof(BackgroundFinishLine));
-		background.m_friendObjectPrefab = Prefab("MibeRex/Background/friend", typeof(BackgroundObject), typeof(BackgroundFriend));
+		background.m_friendObjectPrefab = Prefab("MibeRex/Background/friend", typeof(BackgroundObject), typeof(BackgroundFriend), typeof(FriendMarkerView));
 		GUIGameOver over = Popup<GUIGameOver>(uiRoot, "GUIGameOver");
 		over.gameObject.SetActive(true);
 		GUIPauseCtrl pause = Popup<GUIPauseCtrl>(uiRoot, "GUIPause");
 		GUIGameClearCtrl clear = Popup<GUIGameClearCtrl>(uiRoot, "GUIGameClear");
 		LobbyScene.YesOrNoPanel(uiRoot);
 		LobbyScene.SystemPanel(uiRoot);
-		Popup<GUIServerLoadingPanel>(uiRoot, "GUIServerLoadingPanel");
+		LobbyScene.ServerLoadingPanel(uiRoot);
 		Popup<GUIBoosterInfo>(uiRoot, "GUIBoosterInfo");
 		GUIGetBoosterInfo getBooster = Popup<GUIGetBoosterInfo>(uiRoot, "GUIGetBoosterInfo");
 		SceneKit.Button(getBooster.gameObject, "CloseButton", getBooster, "OnClosePopup");

@@ -140,7 +140,7 @@ public static partial class LobbyScene
 	// The map of theme2, across the port from theme1.
 	public static GameObject StageMap2()
 	{
-		return StageMap("theme2", "stage4", "stage5");
+		return StageMap("theme2", "stage4", "stage5", "stage6", "stage7");
 	}
 
 	// A theme's star box, and the ports that lead out of its map: next from a theme whose stage

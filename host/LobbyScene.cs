@@ -71,6 +71,7 @@ public static partial class LobbyScene
 	}
 
 	static partial void StageMapBoxes(GameObject map, GameObject theme);
+	static partial void StageMapBoosters(GameObject map, GameObject theme);
 
 	static GameObject StageMap(string themeName, params string[] stages)
 	{
@@ -99,6 +100,7 @@ public static partial class LobbyScene
 		ctrl.m_userCharacterTransform = character.transform;
 		ctrl.m_userCharacterPortraitTrnasform = SceneKit.Child(character, "Portrait").transform;
 		StageMapBoxes(map, theme);
+		StageMapBoosters(map, theme);
 		SceneKit.Fill(map, "m_guiStageMapPortPrev", "m_guiStageMapPortNext", "m_followTransform");
 		map.SetActive(true);
 		return map;
@@ -134,7 +136,8 @@ public static partial class LobbyScene
 	{
 		GameObject go = SceneKit.Hidden(Panel(root, "ServerLoadingPanel", typeof(GUIServerLoadingPanel)));
 		GUIServerLoadingPanel panel = go.GetComponent<GUIServerLoadingPanel>();
-		panel.m_connectingObject = SceneKit.Child(go, "Connecting");
+		panel.m_connectingObject = SceneKit.Child(go, "Connecting", typeof(UISprite));
+		panel.m_connectingObject.GetComponent<UISprite>().spriteName = "server_connecting";
 		panel.m_failObject = SceneKit.Child(go, "Fail");
 		panel.m_sessionExpiredObject = SceneKit.Child(go, "SessionExpired");
 		SceneKit.Button(panel.m_failObject, "OKButton", panel, "OKBtnClicked");

@@ -13,6 +13,9 @@ public class HostFixture : IDisposable
 {
 	public readonly string DataPath = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
 	public StandInSettings Settings = new StandInSettings();
+	// The tutorials (issue H) stay off unless a test turns them on: the lobby's saved as cleared (its
+	// PlayerPrefs flag "t_0"), the game scene built without stage1's sequence.
+	public bool Tutorials;
 
 	// The game's resources, then the boards and blocks that only tests lay out (tests/Resources).
 	public static string ResourcesRoot
@@ -34,6 +37,11 @@ public class HostFixture : IDisposable
 		foreach (Type t in typeof(UICamera).Assembly.GetTypes())
 			if (t.Namespace == null && (t.Name.StartsWith("UI") || t.Name == "EventDelegate")) ResetStatics(t);
 		Scenes.Boot(DataPath, ResourcesRoot, Settings, language);
+		if (!Tutorials)
+		{
+			PlayerPrefs.SetInt("t_0", 1);
+			Engine.RegisterScene("MibeRex", delegate { GameScene.Build(); UnityEngine.Object.FindObjectOfType<MibeRex.GameTutorial.TutorialManager>().m_tutorialSequences.Clear(); });
+		}
 		UnityEngine.Random.InitState(1234);
 	}
 

@@ -14,7 +14,7 @@ public class EventDelegate
 	Callback mCallback;
 
 	// Custom: while a block is on, only the object named sBlockName takes clicks (none if empty),
-	// and each passed click is reported to sExecuteDelegate.OnButtonClicked(name).
+	// and each passed click is reported to sExecuteDelegate.OnButtonClicked(name) before it runs.
 	public static MonoBehaviour sExecuteDelegate;
 	static string sBlockName;
 

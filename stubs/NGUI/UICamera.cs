@@ -30,8 +30,9 @@ public class UICamera : MonoBehaviour
 		if (button != null && !button.m_clickable) return false;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		// The tutorial hears of the tap first, so a window this button opens finds its next step waiting.
 		EventDelegate.ReportClick(go);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
 }

@@ -83,6 +83,8 @@ namespace MibeRex
                     m_feverPhase = FEVER_PHASE.FEVER_WAIT;
                 }
             }
+            if (m_feverGaugeBlockingTurn > 0)
+                m_feverGaugeBlockingTurn--;
             OnAddTurnToBlockRespawnReservation();
             XCSingleton<ObserverManager>.instance.OnTurnStart();
         }

@@ -13,6 +13,11 @@ namespace JALMENIA.Advertisement {
 
 		public abstract AdNetwork Network { get; }
 
+		// Kept across scene loads, as the AdsManager that made them is.
+		protected virtual void Awake() {
+			DontDestroyOnLoad(gameObject);
+		}
+
 		protected void DispatchLoadSuccess() {
 			AdLoaded(new Result(Network));
 		}

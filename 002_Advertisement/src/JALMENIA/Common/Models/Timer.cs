@@ -14,6 +14,8 @@ namespace JALMENIA.Common.Models {
 
 		public static Timer Create(string name) {
 			GameObject go = new GameObject(name);
+			// A pending load's timeout must outlive a scene load, or the load never settles.
+			DontDestroyOnLoad(go);
 			return go.AddComponent<Timer>();
 		}
 

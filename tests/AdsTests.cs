@@ -1,0 +1,193 @@
+using System.Collections.Generic;
+using JALMENIA.Advertisement;
+using UnityEngine;
+using MibeRex;
+using Xunit;
+
+// Issue L: rewarded videos (continue after game over, a heart, a treasure box), each first with no
+// video to show, then watched to the end; and the ad framework's rules.
+public class AdsTests : HostFixture
+{
+	static UserData User { get { return XCSingleton<UserDataManager>.instance.UserData; } }
+
+	// With no video, a load fails after the framework's timeout (a second here, not 30).
+	void Lobby()
+	{
+		Start();
+		M_Settings.Instance.VideoLoadTimeOut = 1f;
+		Frames(300);
+		ToLobby();
+	}
+
+	void NoAd(bool none) { StandInSettings.Current.AdAvailable = !none; }
+
+	// The message shown while the button waited for the video, closed with its OK button.
+	string FailureMessage()
+	{
+		Assert.NotNull(Find("Connecting"));
+		RunUntil(() => Find("SystemPanel") != null && Find("Connecting") == null, 120);
+		string text = Label("SystemDescription");
+		Click("SystemOKButton");
+		RunUntil(() => Find("SystemPanel") == null);
+		return text;
+	}
+
+	const string NoVideo = "No video is available now. Try again later.";
+
+	[Fact]
+	public void G6_ContinueByAd()
+	{
+		Lobby();
+		GameManager.gameStageData = DataManager.instance.GameStage.GetStageData("stage2");
+		GameManager.stageName = GameManager.gameStageData.StageDataName;
+		GameManager.readyBoosters = new BoosterData[0];
+		GUILoadingCtrl.LoadLevel("MibeRex");
+		RunUntil(() => Application.loadedLevelName == "MibeRex" && Game != null && Game.gamePhase == GAME_PHASE.WAITFORSTART);
+		for (int i = 0; i < 1200 && Game.gamePhase != GAME_PHASE.INPUTABLE; i++)
+		{
+			Input.SetMouse(Vector3.zero, i % 20 < 2);
+			Engine.RunFrame();
+		}
+		Input.SetMouse(Vector3.zero, false);
+		PlayUntilEnd(5);
+		RunUntil(() => Find("AdContinueButton") != null);
+
+		NoAd(true);
+		Click("AdContinueButton");
+		Assert.Null(Find("m_continuePopup"));
+		Assert.Equal(NoVideo, FailureMessage());
+		Assert.NotNull(Find("AdContinueButton"));
+		Assert.True(Game.IsGameEnd);
+
+		NoAd(false);
+		Click("AdContinueButton");
+		Assert.Null(Find("AdMoviePanel"));
+		RunUntil(() => Find("AdMoviePanel") != null, 10);
+		Assert.True(Game.IsGameEnd);
+		Assert.Equal("+5 turns", Label("AdMovieTurns"));
+		Click("AdMovieOKButton");
+		Assert.False(Game.IsGameEnd);
+		Assert.Equal(10, Game.gameCondition.gameOverConditions[0].GetMaxCount());
+		Assert.True(GUIGameOver.instance.IsAdAlreadyUsed);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void L5_HeartByAdAndItsWaitTime()
+	{
+		Lobby();
+		Click("HeartPlusButton");
+		Assert.Null(Find("AdHeartButton"));
+		Click("HeartPanelCloseButton");
+		RunUntil(() => Find("HeartPanel") == null);
+		User.UseHeart(2);
+		Click("HeartPlusButton");
+		Assert.StartsWith("00:29:", Label("HeartPanelTime"));
+
+		NoAd(true);
+		Click("AdHeartButton");
+		Assert.Equal(NoVideo, FailureMessage());
+		Assert.Equal(3, User.Heart);
+
+		NoAd(false);
+		Click("HeartPlusButton");
+		Click("AdHeartButton");
+		Assert.Equal(3, User.Heart);
+		RunUntil(() => Label("HeartNumber") == "4", 10);
+		Assert.StartsWith("29:", Label("HeartTime"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void L12_TreasureBoxByAd()
+	{
+		Lobby();
+		Click("TreasureBoxButton");
+		NoAd(true);
+		Click("AdOpenButton");
+		Assert.Equal(NoVideo, FailureMessage());
+		Assert.Equal(0, User.Gold);
+
+		NoAd(false);
+		Click("TreasureBoxButton");
+		Frames(2);
+		Click("AdOpenButton");
+		Assert.Null(Find("TreasureOpenPanel"));
+		RunUntil(() => Find("GoldReward") != null, 60);
+		Assert.InRange(User.Gold, 50, 100);
+		for (int i = 0; i < 5 && Find("TreasureOpenPanel") != null; i++)
+		{
+			Frames(60);
+			Click("SkipButton");
+			Frames(30);
+		}
+		Click("TreasureBoxButton");
+		Frames(2);
+		Assert.False(Find("AdOpenButton").GetComponent<UIButton>().isEnabled);
+		Assert.StartsWith("0:01:5", Label("AdTime"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	// The framework alone: a profile's networks, in order, each load answered on a later frame.
+	static readonly List<Result> s_results = new List<Result>();
+
+	void Init(params AdNetwork[] networks)
+	{
+		Start();
+		M_Settings.Instance.VideoLoadTimeOut = 1f;
+		MediationProfile profile = new MediationProfile();
+		foreach (AdNetwork n in networks) profile.Add(n);
+		VideoAd.Init(profile);
+		s_results.Clear();
+	}
+
+	// Frames until the load answers; a scene load at frame 10 when asked.
+	int LoadFrames(bool sceneChange = false)
+	{
+		int count = s_results.Count;
+		VideoAd.Load(s_results.Add);
+		int frames = 0;
+		for (; s_results.Count == count && frames < 600; frames++)
+		{
+			if (sceneChange && frames == 10) Engine.LoadScene(StartScene.Name);
+			Engine.RunFrame();
+		}
+		return frames;
+	}
+
+	[Fact]
+	public void Framework_ProvidersInOrderUntilOneLoads()
+	{
+		Init(AdNetwork.FacebookNative, AdNetwork.Vungle, AdNetwork.Chartboost);
+		Assert.InRange(LoadFrames(), 2, 5);
+		Assert.False(s_results[0].IsSucceeded);
+		Assert.Equal(AdNetwork.Chartboost, s_results[0].Network);
+		Init(AdNetwork.Chartboost, AdNetwork.Vungle, AdNetwork.TestAd);
+		LoadFrames();
+		Assert.True(s_results[0].IsSucceeded);
+		Assert.Equal(AdNetwork.TestAd, s_results[0].Network);
+		Assert.True(VideoAd.IsReady);
+	}
+
+	[Fact]
+	public void Framework_TimeoutThenRetryAndPreloadAcrossScenes()
+	{
+		Init(AdNetwork.Vungle, AdNetwork.UnityAds);
+		NoAd(true);
+		Assert.InRange(LoadFrames(true), 60, 66);
+		Assert.Equal(504, s_results[0].Error.Code);
+		Assert.Equal(AdNetwork.UnityAds, s_results[0].Network);
+		NoAd(false);
+		Frames(5);
+		Assert.False(VideoAd.IsReady);
+		LoadFrames();
+		Assert.True(s_results[1].IsSucceeded);
+		Assert.Equal(AdNetwork.UnityAds, s_results[1].Network);
+
+		Engine.LoadScene(StartScene.Name);
+		VideoAd.Show(s_results.Add);
+		RunUntil(() => s_results.Count == 3, 5);
+		Assert.True(s_results[2].IsSucceeded);
+		RunUntil(() => VideoAd.IsReady, 10);
+	}
+}
