@@ -38,17 +38,7 @@ public class AdsTests : HostFixture
 	public void G6_ContinueByAd()
 	{
 		Lobby();
-		GameManager.gameStageData = DataManager.instance.GameStage.GetStageData("stage2");
-		GameManager.stageName = GameManager.gameStageData.StageDataName;
-		GameManager.readyBoosters = new BoosterData[0];
-		GUILoadingCtrl.LoadLevel("MibeRex");
-		RunUntil(() => Application.loadedLevelName == "MibeRex" && Game != null && Game.gamePhase == GAME_PHASE.WAITFORSTART);
-		for (int i = 0; i < 1200 && Game.gamePhase != GAME_PHASE.INPUTABLE; i++)
-		{
-			Input.SetMouse(Vector3.zero, i % 20 < 2);
-			Engine.RunFrame();
-		}
-		Input.SetMouse(Vector3.zero, false);
+		EnterStage("stage2");
 		PlayUntilEnd(5);
 		RunUntil(() => Find("AdContinueButton") != null);
 

@@ -17,16 +17,9 @@ public class BoosterTests : HostFixture
 	static BlockController At(int x, int y) { return Game.GetBlockByXY(x, y); }
 
 	// The lobby with stages 1-5 cleared by the test console, on the map of stage5.
-	void Lobby(bool facebook = false)
+	void LobbyAtStage5(bool facebook = false)
 	{
-		Start();
-		Frames(300);
-		if (facebook)
-		{
-			Click("FacebookButton");
-			RunUntil(() => Find("FacebookButton") == null && Find("StartButton") != null);
-		}
-		ToLobby();
+		Lobby(facebook);
 		Click("TestConsoleButton");
 		Program.Run("type FromInput stage5");
 		Program.Run("type ToInput stage5");
@@ -34,34 +27,12 @@ public class BoosterTests : HostFixture
 		RunUntil(() => Find("stage5") != null && Find("TestConsole") == null);
 	}
 
-	// The game scene entered for the stage's row (its boosters), on the given board.
-	void EnterStage(string stage, string board)
-	{
-		GameManager.gameStageData = DataManager.instance.GameStage.GetStageData(stage);
-		GameManager.stageName = board;
-		GameManager.readyBoosters = new BoosterData[0];
-		GUILoadingCtrl.LoadLevel("MibeRex");
-		RunUntil(() => Application.loadedLevelName == "MibeRex" && Game != null && Game.gamePhase == GAME_PHASE.WAITFORSTART);
-		TapIntro();
-	}
-
-	void TapIntro()
-	{
-		for (int i = 0; i < 1200 && Game.gamePhase != GAME_PHASE.INPUTABLE; i++)
-		{
-			Input.SetMouse(Vector3.zero, i % 20 < 2);
-			Engine.RunFrame();
-		}
-		Input.SetMouse(Vector3.zero, false);
-		Assert.Equal(GAME_PHASE.INPUTABLE, Game.gamePhase);
-	}
-
 	// L9: short of gold, buying opens the gold shop and its close brings the panel back; with gold,
 	// the price is paid and the booster counted, in the lobby and in game; both kept after a restart.
 	[Fact]
 	public void L9_BuyBoosterInLobbyAndInGame()
 	{
-		Lobby(true);
+		LobbyAtStage5(true);
 		List<ProtoBuf.IExtensible> sent = RecordPackets();
 		Click("stage5");
 		Click("ReadyItem2");
@@ -100,7 +71,7 @@ public class BoosterTests : HostFixture
 	[Fact]
 	public void L10_NpcBoosterAfterItsTimer()
 	{
-		Lobby();
+		LobbyAtStage5();
 		Click("NpcBooster");
 		RunUntil(() => Find("NpcBoosterPanel") != null);
 		Assert.Equal("0", Label("NpcBoosterCount"));
@@ -120,7 +91,7 @@ public class BoosterTests : HostFixture
 	[Fact]
 	public void ReadyBoostersApplyBeforePlay()
 	{
-		Lobby();
+		LobbyAtStage5();
 		foreach (string name in new[] { "ready_add_turn", "ready_special_block", "ready_destroy_block", LobbyScene.NpcBoosterName })
 			User.Booster.AddBooster(name, 1);
 		Click("stage5");
@@ -155,7 +126,7 @@ public class BoosterTests : HostFixture
 	[InlineData("ingame_bomb4", 4, 2, 3)]
 	public void InGameBoosterHitsTheTappedBlock(string booster, int button, int x, int y)
 	{
-		Lobby(true);
+		LobbyAtStage5(true);
 		List<ProtoBuf.IExtensible> sent = RecordPackets();
 		User.Booster.AddBooster(booster, 2);
 		EnterStage("stage5", "test_boosters");

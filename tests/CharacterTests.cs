@@ -45,23 +45,6 @@ public class CharacterTests : HostFixture
 		User.UserData.EquippedCard = id;
 	}
 
-	// The game scene entered as the stage info's start enters it, for a stage the map may not show.
-	void EnterStage(string stage)
-	{
-		GameManager.gameStageData = DataManager.instance.GameStage.GetStageData(stage);
-		GameManager.stageName = GameManager.gameStageData.StageDataName;
-		GameManager.readyBoosters = new BoosterData[0];
-		GUILoadingCtrl.LoadLevel("MibeRex");
-		RunUntil(() => Application.loadedLevelName == "MibeRex" && Game != null && Game.gamePhase == GAME_PHASE.WAITFORSTART);
-		for (int i = 0; i < 1200 && Game.gamePhase != GAME_PHASE.INPUTABLE; i++)
-		{
-			Input.SetMouse(Vector3.zero, i % 20 < 2);
-			Engine.RunFrame();
-		}
-		Input.SetMouse(Vector3.zero, false);
-		Assert.Equal(GAME_PHASE.INPUTABLE, Game.gamePhase);
-	}
-
 	static void SetPrivate(object owner, string field, object value)
 	{
 		owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(owner, value);

@@ -10,35 +10,6 @@ public class FlowTests : HostFixture
 {
 	static UserDataManager User { get { return XCSingleton<UserDataManager>.instance; } }
 
-	// With Facebook, the game signs in to the server stand-in and sends it its packets.
-	void Lobby(bool facebook = false)
-	{
-		Start();
-		Frames(300);
-		if (facebook)
-		{
-			Click("FacebookButton");
-			RunUntil(() => Find("FacebookButton") == null && Find("StartButton") != null);
-		}
-		ToLobby();
-	}
-
-	// The game scene entered as the stage info's start enters it, for a stage the map has not opened.
-	void EnterStage(string stage)
-	{
-		GameManager.gameStageData = DataManager.instance.GameStage.GetStageData(stage);
-		GameManager.stageName = GameManager.gameStageData.StageDataName;
-		GameManager.readyBoosters = new BoosterData[0];
-		GUILoadingCtrl.LoadLevel("MibeRex");
-		RunUntil(() => Application.loadedLevelName == "MibeRex" && Game != null && Game.gamePhase == GAME_PHASE.WAITFORSTART);
-		for (int i = 0; i < 1200 && Game.gamePhase != GAME_PHASE.INPUTABLE; i++)
-		{
-			Input.SetMouse(Vector3.zero, i % 20 < 2);
-			Engine.RunFrame();
-		}
-		Input.SetMouse(Vector3.zero, false);
-	}
-
 	void ToGameOver()
 	{
 		Lobby();

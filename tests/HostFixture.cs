@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using MibeRex;
 using UnityEngine;
 using Xunit;
 
@@ -93,6 +94,42 @@ public class HostFixture : IDisposable
 	{
 		Click("StartButton");
 		RunUntil(() => Application.loadedLevelName == "LobbyScene" && Find("Loading UI Root") == null);
+	}
+
+	// The title, with a Facebook login when asked (the game then talks to the server stand-in), then the lobby.
+	public void Lobby(bool facebook = false)
+	{
+		Start();
+		Frames(300);
+		if (facebook)
+		{
+			Click("FacebookButton");
+			RunUntil(() => Find("FacebookButton") == null && Find("StartButton") != null);
+		}
+		ToLobby();
+	}
+
+	// The game scene entered as the stage info's start enters it, for a stage the map may not show
+	// (on another board when one is named), its intro tapped away.
+	public void EnterStage(string stage, string board = null)
+	{
+		GameManager.gameStageData = DataManager.instance.GameStage.GetStageData(stage);
+		GameManager.stageName = board ?? GameManager.gameStageData.StageDataName;
+		GameManager.readyBoosters = new BoosterData[0];
+		GUILoadingCtrl.LoadLevel("MibeRex");
+		RunUntil(() => Application.loadedLevelName == "MibeRex" && Game != null && Game.gamePhase == GAME_PHASE.WAITFORSTART);
+		TapIntro();
+	}
+
+	public void TapIntro()
+	{
+		for (int i = 0; i < 1200 && Game.gamePhase != GAME_PHASE.INPUTABLE; i++)
+		{
+			Input.SetMouse(Vector3.zero, i % 20 < 2);
+			Engine.RunFrame();
+		}
+		Input.SetMouse(Vector3.zero, false);
+		Assert.Equal(GAME_PHASE.INPUTABLE, Game.gamePhase);
 	}
 
 	// Stage play (issue E). The game of the active game scene.
