@@ -148,6 +148,9 @@ public class SettingsTests : HostFixture
 		Click("ReviewLaterButton");
 		RunUntil(() => Find("AppReviewPanel") == null, 60);
 		Assert.False(PlayerPrefsData.IsAppReviewComplete);
+		// After "Later" the map goes on: the queued next stage's info opens.
+		RunUntil(() => Find("StageInfoPanel") != null, 60);
+		Assert.Equal("Stage 3", Label("StageName"));
 
 		ReloadLobby();
 		Assert.True(ReplayStageOpening());
