@@ -21,7 +21,7 @@ public static partial class LobbyScene
 		portal.themeNames = new string[] { "theme2" };
 		portal.stagePortalPrefab = Resources.Load<GameObject>(StageMap2Path);
 		manager.m_stagePortalInfos.Add(portal);
-		manager.m_loadingAnimator.gameObject.AddComponent<FieldLoadingAnimation>();
+		manager.m_loadingAnimator.gameObject.AddComponent<AnimatorTransition>().Set("LoadingComplete", "field_loading_end");
 		manager.m_rewardMoveItemPrefab = Resources.Load<GameObject>(RewardMoveItemPath);
 
 		GUITreasureBoxCtrl button = SceneKit.Child(root, "TreasureBoxButton", typeof(UISprite), typeof(UIButton), typeof(GUITreasureBoxCtrl)).GetComponent<GUITreasureBoxCtrl>();
@@ -177,7 +177,8 @@ public static partial class LobbyScene
 
 	static GUIStageMapPortCtrl Port(GameObject map, string name, string portName, bool isNext)
 	{
-		GameObject go = SceneKit.Child(map, name, typeof(UISprite), typeof(UIButton), typeof(Animator), typeof(PortAnimation), typeof(GUIStageMapPortCtrl));
+		GameObject go = SceneKit.Child(map, name, typeof(UISprite), typeof(UIButton), typeof(Animator), typeof(AnimatorTransition), typeof(GUIStageMapPortCtrl));
+		go.GetComponent<AnimatorTransition>().Set("on_port_open", "Port_Open");
 		GUIStageMapPortCtrl port = go.GetComponent<GUIStageMapPortCtrl>();
 		go.GetComponent<UIButton>().onClick.Add(new EventDelegate(port, "BtnClicked"));
 		port.m_portName = portName;

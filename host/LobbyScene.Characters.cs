@@ -85,8 +85,8 @@ public static partial class LobbyScene
 		panel.m_effectLevelTween = SceneKit.Add<TweenScale>(effect, "EffectLevelTween");
 		panel.m_effectLevelTween.enabled = false;
 		SceneKit.Button(effect, "LevelUpEffectOKButton", panel, "EffectBtnClicked");
-		GameObject animator = SceneKit.Child(go, "LevelUpAnimator", typeof(Animator), typeof(CardLevelUpAnimation));
-		animator.GetComponent<CardLevelUpAnimation>().m_effect = effect;
+		GameObject animator = SceneKit.Child(go, "LevelUpAnimator", typeof(Animator), typeof(AnimatorTransition));
+		animator.GetComponent<AnimatorTransition>().Set("card_levelup", "card_levelup_idle", 0f, effect);
 		panel.m_animator = animator.GetComponent<Animator>();
 		return panel;
 	}

@@ -95,7 +95,8 @@ public static partial class LobbyScene
 		}
 		GameObject theme = SceneKit.Child(map, themeName, typeof(GUIStageMapThemeCtrl));
 		theme.GetComponent<GUIStageMapThemeCtrl>().m_themeInternalName = themeName;
-		GameObject character = SceneKit.Child(map, "UserCharacter", typeof(Animator), typeof(MapCharacterAnimation));
+		GameObject character = SceneKit.Child(map, "UserCharacter", typeof(Animator), typeof(AnimatorTransition));
+		character.GetComponent<AnimatorTransition>().Set("Papa_Field_jump", "Papa_Field_down", 1f);
 		ctrl.m_userCharacterAnim = character.GetComponent<Animator>();
 		ctrl.m_userCharacterTransform = character.transform;
 		ctrl.m_userCharacterPortraitTrnasform = SceneKit.Child(character, "Portrait").transform;
