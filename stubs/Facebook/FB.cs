@@ -49,10 +49,8 @@ namespace Facebook.Unity
 			{
 				AccessToken.CurrentAccessToken = new AccessToken(StandInSettings.Current.FacebookId);
 				File.WriteAllText(SessionFile, StandInSettings.Current.FacebookId);
-				FacebookResult result = new FacebookResult(null, null);
-				result.AccessToken = AccessToken.CurrentAccessToken;
 				if (callback != null)
-					callback(result);
+					callback(new FacebookResult(null, null));
 			});
 		}
 
@@ -119,10 +117,8 @@ namespace Facebook.Unity
 			int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
 			SentAppRequest sent = new SentAppRequest();
-			sent.Message = message;
 			sent.To = to == null ? new List<string>() : new List<string>(to);
 			sent.Data = data;
-			sent.Title = title;
 			bool loggedIn = IsLoggedIn;
 			if (loggedIn)
 				SentRequests.Add(sent);
@@ -150,9 +146,7 @@ namespace Facebook.Unity
 
 	public class SentAppRequest
 	{
-		public string Message;
 		public List<string> To;
 		public string Data;
-		public string Title;
 	}
 }

@@ -8,18 +8,16 @@ namespace Facebook.Unity
 	public delegate void HideUnityDelegate(bool isUnityShown);
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET, DELETE }
 
 	public interface IResult
 	{
 		string Error { get; }
 		IDictionary<string, object> ResultDictionary { get; }
-		string RawResult { get; }
-		bool Cancelled { get; }
 	}
 
 	public interface IGraphResult : IResult { Texture2D Texture { get; } }
-	public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+	public interface ILoginResult : IResult { }
 	public interface IAppRequestResult : IResult { }
 	public interface IAppInviteResult : IResult { }
 
@@ -27,10 +25,7 @@ namespace Facebook.Unity
 	{
 		public string Error { get; set; }
 		public IDictionary<string, object> ResultDictionary { get; set; }
-		public string RawResult { get { return StandInJson.Write(ResultDictionary); } }
-		public bool Cancelled { get; set; }
 		public Texture2D Texture { get; set; }
-		public AccessToken AccessToken { get; set; }
 
 		public FacebookResult(IDictionary<string, object> result, string error)
 		{

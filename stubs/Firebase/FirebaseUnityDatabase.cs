@@ -34,7 +34,7 @@ namespace FirebaseStandIn
 
 		public void SetMyDatabase(string path) { m_myPath = path; }
 
-		public FirebaseDatabaseReference getMyDatabase() { return new FirebaseDatabaseReference(m_myPath); }
+		public FirebaseDatabaseReference getMyDatabase() { return new FirebaseDatabaseReference(); }
 
 		public int LoadDataFromMainDatabase(string path) { return Load(path); }
 
@@ -119,11 +119,6 @@ namespace FirebaseStandIn
 	// Stand-in for the Firebase database reference that getMyDatabase returns.
 	public class FirebaseDatabaseReference
 	{
-		public readonly string Path;
-		public bool KeptSynced;
-
-		public FirebaseDatabaseReference(string path) { Path = path; }
-
-		public void keepSynced(bool synced) { KeptSynced = synced; }
+		public void keepSynced(bool synced) { }
 	}
 }

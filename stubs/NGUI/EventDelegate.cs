@@ -18,7 +18,6 @@ public class EventDelegate
 	public static MonoBehaviour sExecuteDelegate;
 	static string sBlockName;
 
-	public EventDelegate() { }
 	public EventDelegate(Callback call) { mCallback = call; }
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 

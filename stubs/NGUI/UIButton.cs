@@ -1,14 +1,12 @@
-// Stand-in for NGUI's UIButtonColor, UIButton, UIToggle, UIProgressBar and UISlider: on the OnClick message they run their EventDelegate lists; they keep state and value.
+// Stand-in for NGUI's UIButtonColor, UIButton, UIToggle, UIProgressBar and UISlider: on the OnClick message they run their EventDelegate lists; they keep their value.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIButtonColor : MonoBehaviour
 {
-	public enum State { Normal, Hover, Pressed, Disabled }
+	public enum State { Normal, Disabled }
 
-	State mState = State.Normal;
-	public State state { get { return mState; } }
-	public void SetState(State state, bool instant) { mState = state; }
+	public void SetState(State state, bool instant) { }
 }
 
 public class UIButton : UIButtonColor

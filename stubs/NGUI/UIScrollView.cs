@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
+	public enum Movement { Horizontal, Vertical, Unrestricted }
 	public Movement movement = Movement.Horizontal;
 
 	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
@@ -16,7 +16,6 @@ public class UIScrollView : MonoBehaviour
 
 public class UIDragScrollView : MonoBehaviour
 {
-	public UIScrollView scrollView;
 }
 
 public class SpringPosition : MonoBehaviour

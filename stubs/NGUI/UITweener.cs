@@ -99,5 +99,4 @@ public class TweenScale : UITweener
 	public Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
 
 	protected override void OnUpdate(float factor, bool isFinished) { value = Vector3.Lerp(from, to, factor); }
-	public override void SetStartToCurrentValue() { from = value; }
 }

@@ -1,11 +1,10 @@
-// Stand-in for Stan's Assets' Android in-app billing: prices from the settings; every purchase answers unpaid unless a test paid it.
+// Stand-in for Stan's Assets' Android in-app billing: prices from the settings; every purchase answers unpaid.
 using System;
 using System.Collections.Generic;
 
 public class AndroidInAppPurchaseManager
 {
 	static AndroidInAppPurchaseManager s_client;
-	static readonly HashSet<string> s_paidForTest = new HashSet<string>();
 
 	public static event Action<BillingResult> ActionProductPurchased;
 
@@ -22,12 +21,8 @@ public class AndroidInAppPurchaseManager
 	internal static void ResetStandIn()
 	{
 		s_client = null;
-		s_paidForTest.Clear();
 		ActionProductPurchased = null;
 	}
-
-	// Test hook: the next purchase of this sku is paid.
-	public static void SetPaidForTest(string sku) { s_paidForTest.Add(sku); }
 
 	public readonly AndroidInventory Inventory = new AndroidInventory();
 
@@ -47,7 +42,7 @@ public class AndroidInAppPurchaseManager
 		StandIns.Later(() =>
 		{
 			BillingResult result = new BillingResult();
-			result.IsSuccess = s_paidForTest.Remove(sku);
+			result.IsSuccess = false;
 			result.Purchase.SKU = sku;
 			if (ActionProductPurchased != null)
 				ActionProductPurchased(result);

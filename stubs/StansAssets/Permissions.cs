@@ -40,14 +40,10 @@ public enum AndroidDialogResult { Ok }
 public class AndroidMessage
 {
 	public event Action<AndroidDialogResult> ActionComplete;
-	public string Title;
-	public string Message;
 
 	public static AndroidMessage Create(string title, string message, string ok)
 	{
 		AndroidMessage dialog = new AndroidMessage();
-		dialog.Title = title;
-		dialog.Message = message;
 		StandIns.Later(() =>
 		{
 			if (dialog.ActionComplete != null)

@@ -18,11 +18,7 @@ namespace UnityEngine.Advertisements
 
 		public static void Initialize(string gameId, bool testMode = false) { s_initialized = true; }
 
-		public static bool IsReady() { return IsReady(null); }
-
 		public static bool IsReady(string placementId) { return s_initialized && StandInSettings.Current.AdAvailable; }
-
-		public static void Show(ShowOptions options) { Show(null, options); }
 
 		public static void Show(string placementId, ShowOptions options)
 		{

@@ -13,7 +13,6 @@ namespace UnityEngine
 
 		public AndroidJavaObject(object target) { m_target = target; m_name = target == null ? "null" : target.GetType().Name; }
 		internal AndroidJavaObject(object target, string name) { m_target = target; m_name = name; }
-		public object Target { get { return m_target; } }
 
 		object Invoke(BindingFlags kind, string member, object[] args)
 		{
@@ -33,10 +32,7 @@ namespace UnityEngine
 
 		public void Call(string methodName, params object[] args) { Invoke(BindingFlags.InvokeMethod, methodName, args); }
 		public T Call<T>(string methodName, params object[] args) { return Wrap<T>(Invoke(BindingFlags.InvokeMethod, methodName, args)); }
-		public void CallStatic(string methodName, params object[] args) { Invoke(BindingFlags.InvokeMethod, methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { return Wrap<T>(Invoke(BindingFlags.InvokeMethod, methodName, args)); }
-		public T Get<T>(string fieldName) { return Wrap<T>(Invoke(BindingFlags.GetField | BindingFlags.GetProperty, fieldName, null)); }
-		public T GetStatic<T>(string fieldName) { return Get<T>(fieldName); }
 		public void Dispose() { }
 	}
 

@@ -8,9 +8,7 @@ namespace UnityEngine
 		internal int m_hash;
 		internal float m_time;
 		public float normalizedTime { get { return m_time; } }
-		public float length { get { return 1f; } }
 		public int shortNameHash { get { return m_hash; } }
-		public int fullPathHash { get { return m_hash; } }
 		public bool IsName(string name) { return Animator.StringToHash(name) == m_hash; }
 	}
 
@@ -21,9 +19,6 @@ namespace UnityEngine
 
 	public class AnimationEvent
 	{
-		public string stringParameter;
-		public int intParameter;
-		public float floatParameter;
 	}
 
 	public class Animator : Behaviour
@@ -74,13 +69,8 @@ namespace UnityEngine
 		public void Rebind() { m_state = 0; Play(0); }
 
 		public void SetTrigger(string name) { m_params[name] = true; Play(name); }
-		public void ResetTrigger(string name) { m_params[name] = false; }
 		public void SetBool(string name, bool value) { m_params[name] = value; }
 		public void SetInteger(string name, int value) { m_params[name] = value; }
-		public void SetFloat(string name, float value) { m_params[name] = value; }
-		public bool GetBool(string name) { object v; return m_params.TryGetValue(name, out v) && v is bool && (bool)v; }
-		public int GetInteger(string name) { object v; return m_params.TryGetValue(name, out v) && v is int ? (int)v : 0; }
-		public float GetFloat(string name) { object v; return m_params.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{

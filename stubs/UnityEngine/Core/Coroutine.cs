@@ -13,7 +13,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { m_seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -22,39 +21,18 @@ namespace UnityEngine
 		public bool MoveNext() { return keepWaiting; }
 		public void Reset() { }
 	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float m_until;
-		public WaitForSecondsRealtime(float time) { m_until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_until; } }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_p;
-		public WaitUntil(Func<bool> predicate) { m_p = predicate; }
-		public override bool keepWaiting { get { return !m_p(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_p;
-		public WaitWhile(Func<bool> predicate) { m_p = predicate; }
-		public override bool keepWaiting { get { return m_p(); } }
-	}
 
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_isDone;
-		internal float m_progress;
 		internal int m_frame = Time.frameCount;
 		public bool allowSceneActivation = true;
 		public bool isDone { get { return m_isDone; } }
-		public float progress { get { return m_progress; } }
 	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour m_owner;
-		internal readonly IEnumerator m_root;
 		readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal bool m_done;
 		object m_wait;
@@ -64,7 +42,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			m_owner = owner;
-			m_root = routine;
 			m_stack.Push(routine);
 		}
 
@@ -116,12 +93,10 @@ namespace UnityEngine
 		static float s_time, s_unscaled, s_delta;
 		static int s_frames;
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
 		public static float time { get { return s_time; } }
 		public static float deltaTime { get { return s_delta; } }
 		public static float unscaledTime { get { return s_unscaled; } }
 		public static float unscaledDeltaTime { get { return s_frames > 0 ? Frame : 0f; } }
-		public static float realtimeSinceStartup { get { return s_unscaled; } }
 		public static int frameCount { get { return s_frames; } }
 
 		internal static void Reset() { s_time = s_unscaled = s_delta = 0f; s_frames = 0; timeScale = 1f; }

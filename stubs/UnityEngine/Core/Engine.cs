@@ -105,9 +105,6 @@ namespace UnityEngine
 				if (mb.m_started && mb.m_enableCalled && !mb.m_destroyed) Messages.Send(mb, message, args.Length > 0 ? args[0] : null);
 		}
 
-		public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused); }
-		public static void Focus(bool focused) { Broadcast("OnApplicationFocus", focused); }
-
 		internal static void QueueDestroy(Object obj, float when) { s_destroyQueue.Add(new KeyValuePair<Object, float>(obj, when)); }
 
 		static void EndOfFrame()
@@ -117,10 +114,9 @@ namespace UnityEngine
 			foreach (KeyValuePair<AsyncOperation, string> a in s_asyncLoads.ToArray())
 			{
 				if (a.Key.m_frame >= Time.frameCount) continue;
-				if (!a.Key.allowSceneActivation) { a.Key.m_progress = 0.9f; continue; }
+				if (!a.Key.allowSceneActivation) continue;
 				s_asyncLoads.Remove(a);
 				LoadScene(a.Value);
-				a.Key.m_progress = 1f;
 				a.Key.m_isDone = true;
 			}
 			if (s_pendingScene != null)

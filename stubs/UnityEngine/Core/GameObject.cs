@@ -35,7 +35,6 @@ namespace UnityEngine
 				return m_inScene && !m_destroyed;
 			}
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value)
 		{
@@ -89,18 +88,11 @@ namespace UnityEngine
 			foreach (Component c in m_components) if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components) if (c.GetType().Name == type && !c.m_destroyed) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() { return Find<T>(false, true, false); }
 		public T GetComponentInChildren<T>() { return First(Find<T>(true, false, false)); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return First(Find<T>(true, includeInactive, false)); }
 		public T[] GetComponentsInChildren<T>() { return Find<T>(true, false, false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Find<T>(true, includeInactive, false); }
-		public T GetComponentInParent<T>() { return First(Find<T>(false, false, true)); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return Find<T>(false, includeInactive, true); }
 
 		static T First<T>(T[] a) { return a.Length > 0 ? a[0] : default(T); }
 		T[] Find<T>(bool children, bool inactive, bool parents)
@@ -134,15 +126,10 @@ namespace UnityEngine
 			foreach (GameObject g in Engine.AllObjects()) if (g.name == name && g.activeInHierarchy) return g;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			foreach (GameObject g in Engine.AllObjects()) if (g.tag == tag && g.activeInHierarchy) return g;
 			return null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return new List<GameObject>(Engine.AllObjects()).FindAll(g => g.tag == tag && g.activeInHierarchy).ToArray();
 		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }

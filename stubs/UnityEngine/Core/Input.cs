@@ -9,9 +9,7 @@ namespace UnityEngine
 	{
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public static class Input
@@ -20,11 +18,9 @@ namespace UnityEngine
 		static bool s_down, s_wasDown, s_nextDown;
 		static HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_prevKeys = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_nextKeys = new HashSet<KeyCode>(), s_taps = new HashSet<KeyCode>();
-		public static bool multiTouchEnabled = true;
 
 		// Host/test side: the state the next frame sees.
 		public static void SetMouse(Vector3 position, bool down) { s_nextPos = position; s_nextDown = down; }
-		public static void SetKey(KeyCode key, bool down) { if (down) s_nextKeys.Add(key); else s_nextKeys.Remove(key); }
 		public static void SetKeyDown(KeyCode key) { s_nextKeys.Add(key); s_taps.Add(key); }
 
 		internal static void Reset()
@@ -47,19 +43,14 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return button == 0 && s_down; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_down && !s_wasDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !s_down && s_wasDown; }
-		public static bool GetKey(KeyCode key) { return s_keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_keys.Contains(key) && !s_prevKeys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !s_keys.Contains(key) && s_prevKeys.Contains(key); }
 
 		public static int touchCount { get { return s_down || s_wasDown ? 1 : 0; } }
-		public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) }; } }
 		public static Touch GetTouch(int index)
 		{
 			if (index >= touchCount) throw new System.ArgumentException("Index out of bounds.");
 			Touch t = new Touch();
 			t.position = new Vector2(s_pos.x, s_pos.y);
-			t.deltaPosition = new Vector2(s_pos.x - s_prevPos.x, s_pos.y - s_prevPos.y);
-			t.tapCount = 1;
 			bool moved = s_pos.x != s_prevPos.x || s_pos.y != s_prevPos.y;
 			t.phase = !s_down ? TouchPhase.Ended : !s_wasDown ? TouchPhase.Began : moved ? TouchPhase.Moved : TouchPhase.Stationary;
 			return t;

@@ -52,10 +52,6 @@ namespace UnityEngine
 			return c;
 		}
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_done = true; }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in Engine.s_coroutines) if (c.m_owner == this && c.m_root == routine) c.m_done = true;
-		}
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in Engine.s_coroutines) if (c.m_owner == this) c.m_done = true;
@@ -67,6 +63,5 @@ namespace UnityEngine
 			yield return new WaitForSeconds(time);
 			Messages.Send(this, methodName, null);
 		}
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

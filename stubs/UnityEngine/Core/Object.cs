@@ -14,7 +14,6 @@ namespace UnityEngine
 		public string name { get { return GetName(); } set { SetName(value); } }
 		internal virtual string GetName() { return m_name; }
 		internal virtual void SetName(string v) { m_name = v; }
-		public int GetInstanceID() { return m_id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && m_destroyed); }
 		public override int GetHashCode() { return m_id; }
@@ -30,19 +29,6 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Instantiate(original, position, rotation, null);
-		}
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			Object o = Instantiate(original, parent);
-			Transform t = o is GameObject ? ((GameObject)o).transform : (o as Component) != null ? ((Component)o).transform : null;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return o;
-		}
 		public static Object Instantiate(Object original) { return Instantiate(original, (Transform)null); }
 		public static Object Instantiate(Object original, Transform parent)
 		{

@@ -9,8 +9,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] m_bytes;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] bytes) { m_bytes = bytes; }
 		public string text
 		{
@@ -20,13 +18,11 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(m_bytes, skip, m_bytes.Length - skip);
 			}
 		}
-		public byte[] bytes { get { return m_bytes; } }
 		public override string ToString() { return text; }
 	}
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
 	}
 
@@ -34,7 +30,6 @@ namespace UnityEngine
 	{
 		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 	}
 
 	public static class Resources
@@ -90,6 +85,5 @@ namespace UnityEngine
 		}
 
 		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
-		public static AsyncOperation UnloadUnusedAssets() { AsyncOperation a = new AsyncOperation(); a.m_isDone = true; a.m_progress = 1f; return a; }
 	}
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		internal readonly Dictionary<string, string> m_fields = new Dictionary<string, string>();
 		public void AddField(string fieldName, string value) { m_fields[fieldName] = value; }
-		public void AddField(string fieldName, int i) { m_fields[fieldName] = i.ToString(); }
 	}
 
 	public class AssetBundle : Object
@@ -66,9 +65,7 @@ namespace UnityEngine
 		public bool isDone { get { Complete(); return m_done; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public string url { get { return m_url; } }
 		public string error { get { Complete(); return m_error; } }
-		public byte[] bytes { get { Complete(); return m_bytes; } }
 		public string text { get { Complete(); return Encoding.UTF8.GetString(m_bytes); } }
 		public AssetBundle assetBundle { get { Complete(); return m_assetBundle; } }
 		public void Dispose() { }

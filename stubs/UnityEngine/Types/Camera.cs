@@ -4,10 +4,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         float m_orthographicSize = 5f;
-        bool m_orthographic = true;
-        float m_fieldOfView = 60f;
-        int m_cullingMask = -1;
-        Color m_backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
         // The first enabled camera tagged "MainCamera", else the first enabled camera.
         public static Camera main
@@ -25,14 +21,6 @@ namespace UnityEngine
         }
 
         public float orthographicSize { get { return m_orthographicSize; } set { m_orthographicSize = value; } }
-        public bool orthographic { get { return m_orthographic; } set { m_orthographic = value; } }
-        public float fieldOfView { get { return m_fieldOfView; } set { m_fieldOfView = value; } }
-        public int cullingMask { get { return m_cullingMask; } set { m_cullingMask = value; } }
-        public Color backgroundColor { get { return m_backgroundColor; } set { m_backgroundColor = value; } }
-        public float depth { get; set; }
-        public float aspect { get { return Screen.width / (float)Screen.height; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
 
         public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
         public Vector3 WorldToScreenPoint(Vector3 position) { return position; }

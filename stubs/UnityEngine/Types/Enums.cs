@@ -1,13 +1,9 @@
-// Stand-in for the UnityEngine enums the game names (keys, platforms, languages, anchors, reachability, movie modes) and Handheld.
+// Stand-in for the UnityEngine enums the game names (keys, platforms, languages, anchors, movie modes) and Handheld.
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { Escape = 27 }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8,
-        Android = 11, LinuxPlayer = 13, LinuxEditor = 16
-    }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
     public enum SystemLanguage
     {
@@ -18,15 +14,10 @@ namespace UnityEngine
         Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
     }
 
-    public enum TextAnchor
-    {
-        UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight
-    }
+    public enum TextAnchor { LowerCenter }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
-    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
-    public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+    public enum FullScreenMovieControlMode { Hidden }
+    public enum FullScreenMovieScalingMode { Fill }
 
     // Stand-in for UnityEngine.Handheld: no movie player here; the call returns at once.
     public static class Handheld
