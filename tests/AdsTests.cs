@@ -118,18 +118,10 @@ public class AdsTests : HostFixture
 		Assert.Empty(Engine.Errors);
 	}
 
-	// The framework alone: a profile's networks, in order, each load answered on a later frame.
+	// The framework on the list AdsManager gives it (FacebookNative, UnityAds, AmazonMobileAds): only
+	// UnityAds has a provider. With no video its load times out, across a scene load; a retry loads,
+	// and after the video is shown the next one is preloaded.
 	static readonly List<Result> s_results = new List<Result>();
-
-	void Init(params AdNetwork[] networks)
-	{
-		Start();
-		M_Settings.Instance.VideoLoadTimeOut = 1f;
-		MediationProfile profile = new MediationProfile();
-		foreach (AdNetwork n in networks) profile.Add(n);
-		VideoAd.Init(profile);
-		s_results.Clear();
-	}
 
 	// Frames until the load answers; a scene load at frame 10 when asked.
 	int LoadFrames(bool sceneChange = false)
@@ -146,23 +138,12 @@ public class AdsTests : HostFixture
 	}
 
 	[Fact]
-	public void Framework_ProvidersInOrderUntilOneLoads()
+	public void Framework_TimeoutRetryAndPreloadAcrossScenes()
 	{
-		Init(AdNetwork.FacebookNative, AdNetwork.Vungle, AdNetwork.Chartboost);
-		Assert.InRange(LoadFrames(), 2, 5);
-		Assert.False(s_results[0].IsSucceeded);
-		Assert.Equal(AdNetwork.Chartboost, s_results[0].Network);
-		Init(AdNetwork.Chartboost, AdNetwork.Vungle, AdNetwork.TestAd);
-		LoadFrames();
-		Assert.True(s_results[0].IsSucceeded);
-		Assert.Equal(AdNetwork.TestAd, s_results[0].Network);
-		Assert.True(VideoAd.IsReady);
-	}
-
-	[Fact]
-	public void Framework_TimeoutThenRetryAndPreloadAcrossScenes()
-	{
-		Init(AdNetwork.Vungle, AdNetwork.UnityAds);
+		Start();
+		M_Settings.Instance.VideoLoadTimeOut = 1f;
+		Assert.NotNull(XCSingleton<AdsManager>.instance);
+		s_results.Clear();
 		NoAd(true);
 		Assert.InRange(LoadFrames(true), 60, 66);
 		Assert.Equal(504, s_results[0].Error.Code);
@@ -172,7 +153,6 @@ public class AdsTests : HostFixture
 		Assert.False(VideoAd.IsReady);
 		LoadFrames();
 		Assert.True(s_results[1].IsSucceeded);
-		Assert.Equal(AdNetwork.UnityAds, s_results[1].Network);
 
 		Engine.LoadScene(StartScene.Name);
 		VideoAd.Show(s_results.Add);

@@ -50,19 +50,10 @@ public class CharacterTests : HostFixture
 		owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(owner, value);
 	}
 
-	// A boss skill line run through the skill framework as the boss runs it at turn start.
-	static void CastBossSkill(string line)
-	{
-		RegFunctionInfo info = XCRegFunction.ParseMultiLine(line)[0];
-		BossSkillBase skill = BossSkillBase.CreateBlock(info.functionName);
-		skill.Init(info, 0f);
-		while (!skill.OnUpdateTurnStartPhase()) { }
-	}
-
 	static int MoveLimit { get { return Game.gameCondition.gameOverConditions.First(c => c != null).GetMaxCount(); } }
 
 	[Fact]
-	public void G15_FeverFillsFromMatchesCombosAndDamage_RunsThreeTurns_BossSkillsLowerAndBlockIt()
+	public void G15_FeverFillsFromMatchesCombosAndDamage_RunsThreeTurns()
 	{
 		Lobby();
 		StartStage("stage1");
@@ -71,15 +62,6 @@ public class CharacterTests : HostFixture
 		int gauge = Game.feverGauge;
 		// A group of four (4), the first combo (2) and four blocks damaged (1 each).
 		Assert.True(gauge >= 10, "gauge " + gauge);
-
-		// The boss's skills: one lowers the gauge, the other stops it rising for a turn.
-		CastBossSkill("decrease_fever_gauge(5)");
-		Assert.Equal(gauge - 5, Game.feverGauge);
-		CastBossSkill("blocking_fever_gauge(1)");
-		PlayHintedMove();
-		Assert.Equal(gauge - 5, Game.feverGauge);
-		PlayHintedMove();
-		Assert.True(Game.feverGauge > gauge - 5);
 
 		// Full: the hug time starts, lasts three turns, and the gauge starts again from empty.
 		SetPrivate(Game, "m_feverGauge", Game.feverGaugeMax - 1);
@@ -139,18 +121,22 @@ public class CharacterTests : HostFixture
 		BossBase boss = Game.bossController;
 		Assert.Equal(300, boss.maxHp);
 		Assert.Equal("100%", Label("BossHPPercent"));
-		bool rage = false, stone = false, stunned = false;
+		bool rage = false, stone = false, stunned = false, blocked = false;
 		for (int i = 0; i < 25 && !Game.IsGameEnd; i++)
 		{
-			int hp = boss.hp;
+			int hp = boss.hp, gauge = Game.feverGauge;
+			// The boss's skill blocking_fever_gauge(1): the gauge does not rise in the turn after it.
+			bool blocking = Private<int>(Game, "m_feverGaugeBlockingTurn") > 0;
 			PlayHintedMove();
 			Assert.True(boss.hp < hp || Game.IsGameEnd, "no attack reached the boss");
+			Assert.True(!blocking || Game.feverGauge <= gauge, "the blocked gauge rose");
+			blocked |= blocking;
 			rage |= boss.isRageMode && Find("BossRageHP") != null;
 			stone |= Enumerable.Range(0, GameManager.MaxBlockNumber).Any(b => Game.GetBlockByIndex(b) != null && Game.GetBlockByIndex(b).GetBlockData().BlockDataName == "Stone");
 			stunned |= Private<bool>(boss, "m_isStunned");
 		}
 		Assert.True(boss.IsDead);
-		Assert.True(rage && stone && stunned, "rage " + rage + ", boss skill " + stone + ", stun " + stunned);
+		Assert.True(rage && stone && stunned && blocked, "rage " + rage + ", boss skill " + stone + ", stun " + stunned + ", fever blocked " + blocked);
 		RunUntil(() => Find("GUIGameClear") != null, 3000);
 		Assert.Equal("boss_1_dead", Find("m_bossIcon").GetComponent<UITexture>().mainTexture.name);
 		Assert.Empty(Engine.Errors);

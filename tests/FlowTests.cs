@@ -59,6 +59,7 @@ public class FlowTests : HostFixture
 		RunUntil(() => Find("GUIGetBoosterInfo") != null, 3000);
 		Click("CloseButton");
 		RunUntil(() => Find("GUIGameClear") != null);
+		Assert.True(Game.Score >= 1000);
 		Assert.Equal(Game.Score.ToString("n0"), Label("m_stageScore"));
 		Assert.NotNull(Find("Star1"));
 		Assert.True(GUIStageMapCtrl.PlayOpen);
@@ -87,6 +88,7 @@ public class FlowTests : HostFixture
 	public void G5_GameOverContinueByGold()
 	{
 		ToGameOver();
+		Assert.Equal(5, Game.gameCondition.CurrentTurn);
 		Assert.Equal("9", GUIGameOver.instance.m_priceLabel.text);
 		User.UserData.AddGold(20);
 		Click("ContinueButton");
@@ -147,7 +149,9 @@ public class FlowTests : HostFixture
 		Lobby(true);
 		StartStage("stage1");
 		List<ProtoBuf.IExtensible> sent = RecordPackets();
+		Assert.Equal(8, GameManager.MaxWidth);
 		PlayHintedMove();
+		Assert.True(Game.Score > 0);
 		Click("PauseButton");
 		Click("ExitButton");
 		Click("CancelButton");

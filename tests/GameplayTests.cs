@@ -106,7 +106,8 @@ public class GameplayTests : IDisposable
 		m_board.Load(stage);
 		int vertical = x == GameManager.MaxWidth - 1 ? 1 : 0;
 		Drag(x, y, x + 1 - vertical, y + vertical);
-		Settle();
+		// The group's pieces fly into the special in 0.5 s: the move resolves in moments.
+		Settle(240);
 		Print("after");
 		BlockController special = At(x + 1 - vertical, y + vertical);
 		Assert.True(special.IsSpecial);
@@ -153,6 +154,27 @@ public class GameplayTests : IDisposable
 		Assert.Equal(1, Specials(SPECIAL_BLOCK_TYPE.BLOCK_COLUMN_BOMB));
 		Assert.NotSame(columnBomb, At(2, 4));
 		Assert.NotSame(rowBomb, At(1, 4));
+	}
+
+	// A tapped rainbow sends its fish (eff_rainbow_fish) to every block of its colour; beside a special it
+	// mixes with it (eff_rainbow_fish_bomb). Either way the move resolves and the rainbow is gone.
+	[Theory]
+	[InlineData("test_rainbow", 1, 3)]
+	[InlineData("test_rainbow_mix", 1, 4)]
+	public void TappedRainbowFiresAndSettles(string stage, int x, int y)
+	{
+		m_board.Load(stage);
+		if (stage == "test_rainbow")
+		{
+			Drag(0, 3, 1, 3);
+			Settle();
+		}
+		BlockController rainbow = At(x, y);
+		Assert.True(rainbow.IsSpecial && rainbow.SpecialBlockType == SPECIAL_BLOCK_TYPE.BLOCK_RAINBOW);
+		Tap(x, y);
+		Settle();
+		Assert.NotSame(rainbow, At(x, y));
+		Assert.Equal(GAME_PHASE.INPUTABLE, Game.gamePhase);
 	}
 
 	// Job 8: blocks fall into the cleared cells, a cell under a stone fills diagonally, and the

@@ -17,6 +17,7 @@ public class HostTests : HostFixture
 	public void T1_BootSplashAndTitle()
 	{
 		Start();
+		Assert.Equal("Ver " + Application.version, Label("VersionLabel"));
 		Frames(1);
 		Assert.True(Title.enabled);
 		Assert.False(Find("FirstLoadingLabel").GetComponent<UILabel>().enabled);
@@ -26,13 +27,6 @@ public class HostTests : HostFixture
 		Assert.NotNull(Find("StartButton"));
 		Assert.Equal("Facebook Login", Label("Label"));
 		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
-	public void T2_VersionLabel()
-	{
-		Start();
-		Assert.Equal("Ver " + Application.version, Label("VersionLabel"));
 	}
 
 	[Fact]

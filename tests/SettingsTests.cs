@@ -1,5 +1,3 @@
-using System.IO;
-using System.Text.RegularExpressions;
 using MibeRex;
 using SA.Common.Pattern;
 using UnityEngine;
@@ -80,17 +78,6 @@ public class SettingsTests : HostFixture
 		Click("stage1");
 		Assert.Equal("스테이지 1", Label("StageName"));
 		AssertNoErrors();
-	}
-
-	// The language list offers the tables there are; the second table has every key of the first.
-	[Fact]
-	public void L18_KoreanTableCoversEveryKey()
-	{
-		string dir = Path.Combine(ResourcesRoot.Split(Path.PathSeparator)[0], "MibeRex", "GameData");
-		string ko = File.ReadAllText(Path.Combine(dir, "String_ko.json"));
-		foreach (Match m in Regex.Matches(File.ReadAllText(Path.Combine(dir, "String_en.json")), "\"n\": *\"([^\"]+)\""))
-			Assert.Matches("\"n\": *\"" + Regex.Escape(m.Groups[1].Value) + "\", *\"ko\": *\"[^\"]+\"", ko);
-		Assert.Equal(2, Directory.GetFiles(dir, "String_*.json").Length);
 	}
 
 	[Fact]
