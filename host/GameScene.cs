@@ -9,13 +9,10 @@ using MibeRex;
 public static partial class GameScene
 {
 	// Prefabs and scene parts that later jobs add: boosters (GameScene.Boosters.cs), fever, cards,
-	// bosses and friends (GameScene.Characters.cs), tutorials (GameScene.Tutorial.cs), board
-	// behaviours (GameScene.Board.cs), ads (GameScene.Ads.cs).
-	static partial void RegisterBoardPrefabs();
+	// bosses and friends (GameScene.Characters.cs), tutorials (GameScene.Tutorial.cs), ads (GameScene.Ads.cs).
 	static partial void RegisterBoosterPrefabs();
 	static partial void RegisterCharacterPrefabs();
 	static partial void RegisterTutorialPrefabs();
-	static partial void RegisterAdPrefabs();
 	static partial void BuildBoosters(GameObject uiRoot, GameManager game, GameGUIManager gui);
 	static partial void BuildCharacters(GameObject uiRoot, GameManager game, GameGUIManager gui);
 	static partial void BuildTutorial(GameObject uiRoot, GameManager game, GameGUIManager gui, MibeRex.GameTutorial.TutorialManager tutorial);
@@ -32,11 +29,9 @@ public static partial class GameScene
 
 	public static void RegisterPrefabs()
 	{
-		RegisterBoardPrefabs();
 		RegisterBoosterPrefabs();
 		RegisterCharacterPrefabs();
 		RegisterTutorialPrefabs();
-		RegisterAdPrefabs();
 		Engine.RegisterPrefab("MibeRex/block", delegate
 		{
 			BlockController block = Fill(new GameObject("block").AddComponent<BlockController>(), 1);

@@ -43,7 +43,6 @@ public static partial class LobbyScene
 		BuildBoosters(root, manager);
 		BuildCharacters(root, manager);
 		BuildTutorial(root, manager, tutorial);
-		BuildAds(root, manager);
 		SceneKit.Activate(root);
 	}
 
@@ -55,11 +54,10 @@ public static partial class LobbyScene
 	// Treasure boxes, star boxes, ports and field navigation (LobbyScene.Boxes.cs).
 	static partial void BuildBoxes(GameObject root, LobbyGUIManager manager);
 	// Booster buying and NPC boosters (LobbyScene.Boosters.cs), characters (LobbyScene.Characters.cs),
-	// the lobby tutorial (LobbyScene.Tutorial.cs), ads (LobbyScene.Ads.cs).
+	// the lobby tutorial (LobbyScene.Tutorial.cs).
 	static partial void BuildBoosters(GameObject root, LobbyGUIManager manager);
 	static partial void BuildCharacters(GameObject root, LobbyGUIManager manager);
 	static partial void BuildTutorial(GameObject root, LobbyGUIManager manager, GUITutorialManager tutorial);
-	static partial void BuildAds(GameObject root, LobbyGUIManager manager);
 
 	public const string StageMapPath = "host/StageMap_theme1";
 
