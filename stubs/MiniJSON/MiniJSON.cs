@@ -1,3 +1,4 @@
+// Stand-in for MiniJSON, the JSON reader and writer script that Unity projects carried (the game's saved data and JsonManager use it).
 using System;
 using System.Collections;
 using System.Globalization;
