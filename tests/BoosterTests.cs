@@ -138,17 +138,13 @@ public class BoosterTests : HostFixture
 		Assert.NotNull(Find("GUIBoosterInfo"));
 		Program.Run(string.Format("touch c{0},{1}", x, y));
 		bool changed = false;
-		// Bomb3's many breaks set off cascades into fever, where the board can refill without end (a
-		// stall of the board's, reported): its effect is read once the booster has finished.
-		int after = 0;
-		for (int i = 0; i < 1800 && (Game.IsUsingInGameBooster || Game.gamePhase != GAME_PHASE.INPUTABLE) && after < (booster == "ingame_bomb3" ? 150 : 1800); i++)
+		for (int i = 0; i < 1800 && (Game.IsUsingInGameBooster || Game.gamePhase != GAME_PHASE.INPUTABLE); i++)
 		{
-			if (!Game.IsUsingInGameBooster) after++;
 			Engine.RunFrame();
 			BlockController t = At(x, y);
 			changed |= t != null && (booster == "ingame_bomb2" ? t.GetBlockData().BlockDataName == "Booster_Bomb" : t.IsSpecial && t.SpecialBlockType == SPECIAL_BLOCK_TYPE.BLOCK_RAINBOW && t.GetBlockData().BlockSubType == BLOCK_TYPE.BLOCK_4);
 		}
-		Assert.True(Game.gamePhase == GAME_PHASE.INPUTABLE || booster == "ingame_bomb3", "phase " + Game.gamePhase);
+		Assert.Equal(GAME_PHASE.INPUTABLE, Game.gamePhase);
 		Assert.Equal(1, Count(booster));
 		Assert.Single(sent.OfType<c2s.BoosterUse>());
 		Assert.Empty(Engine.Errors);
@@ -170,9 +166,10 @@ public class BoosterTests : HostFixture
 				Assert.Same(before[5, 0], At(5, 0));
 				break;
 			case "ingame_bomb3":
-				// Every lone (face-off) block breaks: of the bottom row only the pairs stay.
+				// Every lone (face-off) block breaks; the bottom row's left pair stays (its right pair
+				// breaks in the cascade that follows).
 				Assert.Same(before[0, 0], At(0, 0));
-				Assert.Same(before[4, 0], At(4, 0));
+				Assert.Same(before[1, 0], At(1, 0));
 				Assert.NotSame(before[2, 0], At(2, 0));
 				Assert.NotSame(before[5, 0], At(5, 0));
 				Assert.True(Game.Score >= 310, "score " + Game.Score);
