@@ -157,6 +157,7 @@ public static partial class GameScene
 		back.m_gameQuitPanel = SceneKit.Hidden(LobbyScene.Panel(uiRoot, "GameQuitPanel"));
 		SceneKit.Button(back.m_gameQuitPanel, "YesButton", back, "OnYes");
 		SceneKit.Button(back.m_gameQuitPanel, "NoButton", back, "OnNo");
+		SceneKit.Button(back.m_gameQuitPanel, "MoreGamesButton", back, "OnMoreGames");
 		BuildEnd(uiRoot, game, gui, over, pause, clear);
 		BuildBoosters(uiRoot, game, gui);
 		BuildCharacters(uiRoot, game, gui);

@@ -36,6 +36,7 @@ public static partial class LobbyScene
 		back.m_gameQuitPanel = SceneKit.Hidden(Panel(root, "GameQuitPanel"));
 		SceneKit.Button(back.m_gameQuitPanel, "YesButton", back, "OnYes");
 		SceneKit.Button(back.m_gameQuitPanel, "NoButton", back, "OnNo");
+		SceneKit.Button(back.m_gameQuitPanel, "MoreGamesButton", back, "OnMoreGames");
 		BuildStageInfo(root, manager);
 		BuildShops(root, manager);
 		BuildSettings(root, manager);

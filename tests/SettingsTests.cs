@@ -128,6 +128,8 @@ public class SettingsTests : HostFixture
 		Assert.Null(Find("GameQuitPanel"));
 		Back();
 		Assert.NotNull(Find("GameQuitPanel"));
+		Click("MoreGamesButton");
+		Assert.StartsWith("https://play.google.com/store/apps/dev?id=", Application.lastOpenedURL);
 		Click("NoButton");
 		RunUntil(() => Find("GameQuitPanel") == null, 60);
 		Back();
