@@ -1,0 +1,93 @@
+using System.Linq;
+using MibeRex;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+// Issue O, the block behaviours no stage reached before (gameplay jobs 11-13): stage4 spreads (infect,
+// rotten and unrotten tiles, the devourer) into its limits; stage5 moves (warp, exit, exit when
+// uncovered, random move, respawn, respawn reserve, restore HP) until its HP goal clears it.
+public class BlockBehaviourTests : HostFixture
+{
+	readonly ITestOutputHelper m_output;
+
+	public BlockBehaviourTests(ITestOutputHelper output) { m_output = output; }
+
+	static BlockController At(int x, int y) { return Game.GetBlockByXY(x, y); }
+
+	static int Count(string name) { return Game.FindAllBlocksByBlockDataName(name).Count(b => b != null); }
+
+	string Play(string move)
+	{
+		string result = Program.Run(move);
+		m_output.WriteLine("{0}: {1}\n{2}", move, result, BoardView.Print());
+		Assert.Empty(Engine.Errors);
+		return result;
+	}
+
+	// Stage4: each turn start the slime spreads to a neighbour and the rotten tile rots the block on
+	// it, which the clean tile below heals once it falls there; a block held by the devourer turns to
+	// stone. At the second turn start three slimes at full HP, the stone lost and then broken reach
+	// the HP, lose and block limits together: the game is over.
+	[Fact]
+	public void SpreadingBlocksReachTheirLimits()
+	{
+		Lobby();
+		EnterStage("stage4");
+		BlockController rotten = At(3, 1);
+		Assert.True(rotten.IsRotten);
+		Assert.Equal(1, Count("Slime"));
+
+		Play("drag c1,0 c2,0");
+		Assert.Equal(2, Count("Slime"));
+		Assert.Same(rotten, At(3, 0));
+		Assert.False(rotten.IsRotten);
+		Assert.True(At(3, 1).IsRotten);
+
+		Play("drag c6,7 c6,7 600");
+		Assert.Equal(1, Game.gameCondition.CurrentTurn);
+		Assert.Equal(1, Count("Stone"));
+		Assert.Equal(1, Game.gameCondition.GetLosingBlockCount("Stone"));
+
+		Play("drag c6,2 c6,3");
+		Assert.Equal(GAME_PHASE.GAMEEND, Game.gamePhase);
+		Assert.Equal(new[] { GAME_OVER_CONDITION.HP_LIMIT, GAME_OVER_CONDITION.LOSE_LIMIT, GAME_OVER_CONDITION.BLOCK_LIMIT }, Game.gameCondition.gameOverConditions.Skip(1).Select(c => c.Type).ToArray());
+		Assert.All(Game.gameCondition.gameOverConditions.Skip(1), c => Assert.True(c.GetCurCount() >= c.GetMaxCount(), c.Type + " " + c.GetCurCount()));
+	}
+
+	// Stage5: the first match lets the acorn fall onto the exit and uncovers the treasure (both
+	// leave), breaks the totem (it waits at 0 HP) and the seed (a new one replaces a block at the
+	// turn start) and hits the shell, which heals; the warp swaps its two cells each turn start. The
+	// second match brings the other shell to 1 HP: the goal clears the stage, and at that turn start
+	// the mole and the totem, back to full HP, move to random cells.
+	[Fact]
+	public void MovingBlocksUntilTheHPGoal()
+	{
+		Lobby();
+		EnterStage("stage5");
+		BlockController warpFrom = At(0, 2), warpTo = At(7, 2), mole = At(0, 6), totem = At(5, 0), shell = At(2, 1);
+		Assert.Equal("Warp", Game.GetBlockByXY(0, 2, BLOCK_LAYER.BOTTOM).GetBlockData().BlockDataName);
+
+		Play("drag c0,0 c1,0");
+		Assert.Same(warpFrom, At(7, 2));
+		Assert.Same(warpTo, At(0, 2));
+		Assert.Equal(1, Game.gameCondition.GetExitedBlockCount("Acorn"));
+		Assert.Equal(0, Count("Acorn"));
+		Assert.Equal(1, Game.gameCondition.GetExitedBlockCount("Treasure"));
+		Assert.Null(Game.GetBlockByXY(1, 0, BLOCK_LAYER.BOTTOM));
+		Assert.Same(totem, At(5, 0));
+		Assert.Equal(0, totem.CurHP);
+		Assert.Equal(1, Game.gameCondition.GetDestroyedBlockCount("Seed"));
+		Assert.Equal(1, Count("Seed"));
+		Assert.Equal(1, Game.gameCondition.GetBreakedBlockCount("Shell"));
+		Assert.Equal(3, shell.CurHP);
+		Assert.Same(mole, At(0, 6));
+
+		Play("drag c6,3 c6,4");
+		Assert.Equal(GAME_PHASE.WAITFOREND, Game.gamePhase);
+		Assert.Equal(1, Game.gameCondition.gameClearConditions[0].GetCurCount());
+		Assert.NotSame(mole, At(0, 6));
+		Assert.Equal(1, totem.CurHP);
+		Assert.NotSame(totem, At(5, 0));
+	}
+}
