@@ -26,9 +26,10 @@ public class BlockBehaviourTests : HostFixture
 	}
 
 	// Stage4: each turn start the slime spreads to a neighbour and the rotten tile rots the block on
-	// it, which the clean tile below heals once it falls there; a block held by the devourer turns to
-	// stone. At the second turn start three slimes at full HP, the stone lost and then broken reach
-	// the HP, lose and block limits together: the game is over.
+	// it, which the clean tile below heals once it falls there; a block held near the devourer turns
+	// to stone (the drop is undone, no turn used). At the second turn start three slimes at full HP,
+	// the stone lost and then broken by a match beside it reach the HP, lose and block limits
+	// together: the game is over.
 	[Fact]
 	public void SpreadingBlocksReachTheirLimits()
 	{
@@ -38,13 +39,13 @@ public class BlockBehaviourTests : HostFixture
 		Assert.True(rotten.IsRotten);
 		Assert.Equal(1, Count("Slime"));
 
-		Play("drag c1,0 c2,0");
+		Play("drag c0,0 c1,0");
 		Assert.Equal(2, Count("Slime"));
 		Assert.Same(rotten, At(3, 0));
 		Assert.False(rotten.IsRotten);
 		Assert.True(At(3, 1).IsRotten);
 
-		Play("drag c6,7 c6,7 600");
+		Play("drag c7,7 c7,7 600");
 		Assert.Equal(1, Game.gameCondition.CurrentTurn);
 		Assert.Equal(1, Count("Stone"));
 		Assert.Equal(1, Game.gameCondition.GetLosingBlockCount("Stone"));
