@@ -19,6 +19,11 @@ namespace MibeRex
 
 		}
 		
+		public override void DoSpecialBlockAction(bool isBomb, QUAD_8DIRECTION direction)
+		{
+			DoMixSpecialBlocksAction(this);
+		}
+
 		public virtual void DoMixSpecialBlocksAction(SpecialBlockFunction specialBlockFunction)
 		{
 			
