@@ -17,7 +17,7 @@ public static class BoardView
 	public static bool Active { get { return Game != null && Game.gameCondition != null; } }
 
 	// Normal: colour digit; special: letter + colour (R rainbow, B bomb, H row, V column,
-	// M missile, K colouring, X cross), a lone normal block (face-off look) with ' after it; others: name:HP. Blocks of other layers follow after '+'.
+	// M missile, K colouring, X cross), a lone normal block (face-off look) with ' after it, one formed on a form cell with ~; others: name:HP. Blocks of other layers follow after '+'.
 	public static string Print()
 	{
 		GameManager game = Game;
@@ -72,7 +72,7 @@ public static class BoardView
 		if (b == null) return ".";
 		if (b.IsSpecial && b.SpecialBlockType >= 0 && b.SpecialBlockType < SPECIAL_BLOCK_TYPE.SPECIAL_BLOCK_TYPE_MAX)
 			return "RBHVMKX"[(int)b.SpecialBlockType] + ((int)b.BlockType + 1).ToString();
-		if (b.IsNormalBlock) return ((int)b.BlockType + 1) + (b.BlockAnimation.m_isFaceSide ? "" : "'");
+		if (b.IsNormalBlock) return ((int)b.BlockType + 1) + (b.BlockAnimation.m_isFaceSide ? "" : "'") + (b.IsForming ? "~" : "");
 		return b.GetBlockData().BlockDataName + ":" + b.CurHP;
 	}
 
