@@ -29,7 +29,8 @@ public class SpecialsAndGoalsTests : HostFixture
 	}
 
 	// A missile breaks one other block, three from two mixed missiles; a colouring turns its colour
-	// into the next; two colourings turn every normal block into the first one's colour; a colouring
+	// into the next; two colourings turn every normal block into the first one's colour (and
+	// those left fall into the cells freed below them); a colouring
 	// with a missile fires a missile from, and breaks, every normal block of either colour (or a
 	// colouring hit on the way replaces it).
 	[Fact]
@@ -43,6 +44,8 @@ public class SpecialsAndGoalsTests : HostFixture
 
 		Fire(5, 3, SPECIAL_BLOCK_TYPE.BLOCK_COLORING);
 		Assert.All(Blocks.Where(b => b.IsNormalBlock), b => Assert.Equal(BLOCK_TYPE.BLOCK_3, b.BlockType));
+		GameplayBoard.Settle();
+		Assert.DoesNotContain(".", GameplayBoard.Board());
 
 		List<BlockController> colours = null;
 		Fire(7, 3, SPECIAL_BLOCK_TYPE.BLOCK_COLORING, () => colours = Blocks.Where(b => b.IsNormalBlock && (b.BlockType == BLOCK_TYPE.BLOCK_5 || b.BlockType == BLOCK_TYPE.BLOCK_1)).ToList());

@@ -506,6 +506,7 @@ namespace MibeRex
 
             // Re-indexing refreshes the cell group for the new data, which may cover a different
             // shape. The animation position below needs that group.
+            m_cellIndexGroup = null;
             SetBlockIndex(m_xPos, m_yPos);
 
             m_blockAnimation.Init(this);
@@ -548,10 +549,6 @@ namespace MibeRex
                 m_upLineRenderer.SetColors(blockData.ConnectLineColor, blockData.ConnectLineColor);
                 m_rightLineRenderer.SetColors(blockData.ConnectLineColor, blockData.ConnectLineColor);
             }
-
-            // Dropping the group makes DropBlock return at once until SetBlockIndex runs again and
-            // builds a new group.
-            m_cellIndexGroup = null;
 
             // The last argument is 0 once the game has ended or for special pieces, and 1
             // otherwise. The same pattern is used for the explosion sound.
