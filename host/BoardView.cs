@@ -17,7 +17,7 @@ public static class BoardView
 	public static bool Active { get { return Game != null && Game.gameCondition != null; } }
 
 	// Normal: colour digit; special: letter + colour (R rainbow, B bomb, H row, V column,
-	// M missile, K colouring, X cross), a lone normal block (face-off look) with ' after it; others: name:HP. Blocks of other layers follow after '+'.
+	// M missile, K colouring, X cross), a lone normal block (face-off look) with ' after it; others: name:HP. Blocks of other layers follow after '+', deepest first.
 	public static string Print()
 	{
 		GameManager game = Game;
@@ -62,9 +62,9 @@ public static class BoardView
 		return sb.Append('\n').ToString();
 	}
 
-	static T Private<T>(GameManager game, string field)
+	static T Private<T>(object owner, string field)
 	{
-		return (T)typeof(GameManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(game);
+		return (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 	}
 
 	static string Block(BlockController b)
@@ -73,7 +73,10 @@ public static class BoardView
 		if (b.IsSpecial && b.SpecialBlockType >= 0 && b.SpecialBlockType < SPECIAL_BLOCK_TYPE.SPECIAL_BLOCK_TYPE_MAX)
 			return "RBHVMKX"[(int)b.SpecialBlockType] + ((int)b.BlockType + 1).ToString();
 		if (b.IsNormalBlock) return ((int)b.BlockType + 1) + (b.BlockAnimation.m_isFaceSide ? "" : "'");
-		return b.GetBlockData().BlockDataName + ":" + b.CurHP;
+		// Text on the block (a countdown) in (), a block hidden inside it in [].
+		BlockFunctionDelegate hidden = Private<List<BlockFunctionDelegate>>(b, "m_blockFunctionDelegate").Find(f => f is HiddenBlockFunction);
+		BlockController inside = hidden == null ? null : Private<BlockController>(hidden, "m_hiddenBlock");
+		return b.GetBlockData().BlockDataName + ":" + b.CurHP + (b.m_textRoot.activeSelf ? "(" + b.m_textMesh.text + ")" : "") + (inside != null ? "[" + Block(inside) + "]" : "");
 	}
 
 	// "c3,4" (x 3, y 4) -> the screen point of that cell; a held group floats m_inputMargin above
