@@ -13,9 +13,9 @@ public class BoardTests : HostFixture
 	}
 
 	// A hit takes the topmost block of a cell (the Cloud, then the Chain under it); a Chain holds its
-	// block; Ice breaks from above under a coloured block but is spared under the colourless Crate;
-	// the unbreakable Nest at the bottom is never hit. The balance, which nothing in the game moves,
-	// ends the stage once its range leaves 0.
+	// block; Ice breaks from above under a coloured block, but a near hit stops at the Crate over it;
+	// the Sand under the colourless Ice, and the unbreakable Nest, are never hit. The balance, which
+	// nothing in the game moves, ends the stage once its range leaves 0.
 	[Fact]
 	public void LayersBreakFromTheTopDown()
 	{
@@ -33,7 +33,7 @@ public class BoardTests : HostFixture
 			iceSpared |= Name(5, 0) != "Crate" && Game.GetBlockByXY(5, 0, BLOCK_LAYER.BOTTOM).CurHP == 2;
 		}
 		Assert.True(topFirst && iceHit && iceSpared, "top first " + topFirst + ", ice hit " + iceHit + ", ice spared " + iceSpared);
-		Assert.Equal(1, Game.GetBlockByXY(0, 2, BLOCK_LAYER.DEEP_BOTTOM).CurHP);
+		Assert.Equal(new[] { "Sand", "Sand", "Nest" }, new[] { Name(1, 1, BLOCK_LAYER.DEEP_BOTTOM), Name(2, 1, BLOCK_LAYER.DEEP_BOTTOM), Name(0, 2, BLOCK_LAYER.DEEP_BOTTOM) });
 
 		GameOverCondition balance = Game.gameCondition.gameOverConditions.Single(c => c.Type == GAME_OVER_CONDITION.BALANCE_LIMIT);
 		Assert.Equal(0, balance.GetCurCount());
