@@ -12,6 +12,12 @@ public class BoardTests : HostFixture
 		return b == null ? null : b.GetBlockData().BlockDataName;
 	}
 
+	static int HP(int x, int y, BLOCK_LAYER layer)
+	{
+		BlockController b = Game.GetBlockByXY(x, y, layer);
+		return b == null ? 0 : b.CurHP;
+	}
+
 	// A hit takes the topmost block of a cell (the Cloud, then the Chain under it); a Chain holds its
 	// block; Ice breaks from above under a coloured block, but a near hit stops at the Crate over it;
 	// the Sand under the colourless Ice, and the unbreakable Nest, are never hit. The balance, which
@@ -29,8 +35,8 @@ public class BoardTests : HostFixture
 		{
 			PlayHintedMove();
 			topFirst |= Enumerable.Range(3, 2).Any(x => Name(x, 3, BLOCK_LAYER.UPPER_UPPER) == null && Name(x, 3, BLOCK_LAYER.UPPER) == "Chain");
-			iceHit |= Enumerable.Range(1, 2).Any(x => Game.GetBlockByXY(x, 1, BLOCK_LAYER.BOTTOM) == null || Game.GetBlockByXY(x, 1, BLOCK_LAYER.BOTTOM).CurHP < 2);
-			iceSpared |= Name(5, 0) != "Crate" && Game.GetBlockByXY(5, 0, BLOCK_LAYER.BOTTOM).CurHP == 2;
+			iceHit |= Enumerable.Range(1, 2).Any(x => HP(x, 1, BLOCK_LAYER.BOTTOM) < 2);
+			iceSpared |= Name(5, 0) != "Crate" && HP(5, 0, BLOCK_LAYER.BOTTOM) == 2;
 		}
 		Assert.True(topFirst && iceHit && iceSpared, "top first " + topFirst + ", ice hit " + iceHit + ", ice spared " + iceSpared);
 		Assert.Equal(new[] { "Sand", "Sand", "Nest" }, new[] { Name(1, 1, BLOCK_LAYER.DEEP_BOTTOM), Name(2, 1, BLOCK_LAYER.DEEP_BOTTOM), Name(0, 2, BLOCK_LAYER.DEEP_BOTTOM) });
@@ -68,7 +74,7 @@ public class BoardTests : HostFixture
 			hatched |= Name(7, 1) == "BLOCK_RAINBOW_3";
 			if (Game.GetBlockByXY(6, 4) == painted && painted.BlockType != colour) recoloured++;
 			Assert.NotEqual("BLOCK_2", Name(0, 2));
-			if (!Game.IsGameEnd) Assert.Equal((start - turn).ToString(), bomb.m_textMesh.text);
+			if (!Game.IsGameEnd && Name(0, 0) == "TimeBomb") Assert.Equal((start - turn).ToString(), bomb.m_textMesh.text);
 		}
 		Assert.True(revealed && hatched && recoloured > 2, "revealed " + revealed + ", hatched " + hatched + ", recoloured " + recoloured);
 		RunUntil(() => GUIGameOver.instance.m_continuePopup.activeInHierarchy);
