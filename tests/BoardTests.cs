@@ -19,7 +19,7 @@ public class BoardTests : HostFixture
 	}
 
 	// A hit takes the topmost block of a cell (the Cloud, then the Chain under it); a Chain holds its
-	// block; Ice breaks from above under a coloured block, but a near hit stops at the Crate over it;
+	// block; Ice breaks from above under a coloured block, but a near hit stops at the Chest over it;
 	// the Sand under the colourless Ice, and the unbreakable Nest, are never hit. The balance, which
 	// nothing in the game moves, ends the stage once its range leaves 0.
 	[Fact]
@@ -36,7 +36,7 @@ public class BoardTests : HostFixture
 			PlayHintedMove();
 			topFirst |= Enumerable.Range(3, 2).Any(x => Name(x, 3, BLOCK_LAYER.UPPER_UPPER) == null && Name(x, 3, BLOCK_LAYER.UPPER) == "Chain");
 			iceHit |= Enumerable.Range(1, 2).Any(x => HP(x, 1, BLOCK_LAYER.BOTTOM) < 2);
-			iceSpared |= Name(5, 0) != "Crate" && HP(5, 0, BLOCK_LAYER.BOTTOM) == 2;
+			iceSpared |= Name(5, 0) != "Chest" && HP(5, 0, BLOCK_LAYER.BOTTOM) == 2;
 		}
 		Assert.True(topFirst && iceHit && iceSpared, "top first " + topFirst + ", ice hit " + iceHit + ", ice spared " + iceSpared);
 		Assert.Equal(new[] { "Sand", "Sand", "Nest" }, new[] { Name(1, 1, BLOCK_LAYER.DEEP_BOTTOM), Name(2, 1, BLOCK_LAYER.DEEP_BOTTOM), Name(0, 2, BLOCK_LAYER.DEEP_BOTTOM) });
@@ -49,7 +49,7 @@ public class BoardTests : HostFixture
 		Assert.False(Game.bossController.IsDead);
 	}
 
-	// Vine pieces break together (companions); the Crate leaves the block hidden in it; Paint
+	// Vine pieces break together (companions); the Chest leaves the block hidden in it; Paint
 	// recolours the block on its cell each turn; the Nest turns a red block on it into a red bomb; the
 	// Egg hatches into a rainbow; the TimeBomb counts the turns down and ends the stage at 0.
 	[Fact]
