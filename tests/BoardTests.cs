@@ -63,7 +63,8 @@ public class BoardTests : HostFixture
 		Assert.Equal("BLOCK_BOMB_2", Name(0, 2));
 		bool revealed = false, hatched = false;
 		int recoloured = 0;
-		for (int turn = 1; turn < 20 && !Game.IsGameEnd; turn++)
+		int turn = 1;
+		for (; turn < 20 && !(revealed && hatched && recoloured > 2); turn++)
 		{
 			BlockController painted = Game.GetBlockByXY(6, 4);
 			BLOCK_TYPE colour = painted.BlockType;
@@ -74,11 +75,16 @@ public class BoardTests : HostFixture
 			hatched |= Name(7, 1) == "BLOCK_RAINBOW_3";
 			if (Game.GetBlockByXY(6, 4) == painted && painted.BlockType != colour) recoloured++;
 			Assert.NotEqual("BLOCK_2", Name(0, 2));
-			if (!Game.IsGameEnd && Name(0, 0) == "TimeBomb") Assert.Equal((start - turn).ToString(), bomb.m_textMesh.text);
+			Assert.Equal((start - turn).ToString(), bomb.m_textMesh.text);
 		}
 		Assert.True(revealed && hatched && recoloured > 2, "revealed " + revealed + ", hatched " + hatched + ", recoloured " + recoloured);
+		// The count brought to its last turn, as the boss would otherwise race it: the next turn
+		// start sets the bomb off.
+		GameOverBombFunction countdown = Private<System.Collections.Generic.List<BlockFunctionDelegate>>(bomb, "m_blockFunctionDelegate").OfType<GameOverBombFunction>().Single();
+		countdown.GetType().GetField("curTurn", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(countdown, start - 1);
+		PlayHintedMove();
 		RunUntil(() => GUIGameOver.instance.m_continuePopup.activeInHierarchy);
-		Assert.Equal(start, Game.gameCondition.CurrentTurn);
+		Assert.Equal(turn, Game.gameCondition.CurrentTurn);
 		Assert.False(Game.bossController.IsDead);
 	}
 }
