@@ -3,6 +3,7 @@ using MibeRex;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
+using static GameplayBoard;
 
 // Issue O, the block behaviours no stage reached before (gameplay jobs 11-13): stage4 spreads (infect,
 // rotten and unrotten tiles, the devourer) into its limits; stage5 moves (warp, exit, exit when
@@ -12,8 +13,6 @@ public class BlockBehaviourTests : HostFixture
 	readonly ITestOutputHelper m_output;
 
 	public BlockBehaviourTests(ITestOutputHelper output) { m_output = output; }
-
-	static BlockController At(int x, int y) { return Game.GetBlockByXY(x, y); }
 
 	static int Count(string name) { return Game.FindAllBlocksByBlockDataName(name).Count(b => b != null); }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using MibeRex;
 using Xunit;
+using static GameplayBoard;
 
 // Issue F, boosters: bought in the lobby and in game (L9), the NPC's timed booster (L10), ready
 // boosters chosen on the stage info and applied before play (gameplay 20), in-game bombs on a
@@ -13,8 +14,6 @@ public class BoosterTests : HostFixture
 	static UserDataManager User { get { return XCSingleton<UserDataManager>.instance; } }
 
 	static int Count(string booster) { return User.Booster.GetBoosterInfo(booster).Count; }
-
-	static BlockController At(int x, int y) { return Game.GetBlockByXY(x, y); }
 
 	// The lobby with stages 1-5 cleared by the test console, on the map of stage5.
 	void LobbyAtStage5(bool facebook = false)

@@ -4,14 +4,13 @@ using System.Linq;
 using MibeRex;
 using UnityEngine;
 using Xunit;
+using static GameplayBoard;
 
 // Issue O: stage7 as the game loads it, with its placed guided missiles and colourings (alone and
 // mixed), its switch, switch bomb, crate maker (range effect) and form cell, and its four goals.
 public class SpecialsAndGoalsTests : HostFixture
 {
 	static IEnumerable<BlockController> Blocks { get { return Enumerable.Range(0, GameManager.MaxBlockNumber).Select(i => Game.GetBlockByIndex(i)).Where(b => b != null); } }
-
-	static BlockController At(int x, int y) { return Game.GetBlockByXY(x, y); }
 
 	static int Goal(GAME_CLEAR_CONDITION type) { return Game.gameCondition.gameClearConditions.First(c => c.Type == type).GetCurCount(); }
 
