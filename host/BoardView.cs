@@ -69,9 +69,14 @@ public static class BoardView
 		return (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 	}
 
+	// A block hit to break (until it is gone) ends with *.
 	static string Block(BlockController b)
 	{
-		if (b == null) return ".";
+		return b == null ? "." : Kind(b) + (b.IsDecidedToRemove ? "*" : "");
+	}
+
+	static string Kind(BlockController b)
+	{
 		if (b.IsSpecial && b.SpecialBlockType >= 0 && b.SpecialBlockType < SPECIAL_BLOCK_TYPE.SPECIAL_BLOCK_TYPE_MAX)
 			return "RBHVMKX"[(int)b.SpecialBlockType] + ((int)b.BlockType + 1).ToString();
 		if (b.IsNormalBlock) return ((int)b.BlockType + 1) + (b.BlockAnimation.m_isFaceSide ? "" : "'") + (b.IsRotten ? "~" : "") + (b.IsForming ? "^" : "");

@@ -55,6 +55,18 @@ public class BlockBehaviourTests : HostFixture
 		Assert.All(Game.gameCondition.gameOverConditions.Skip(1), c => Assert.True(c.GetCurCount() >= c.GetMaxCount(), c.Type + " " + c.GetCurCount()));
 	}
 
+	// Stage4's pouch hides a block drawn from its own list (not the stage's); the match beside it
+	// breaks the pouch, and that block stands in its cell.
+	[Fact]
+	public void PouchLeavesABlockFromItsOwnList()
+	{
+		Lobby();
+		EnterStage("stage4");
+		Assert.Equal("Pouch", At(4, 4).GetBlockData().BlockDataName);
+		Play("drag c6,5 c4,5");
+		Assert.Contains(At(4, 4).GetBlockData().BlockDataName, new[] { "BLOCK_RAINBOW_1", "BLOCK_COLUMN_BOMB_2" });
+	}
+
 	// Stage5: the first match lets the acorn fall onto the exit and uncovers the treasure (both
 	// leave), breaks the totem (it waits at 0 HP) and the seed (a new one replaces a block at the
 	// turn start) and hits the shell, which heals; the warp swaps its two cells each turn start. The

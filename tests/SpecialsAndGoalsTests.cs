@@ -52,6 +52,47 @@ public class SpecialsAndGoalsTests : HostFixture
 		Assert.Empty(Engine.Errors);
 	}
 
+	// Taps the mix at (x, y) on a fresh stage7; returns the cells (x, y) of the blocks standing before the
+	// tap that were hit (broken, or their HP lowered) until the board refills, and the colours they had.
+	HashSet<int> Swept(int x, int y, out Dictionary<int, BLOCK_TYPE> colours)
+	{
+		Lobby();
+		EnterStage("stage7");
+		Dictionary<BlockController, int> cells = Blocks.ToDictionary(b => b, b => b.CellIndex.Index);
+		colours = Blocks.Where(b => b.IsNormalBlock).ToDictionary(b => b.CellIndex.Index, b => b.BlockType);
+		HashSet<int> hit = new HashSet<int>();
+		GameplayBoard.Tap(x, y);
+		RunUntil(() => Game.gamePhase == GAME_PHASE.DELETEBLOCKS);
+		RunUntil(() =>
+		{
+			foreach (KeyValuePair<BlockController, int> c in cells)
+				if (c.Key.IsDecidedToRemove || !c.Key.gameObject.activeSelf || c.Key.CurHP < c.Key.StartHP) hit.Add(c.Value);
+			return Game.gamePhase != GAME_PHASE.DELETEBLOCKS;
+		}, 1800);
+		return hit;
+	}
+
+	static bool Line(HashSet<int> hit, int start, int step) { return Enumerable.Range(0, 8).All(i => hit.Contains(start + i * step)); }
+
+	// A missile mixed with a column, row or bomb fires that blast at its target: a whole column, a
+	// whole row, the square around it; a colouring mixed with a column turns every normal block of
+	// the two colours into a column blast, so each such block's column is hit whole.
+	[Fact]
+	public void MissileAndColouringMixesSweep()
+	{
+		Dictionary<int, BLOCK_TYPE> colours;
+		HashSet<int> hit = Swept(2, 0, out colours);
+		Assert.Contains(Enumerable.Range(0, 8), c => Line(hit, c, 8));
+		hit = Swept(4, 0, out colours);
+		Assert.Contains(Enumerable.Range(0, 8), r => Line(hit, r * 8, 1));
+		hit = Swept(6, 0, out colours);
+		Assert.Contains(Enumerable.Range(0, 64), c => c % 8 > 0 && c % 8 < 7 && c > 8 && c < 55 && new[] { -9, -8, -7, -1, 1, 7, 8, 9 }.All(d => hit.Contains(c + d)));
+		hit = Swept(1, 3, out colours);
+		HashSet<int> columns = new HashSet<int>(colours.Where(c => c.Value == BLOCK_TYPE.BLOCK_1 || c.Value == BLOCK_TYPE.BLOCK_2).Select(c => c.Key % 8));
+		Assert.All(colours.Keys.Where(c => columns.Contains(c % 8)), c => Assert.Contains(c, hit));
+		Assert.Empty(Engine.Errors);
+	}
+
 	// The missile's break hits the switch beside it, which turns on and sets off the switch bomb at
 	// its connection: its blast breaks the three crates (the tag goal); the missile's break also
 	// breaks the bomb (the destroy goal). The crate maker puts a crate above itself every second

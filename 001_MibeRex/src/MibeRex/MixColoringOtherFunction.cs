@@ -68,6 +68,7 @@ namespace MibeRex
 				specialBlockFunction2.Init(b);
 				specialBlockFunction2.DoSpecialBlockAction(false, QUAD_8DIRECTION.CENTER);
 				XCSingleton<GameManager>.instance.BombingBlock(b.GetBlockData(), 1, b.CellIndex.Index);
+				b.AddMixSpecialBlockFunction(specialBlockFunction2);
 			}
 		}
 

@@ -30,6 +30,7 @@ namespace MibeRex
 				{
 					specialBlockFunction2.Init(guidedTarget);
 					specialBlockFunction2.DoSpecialBlockAction(false, QUAD_8DIRECTION.CENTER);
+					blockController.AddMixSpecialBlockFunction(specialBlockFunction2);
 				}
 			}
 

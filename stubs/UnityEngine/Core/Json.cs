@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
+using System.Runtime.Serialization;
 
 namespace UnityEngine
 {
@@ -42,7 +43,8 @@ namespace UnityEngine
 				foreach (object e in l) r.Add(To(e, t.GetGenericArguments()[0]));
 				return r;
 			}
-			object o = Activator.CreateInstance(t, true);
+			// A serialized class without a parameterless constructor is made without running one; the data fills its fields.
+			object o = t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : FormatterServices.GetUninitializedObject(t);
 			Fill(o, v);
 			return o;
 		}
