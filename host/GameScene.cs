@@ -66,6 +66,7 @@ public static partial class GameScene
 		});
 		Register("MibeRex/StarMovingEffect", typeof(GUIGetNormalBlockEffectCtrl), typeof(TweenPosition), typeof(StarMovingEffectFlight));
 		Register("MibeRex/TurnMovingEffect", typeof(GUITurnMovingEffect), typeof(TweenPosition));
+		Register("MibeRex/RangeEffect_CreateBlock", typeof(JumpBlockEffect));
 		// A rainbow's fish flies to each block of its colour (and to the mixed special's targets).
 		Register("MibeRex/eff_rainbow_fish", typeof(RainbowEffectController));
 		Register("MibeRex/eff_rainbow_fish_bomb", typeof(RainbowEffectController));

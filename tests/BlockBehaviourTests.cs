@@ -90,4 +90,20 @@ public class BlockBehaviourTests : HostFixture
 		Assert.Equal(1, totem.CurHP);
 		Assert.NotSame(totem, At(5, 0));
 	}
+
+	// Stage5's stone thrower: at the fourth turn start (turn 3) two stones jump from it to random
+	// cells, and each replaces the normal block that stood there.
+	[Fact]
+	public void StoneThrowerThrowsStonesAtTheFourthTurnStart()
+	{
+		Lobby();
+		EnterStage("stage5");
+		Play("drag c0,0 c1,0");
+		Play("drag c0,3 c0,2");
+		Assert.Equal(3, Count("Stone"));
+
+		Play("drag c0,0 c6,0");
+		Assert.Equal(3, Game.gameCondition.CurrentTurn);
+		Assert.Equal(5, Count("Stone"));
+	}
 }
