@@ -90,4 +90,30 @@ public class BlockBehaviourTests : HostFixture
 		Assert.Equal(1, totem.CurHP);
 		Assert.NotSame(totem, At(5, 0));
 	}
+
+	// Stage3: the 2x2 BigStone is one block on its four cells (its bottom-left cell placed); a match
+	// beside it hits it once (1 HP on all four), the next breaks it as one, and blocks fall into the
+	// four cells it frees.
+	[Fact]
+	public void BigStoneCoversFourCellsAndBreaksAsOne()
+	{
+		Lobby();
+		UnityEngine.Random.InitState(1);
+		EnterStage("stage3");
+		BlockController stone = At(3, 2);
+		Assert.Equal("BigStone", stone.GetBlockData().BlockDataName);
+		Assert.All(new[] { At(4, 2), At(3, 3), At(4, 3) }, b => Assert.Same(stone, b));
+		Assert.Equal(4, Count("BigStone"));
+
+		Play("drag c7,5 c5,3");
+		Assert.Equal(1, stone.CurHP);
+		Assert.Equal(4, Count("BigStone"));
+
+		Play("drag c6,5 c6,4");
+		Assert.Equal(0, Count("BigStone"));
+		Assert.Equal(1, Game.gameCondition.GetDestroyedBlockCount("BigStone"));
+		BlockController[] freed = { At(3, 2), At(4, 2), At(3, 3), At(4, 3) };
+		Assert.All(freed, b => Assert.NotNull(b));
+		Assert.Equal(4, freed.Distinct().Count());
+	}
 }
