@@ -52,17 +52,19 @@ public class SpecialsAndGoalsTests : HostFixture
 		Assert.Empty(Engine.Errors);
 	}
 
-	// Taps the mix at (x, y) on a fresh stage7; returns the cells (x, y) of the blocks standing before the
-	// tap that were hit (broken, or their HP lowered) until the board refills, and the colours they had.
-	HashSet<int> Swept(int x, int y, out Dictionary<int, BLOCK_TYPE> colours)
+	// Fires the mix at (x, y) on a fresh stage7; returns the cell indexes of the blocks standing before
+	// the tap that were hit (broken, or their HP lowered) until the board refills, and the colours they had.
+	HashSet<int> Swept(int x, int y, SPECIAL_BLOCK_TYPE type, out Dictionary<int, BLOCK_TYPE> colours)
 	{
-		Lobby();
-		EnterStage("stage7");
-		Dictionary<BlockController, int> cells = Blocks.ToDictionary(b => b, b => b.CellIndex.Index);
-		colours = Blocks.Where(b => b.IsNormalBlock).ToDictionary(b => b.CellIndex.Index, b => b.BlockType);
+		Dictionary<BlockController, int> cells = null;
+		Dictionary<int, BLOCK_TYPE> before = null;
+		Fire(x, y, type, () =>
+		{
+			cells = Blocks.ToDictionary(b => b, b => b.CellIndex.Index);
+			before = Blocks.Where(b => b.IsNormalBlock).ToDictionary(b => b.CellIndex.Index, b => b.BlockType);
+		});
+		colours = before;
 		HashSet<int> hit = new HashSet<int>();
-		GameplayBoard.Tap(x, y);
-		RunUntil(() => Game.gamePhase == GAME_PHASE.DELETEBLOCKS);
 		RunUntil(() =>
 		{
 			foreach (KeyValuePair<BlockController, int> c in cells)
@@ -81,13 +83,13 @@ public class SpecialsAndGoalsTests : HostFixture
 	public void MissileAndColouringMixesSweep()
 	{
 		Dictionary<int, BLOCK_TYPE> colours;
-		HashSet<int> hit = Swept(2, 0, out colours);
+		HashSet<int> hit = Swept(2, 0, SPECIAL_BLOCK_TYPE.BLOCK_GUIDED_MISSILE, out colours);
 		Assert.Contains(Enumerable.Range(0, 8), c => Line(hit, c, 8));
-		hit = Swept(4, 0, out colours);
+		hit = Swept(4, 0, SPECIAL_BLOCK_TYPE.BLOCK_GUIDED_MISSILE, out colours);
 		Assert.Contains(Enumerable.Range(0, 8), r => Line(hit, r * 8, 1));
-		hit = Swept(6, 0, out colours);
+		hit = Swept(6, 0, SPECIAL_BLOCK_TYPE.BLOCK_GUIDED_MISSILE, out colours);
 		Assert.Contains(Enumerable.Range(0, 64), c => c % 8 > 0 && c % 8 < 7 && c > 8 && c < 55 && new[] { -9, -8, -7, -1, 1, 7, 8, 9 }.All(d => hit.Contains(c + d)));
-		hit = Swept(1, 3, out colours);
+		hit = Swept(1, 3, SPECIAL_BLOCK_TYPE.BLOCK_COLORING, out colours);
 		HashSet<int> columns = new HashSet<int>(colours.Where(c => c.Value == BLOCK_TYPE.BLOCK_1 || c.Value == BLOCK_TYPE.BLOCK_2).Select(c => c.Key % 8));
 		Assert.All(colours.Keys.Where(c => columns.Contains(c % 8)), c => Assert.Contains(c, hit));
 		Assert.Empty(Engine.Errors);
