@@ -43,9 +43,8 @@ public class CharacterData
     public CharacterSkillDataRow GetPassiveSkill(int level)
     {
         ClientCharacterDataRow charData = ClientCharacterData.Instance.GetRow(InternalName);
-        // The clamp uses the active skill list's count, so the passive list must be at least as
-        // long as the active list.
-        int skillLvl = Mathf.Clamp(Mathf.FloorToInt(level / 5f), 0, charData._CharacterActiveSkills.Count - 1);
+        // The clamp uses the passive skill list's own count.
+        int skillLvl = Mathf.Clamp(Mathf.FloorToInt(level / 5f), 0, charData._CharacterPassiveSkills.Count - 1);
 
         if (charData._CharacterPassiveSkills[skillLvl] == "none")
             return null;
