@@ -11,6 +11,7 @@ public class CreateSpecialBlock : CharacterSkillBase
     skill_range m_center;
     skill_range m_range;
     public BlockEffectController m_blockEffect;
+    int m_pendingEffects;
 
     protected override void OnInit()
     {
@@ -50,8 +51,9 @@ public class CreateSpecialBlock : CharacterSkillBase
             return;
         }
 
-        // Only the last effect is tracked, so the skill can finish while earlier effects are still
-        // flying.
+        // Only the last effect is kept in the field; the count of effects in flight decides when
+        // the skill finishes.
+        m_pendingEffects++;
         m_blockEffect = XCSingleton<XCObjectPool>.instance.CreateNGUIObject("SkillMovingEffect", GameGUIManager.instance.gameObject).GetComponent<BlockEffectController>();
         m_blockEffect.Init(null, targetBlock, 0, false, OnCreateSpecialBlock);
     }
@@ -68,7 +70,10 @@ public class CreateSpecialBlock : CharacterSkillBase
 
     void OnCreateSpecialBlock(BlockEffectController effect)
     {
-        m_blockEffect = null;
+        if (--m_pendingEffects <= 0) {
+            m_pendingEffects = 0;
+            m_blockEffect = null;
+        }
 
         if (effect.endBlockController == null || !effect.endBlockController.isActiveAndEnabled) {
             return;
