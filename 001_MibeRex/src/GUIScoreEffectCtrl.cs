@@ -25,6 +25,10 @@ public class GUIScoreEffectCtrl : MonoBehaviour
 
     public void PlayScoreEffect(int plusScore)
     {
+        if (!m_uiTweener.enabled)
+        {
+            m_uiTweener.ResetToBeginning();
+        }
         m_uiTweener.enabled = true;
         // PlayForward does not reset the tween, so a pop-up already playing continues rather than
         // restarting; only the text changes.
