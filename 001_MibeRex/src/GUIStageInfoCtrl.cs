@@ -156,7 +156,7 @@ public class GUIStageInfoCtrl : MonoBehaviour
 			else
 			{
 				m_specialStagePriceSprite.enabled = true;
-				m_specialStagePriceLabel.text = "X" + m_currentStageData.PlayGold;
+				m_specialStagePriceLabel.text = "X" + ( m_currentStageData.PlayableNum != 0 ? m_currentStageData.PlayGold : 0 );
 			}
 		}
 		
