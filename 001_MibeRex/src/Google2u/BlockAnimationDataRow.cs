@@ -73,7 +73,7 @@ namespace Google2u
 				_value = _BlockHPState.ToString();
 				break;
 			case 3 :
-				_value = _SpriteNames.ToString();
+				_value = string.Join(",", _SpriteNames.ToArray());
 				break;
 			}
 			return _value;
@@ -95,7 +95,7 @@ namespace Google2u
 				_value = _BlockHPState.ToString();
 				break;
 			case "SpriteNames" :
-				_value = _SpriteNames.ToString();
+				_value = string.Join(",", _SpriteNames.ToArray());
 				break;
 			}
 			return _value;
@@ -107,7 +107,7 @@ namespace Google2u
 			_string += "{BlockData : " + _BlockData.ToString() + "} ";
 			_string += "{AnimationStateName : " + _AnimationStateName.ToString() + "} ";
 			_string += "{BlockHPState : " + _BlockHPState.ToString() + "} ";
-			_string += "{SpriteNames : " + _SpriteNames.ToString() + "} ";
+			_string += "{SpriteNames : " + string.Join(",", _SpriteNames.ToArray()) + "} ";
 			return _string;
 		}
 	}

@@ -80,13 +80,13 @@ namespace Google2u
 				_value = _CharacterSkillDelay.ToString();
 				break;
 			case 3 :
-				_value = _CharacterActiveSkills.ToString();
+				_value = string.Join(",", _CharacterActiveSkills.ToArray());
 				break;
 			case 4 :
-				_value = _CharacterPassiveSkills.ToString();
+				_value = string.Join(",", _CharacterPassiveSkills.ToArray());
 				break;
 			case 5 :
-				_value = _CharacterActiveSkillConditions.ToString();
+				_value = string.Join(",", _CharacterActiveSkillConditions.ToArray());
 				break;
 			}
 			return _value;
@@ -107,13 +107,13 @@ namespace Google2u
 				_value = _CharacterSkillDelay.ToString();
 				break;
 			case "CharacterActiveSkills" :
-				_value = _CharacterActiveSkills.ToString();
+				_value = string.Join(",", _CharacterActiveSkills.ToArray());
 				break;
 			case "CharacterPassiveSkills" :
-				_value = _CharacterPassiveSkills.ToString();
+				_value = string.Join(",", _CharacterPassiveSkills.ToArray());
 				break;
 			case "CharacterActiveSkillConditions" :
-				_value = _CharacterActiveSkillConditions.ToString();
+				_value = string.Join(",", _CharacterActiveSkillConditions.ToArray());
 				break;
 			}
 			return _value;

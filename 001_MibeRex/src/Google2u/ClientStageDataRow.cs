@@ -69,10 +69,10 @@ namespace Google2u
 				_value = _StageOpenEffectType.ToString();
 				break;
 			case 3 :
-				_value = _StageOpenEffectParam.ToString();
+				_value = string.Join(",", _StageOpenEffectParam.ToArray());
 				break;
 			case 4 :
-				_value = _StageOpenEffectDurationParam.ToString();
+				_value = string.Join(",", _StageOpenEffectDurationParam.ToArray());
 				break;
 			}
 			return _value;
@@ -93,10 +93,10 @@ namespace Google2u
 				_value = _StageOpenEffectType.ToString();
 				break;
 			case "StageOpenEffectParam" :
-				_value = _StageOpenEffectParam.ToString();
+				_value = string.Join(",", _StageOpenEffectParam.ToArray());
 				break;
 			case "StageOpenEffectDurationParam" :
-				_value = _StageOpenEffectDurationParam.ToString();
+				_value = string.Join(",", _StageOpenEffectDurationParam.ToArray());
 				break;
 			}
 			return _value;
