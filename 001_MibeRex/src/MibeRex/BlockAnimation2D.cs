@@ -75,6 +75,7 @@ namespace MibeRex
             {
                 XCSingleton<XCObjectPool>.instance.Destroy(m_modelObject);
                 m_modelObject = null;
+                m_blockModel2D = null;
             }
         }
 
