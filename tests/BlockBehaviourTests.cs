@@ -25,10 +25,10 @@ public class BlockBehaviourTests : HostFixture
 	}
 
 	// Stage4: each turn start the slime spreads to a neighbour and the rotten tile rots the block on
-	// it, which the clean tile below heals once it falls there; a block held near the devourer turns
-	// to stone (the drop is undone, no turn used). At the second turn start three slimes at full HP,
-	// the stone lost and then broken by a match beside it reach the HP, lose and block limits
-	// together: the game is over.
+	// it, which the clean tile below heals once it falls there; the two blocks held near the
+	// devourer turn to stone one at a time, as it goes back to its cell after each (the drop is
+	// undone, no turn used). At the second turn start three slimes at full HP, the stones lost and
+	// one broken by a match beside it reach the HP, lose and block limits together: the game is over.
 	[Fact]
 	public void SpreadingBlocksReachTheirLimits()
 	{
@@ -46,8 +46,8 @@ public class BlockBehaviourTests : HostFixture
 
 		Play("drag c7,7 c7,7 600");
 		Assert.Equal(1, Game.gameCondition.CurrentTurn);
-		Assert.Equal(1, Count("Stone"));
-		Assert.Equal(1, Game.gameCondition.GetLosingBlockCount("Stone"));
+		Assert.Equal(2, Count("Stone"));
+		Assert.Equal(2, Game.gameCondition.GetLosingBlockCount("Stone"));
 
 		Play("drag c6,2 c6,3");
 		Assert.Equal(GAME_PHASE.GAMEEND, Game.gamePhase);

@@ -29,8 +29,8 @@ namespace MibeRex
                 List<BlockController> draggingBlocks = GameManager.instance.CurInputDelegate.draggingBlocks;
                 if (draggingBlocks.Count > 0 && !m_isAttacked)
                 {
-                    // A target is chosen once per drag; after a hit, m_isAttacked blocks another
-                    // choice until dragging stops and the devourer is back home.
+                    // One target at a time: after a hit, m_isAttacked blocks another choice until
+                    // the devourer is back home or dragging stops.
                     if (m_targetBlock == null)
                     {
                         List<BlockController> targetCandidateBlocks = new List<BlockController>();
@@ -81,9 +81,10 @@ namespace MibeRex
 				// Closes one eighth of the remaining gap per update, giving an eased return.
 				Vector3 position = blockController.SelfTransform.position + (GameManager.instance.GetBlockPosition(previewCellIndex.x, previewCellIndex.y, BLOCK_LAYER.MIDDLE) - blockController.SelfTransform.position) / 8;
 				position.z = GameManager.DevourerMovingBlockLayerOrder;
-                // This checks the new position's distance from the world origin, not from the home
-                // cell.
-                if (position.sqrMagnitude < 0.0001f)
+                // This checks the new position's distance from the home cell in the plane.
+                Vector3 homeGap = GameManager.instance.GetBlockPosition(previewCellIndex.x, previewCellIndex.y, BLOCK_LAYER.MIDDLE) - position;
+                homeGap.z = 0;
+                if (homeGap.sqrMagnitude < 0.0001f)
 				{
 					position = GameManager.instance.GetBlockPosition(previewCellIndex.x, previewCellIndex.y, BLOCK_LAYER.MIDDLE);
                     m_isAttacked = false;
