@@ -283,11 +283,12 @@ namespace MibeRex
                 {
                     // Releasing over a valid target opens the confirm GUI; releasing anywhere else
                     // drops all selections and effects.
-                    if (UpdateBubbleDragging(position))
+                    if (m_selectedBlockControllers.Count > 0 && UpdateBubbleDragging(position))
                     {
                         if (m_draggingBubbleCursor != null)
                         {
                             XCSingleton<XCObjectPool>.instance.Destroy(m_draggingBubbleCursor);
+                            m_draggingBubbleCursor = null;
                         }
 
                         ShowBoosterGUI();
@@ -342,6 +343,7 @@ namespace MibeRex
             if (m_draggingBubbleCursor != null)
             {
                 XCSingleton<XCObjectPool>.instance.Destroy(m_draggingBubbleCursor);
+                m_draggingBubbleCursor = null;
             }
 
             for (int i = 0; i < m_selectedBlockControllerAnimators.Count; i++)
