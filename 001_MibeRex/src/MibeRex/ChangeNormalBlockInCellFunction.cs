@@ -14,8 +14,8 @@ namespace MibeRex
             if (phase == GAME_PHASE.TURNSTART) {
                 BlockController block = GameManager.instance.GetBlockByXY(blockController.XPos, blockController.YPos, BLOCK_LAYER.MIDDLE);
 
-                // If no block sits on the middle layer of this cell, this dereference throws.
-                if (block.IsNormalBlock == false) {
+                // If no block sits on the middle layer of this cell, there is nothing to recolour.
+                if (block == null || block.IsNormalBlock == false) {
                     return;
                 }
 
