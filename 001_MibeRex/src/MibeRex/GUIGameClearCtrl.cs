@@ -41,8 +41,7 @@ namespace MibeRex
 
 			m_gameStageData = GameManager.gameStageData;
 
-			// Falls back to "stage1" only for the labels and icons; later lines still read
-			// GameManager.gameStageData directly.
+			// Falls back to "stage1" when no stage is set; the clear is only saved for a real stage.
 			if(m_gameStageData == null)
 			{
 				m_gameStageData = DataManager.instance.GameStage.GetStageData("stage1");
@@ -50,7 +49,7 @@ namespace MibeRex
 
 			// Read before UpdateStageClearInfo saves this clear, so prevStar holds the best star
 			// count from earlier clears.
-			StageClearInfo info = XCSingleton<UserDataManager>.instance.StageClearData.GetStageClearInfo(GameManager.gameStageData.InternalName);
+			StageClearInfo info = XCSingleton<UserDataManager>.instance.StageClearData.GetStageClearInfo(m_gameStageData.InternalName);
 
 			int prevStar = 0;
 			if(info != null)
@@ -59,7 +58,7 @@ namespace MibeRex
 			}
 
 			// Stars are worked out from this run's score, which may be lower than prevStar.
-			int star = GameManager.gameStageData.GetStar(XCSingleton<MibeRex.GameManager>.instance.Score);
+			int star = m_gameStageData.GetStar(XCSingleton<MibeRex.GameManager>.instance.Score);
 
 			for(int i = 0; i < m_clearStar.Length; i++)
 			{
@@ -118,7 +117,7 @@ namespace MibeRex
 				}
 			}
 
-			for(int i = 0; i < GameManager.gameStageData.StarRewards.Length; i++)
+			for(int i = 0; i < m_gameStageData.StarRewards.Length; i++)
 			{
 				if(i < m_rewardItems.Length)
 				{
@@ -126,16 +125,19 @@ namespace MibeRex
 					// with prevStar 1 and star 3, slots 1 and 2 turn on.
 					if(i < star && i >= prevStar)
 					{
-						m_rewardItems[i].On(GameManager.gameStageData.StarRewards[i].Type, GameManager.gameStageData.StarRewards[i].Param1, GameManager.gameStageData.StarRewards[i].Param2);
+						m_rewardItems[i].On(m_gameStageData.StarRewards[i].Type, m_gameStageData.StarRewards[i].Param1, m_gameStageData.StarRewards[i].Param2);
 					}
 					else
 					{
-						m_rewardItems[i].Off(GameManager.gameStageData.StarRewards[i].Type, GameManager.gameStageData.StarRewards[i].Param1, GameManager.gameStageData.StarRewards[i].Param2);
+						m_rewardItems[i].Off(m_gameStageData.StarRewards[i].Type, m_gameStageData.StarRewards[i].Param1, m_gameStageData.StarRewards[i].Param2);
 					}
 				}
 			}
 
-			UpdateStageClearInfo();
+			if(GameManager.gameStageData != null)
+			{
+				UpdateStageClearInfo();
+			}
 
 			if (PlayerPrefsData.IOSFacebookEnabled)
 			{
