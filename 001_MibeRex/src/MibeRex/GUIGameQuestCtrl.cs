@@ -32,6 +32,8 @@ namespace MibeRex
                 m_guiClearConditionCtrl[i].ClearSetting();
             }
 
+            isActive = false;
+            isFinished = false;
             m_gameStageData = gameStageData;
             if(m_gameStageData == null)
             {
