@@ -76,8 +76,8 @@ namespace MibeRex
             if (m_tweenPosition == null)
                 m_tweenPosition = GetComponent<TweenPosition>();
 
-            m_tweenPosition.from = SelfTransform.parent.InverseTransformVector(startPosition.position);
-            m_tweenPosition.to = SelfTransform.parent.InverseTransformVector(endPosition.position);
+            m_tweenPosition.from = SelfTransform.parent.InverseTransformPoint(startPosition.position);
+            m_tweenPosition.to = SelfTransform.parent.InverseTransformPoint(endPosition.position);
 
             m_tweenPosition.PlayForward();
 
