@@ -206,7 +206,7 @@ namespace MibeRex
                 value = 3;
             else if (match <= 9)
                 value = 4;
-            else if (match <= 11)
+            else
                 value = 5;
 
             if (combo <= 5)
@@ -1556,9 +1556,9 @@ namespace MibeRex
             m_currentStageData = stageData;
             if (m_currentStageData != null)
             {
-                for (int i = 0; i < MaxBlockNumber; i++)
+                for (int i = 0; i < m_currentStageData.MaxWidthIdx * m_currentStageData.MaxHeightIdx; i++)
                 {
-                    CellIndex2 cellIndex = new CellIndex2(i, MaxWidth, MaxHeight);
+                    CellIndex2 cellIndex = new CellIndex2(i, m_currentStageData.MaxWidthIdx, m_currentStageData.MaxHeightIdx);
                     CellInfo cellInfo = m_currentStageData.GetCellInfo(cellIndex.x, cellIndex.y);
                     if (cellInfo != null)
                     {
