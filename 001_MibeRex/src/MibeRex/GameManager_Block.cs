@@ -461,6 +461,7 @@ namespace MibeRex
 
                 for (int j = 0, max = 1; j < max; j++)
                 {
+                    allRectFindSuccess = true;
                     if (IsHexagon)
                     {
                         max = 2;
@@ -511,6 +512,10 @@ namespace MibeRex
                             allRectFindSuccess = false;
                             break;
                         }
+                    }
+                    if (allRectFindSuccess)
+                    {
+                        break;
                     }
                 }
 
