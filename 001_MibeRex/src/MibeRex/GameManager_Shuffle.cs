@@ -413,10 +413,10 @@ namespace MibeRex
                     continue;
 
                 int count = 0;
-                // count is how many displaced blocks lie further along that step, in an unbroken
-                // chain of group or displaced cells. Example: one block dragged from (0,0) to
-                // (2,0) gives an offset of (-2,0). The block at (2,0) finds nothing at (1,0), so
-                // count stays 0 and it lands at (0,0).
+                // count is how many group blocks that are also targets lie further along that
+                // step, in an unbroken chain of group or displaced cells. Example: one block
+                // dragged from (0,0) to (2,0) gives an offset of (-2,0). The block at (2,0) finds
+                // nothing at (1,0), so count stays 0 and it lands at (0,0).
                 for (int j = 1; j < Mathf.Max(MaxWidth, MaxHeight); j++)
                 {
                     CellIndex2 offset = j * shiftDir;
@@ -429,7 +429,8 @@ namespace MibeRex
                     if (!draggingBlocks.Exists(x => x.CellIndex == targetCell) &&
                         !overlappedBlocks.Exists(x => x.CellIndex == targetCell)) break;
 
-                    if (overlappedBlocks.Exists(x => x.CellIndex == targetCell))
+                    if (overlappedBlocks.Exists(x => x.CellIndex == targetCell) &&
+                        draggingBlocks.Exists(x => x.CellIndex == targetCell))
                     {
                         count++;
                     }
