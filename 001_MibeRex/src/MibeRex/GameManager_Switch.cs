@@ -284,6 +284,7 @@ namespace MibeRex
             System.Collections.Generic.List<BlockController> damagedBlock = new System.Collections.Generic.List<BlockController>();
 
             DamageToBlock(BLOCK_LAYER.MIDDLE, index, damageToBlockInfo, false, damagedBlock);
+            bool bombingQueued = false;
 
             for (int i = 0; i < damagedBlock.Count; i++)
             {
@@ -300,7 +301,11 @@ namespace MibeRex
                 // damaged blocks are scored at once.
                 if (m_gamePhase == GAME_PHASE.INPUTABLE)
                 {
-                    AddBombingBlock(damageToBlockInfo);
+                    if (!bombingQueued)
+                    {
+                        AddBombingBlock(damageToBlockInfo);
+                        bombingQueued = true;
+                    }
                 }
                 else
                 {
