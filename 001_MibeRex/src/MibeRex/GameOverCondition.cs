@@ -84,9 +84,9 @@ namespace MibeRex
 			}
 			else if( Type == GAME_OVER_CONDITION.HP_LIMIT ) 
 			{
-				// HP_LIMIT returns the HP value as its limit, not BlockNumber, so the count of
-				// blocks at that HP is compared against the HP.
-				return BlockHP;
+				// HP_LIMIT returns BlockNumber as its limit, so the count of
+				// blocks at that HP is compared against the parsed block count.
+				return BlockNumber;
 			}
 
 			return 0;
