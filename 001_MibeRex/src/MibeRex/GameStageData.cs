@@ -203,9 +203,9 @@ namespace MibeRex
 				this.BackgroundImageName = stageTable["BackgroundImageName"] as string;
 			}
 
-			// CameraSize is only read when it was stored as a string. A float written by
-			// GetHashtable and passed in directly is skipped and the default 5.6 is kept.
-			if (stageTable["CameraSize"] is string)
+			// CameraSize is read when it was stored as a string or a number. Otherwise the
+			// default 5.6 is kept.
+			if (stageTable["CameraSize"] is IConvertible)
 			{
 				this.CameraSize = System.Convert.ToSingle(stageTable["CameraSize"]);
 			}
@@ -303,8 +303,7 @@ namespace MibeRex
 		{
 			Hashtable hash = new Hashtable();
 			hash["StageName"] = this.StageName;
-			// Floats are stored as float objects, but the reader only accepts CameraSize when it
-			// is a string. See the constructor.
+			// Floats are stored as float objects.
 			hash["CameraSize"] = this.CameraSize;
 			hash["BackgroundImageName"] = this.BackgroundImageName;
 			hash["MaxBlockSizeX"] = this.MaxBlockSizeX;
