@@ -185,7 +185,7 @@ namespace MibeRex.GameTutorial
 		/// </summary>
 		void Update()
 		{
-			if (CurrentTutorialItem != null) 
+			if (CurrentTutorialItem != null && m_isPlayingTutorialItem == true && m_isPlayingTutorialSequence == true) 
 			{
 				if (CurrentTutorialItem.tutorialCompleteCondition == TUTORIAL_ITEM_COMPLETE_CONDITION.PRESS_BUTTON) 
 				{
