@@ -44,14 +44,14 @@ namespace MibeRex
             else
             {
                 // Weighted pick: roll in [0, HiddenBlockMaxProb) and return the first entry whose
-                // running total reaches the roll. Example: with probs 30 and 70 and a max of 100,
-                // rolls 0 to 30 give the first entry and 31 to 99 the second.
+                // running total passes the roll. Example: with probs 30 and 70 and a max of 100,
+                // rolls 0 to 29 give the first entry and 30 to 99 the second.
                 int prob = Random.Range(0, CurrentStageData.HiddenBlockMaxProb);
                 int curProb = 0;
                 foreach (HiddenBlockInfo info in CurrentStageData.HiddenBlockInfoes)
                 {
                     curProb += info.prob;
-                    if (curProb >= prob)
+                    if (curProb > prob)
                     {
                         return info;
                     }

@@ -18,7 +18,7 @@ namespace MibeRex
 			if(blockController.GetBlockData().IsDedicatedHiddenBlock)
 			{
 				// Weighted pick. With weights 2 and 3, maxProb is 5 and ranValue falls in 0..4.
-				// Because the test uses <=, values 0..2 pick the first entry and 3..4 pick the
+				// Because the test uses <, values 0..1 pick the first entry and 2..4 pick the
 				// second.
 				int maxProb = 0;
 				for(int i=0; i<blockController.GetBlockData().DedicatedHiddenBlock.Count; i++)
@@ -30,7 +30,7 @@ namespace MibeRex
 				for(int i=0; i<blockController.GetBlockData().DedicatedHiddenBlock.Count;i++)
 				{
 					sum += blockController.GetBlockData().DedicatedHiddenBlock[i].respawnProb;
-					if( ranValue <= sum)
+					if( ranValue < sum)
 					{
 						BlockDataInfo bdf;
 						bdf = blockController.GetBlockData().DedicatedHiddenBlock[i].blockDataInfo;
