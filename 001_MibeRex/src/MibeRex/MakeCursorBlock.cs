@@ -406,9 +406,9 @@ namespace MibeRex
                     continue;
                 }
                 //CellBaseController형태의 셀이 있느냐? & 그리고 움직인 BlockController가 폼잉 가능이냐?
-                if (XCSingleton<GameManager>.instance.IsFormingCell(draggingBlocks[i].CellIndex.Index))
+                if (XCSingleton<GameManager>.instance.IsFormingCell(m_prevOverlappedBlocks[i].CellIndex.Index))
                 {
-                    draggingBlocks[i].MakeBlockForming();
+                    m_prevOverlappedBlocks[i].MakeBlockForming();
                 }
             }
             //합쳐지는 색깔인지 조사 & 합쳐지는 블록에 대해서는 밀리는 효과 & 터지는 효과 & Block Index는 유지하되, PreviewIndex는 해제해준다.
