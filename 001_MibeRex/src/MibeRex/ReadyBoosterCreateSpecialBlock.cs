@@ -63,7 +63,7 @@ namespace MibeRex
 			}
 			else 
 			{
-				if(m_guiTurnMovingEffect != null && m_guiTurnMovingEffect.IsComplete == true)
+				if(m_targetBlocks.Count == 0 || (m_guiTurnMovingEffect != null && m_guiTurnMovingEffect.IsComplete == true))
 				{
 					for(int i = 0; i < m_targetBlocks.Count; ++i)
 					{
