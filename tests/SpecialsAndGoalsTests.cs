@@ -78,7 +78,8 @@ public class SpecialsAndGoalsTests : HostFixture
 
 	// A missile mixed with a column, row or bomb fires that blast at its target: a whole column, a
 	// whole row, the square around it; a colouring mixed with a column turns every normal block of
-	// the two colours into a column blast, so each such block's column is hit whole.
+	// the two colours into a column blast, so each such block's column is hit whole; a colouring
+	// mixed with a rainbow bombs the whole board, so every row and column is hit.
 	[Fact]
 	public void MissileAndColouringMixesSweep()
 	{
@@ -92,6 +93,8 @@ public class SpecialsAndGoalsTests : HostFixture
 		hit = Swept(1, 3, SPECIAL_BLOCK_TYPE.BLOCK_COLORING, out colours);
 		HashSet<int> columns = new HashSet<int>(colours.Where(c => c.Value == BLOCK_TYPE.BLOCK_1 || c.Value == BLOCK_TYPE.BLOCK_2).Select(c => c.Key % 8));
 		Assert.All(colours.Keys.Where(c => columns.Contains(c % 8)), c => Assert.Contains(c, hit));
+		hit = Swept(3, 3, SPECIAL_BLOCK_TYPE.BLOCK_COLORING, out colours);
+		Assert.All(Enumerable.Range(0, 8), i => Assert.True(hit.Any(c => c / 8 == i) && hit.Any(c => c % 8 == i)));
 		Assert.Empty(Engine.Errors);
 	}
 

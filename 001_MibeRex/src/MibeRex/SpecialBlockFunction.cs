@@ -178,7 +178,8 @@ namespace MibeRex
 				specialBlockFunc = new MixBombBombFunction();
 			else if (IsMatchedEffect(SPECIAL_BLOCK_TYPE.BLOCK_RAINBOW, SPECIAL_BLOCK_TYPE.BLOCK_RAINBOW, a, b))
 				specialBlockFunc = new MixRainbowRainbowFunction();
-			else if (a == SPECIAL_BLOCK_TYPE.BLOCK_RAINBOW || b == SPECIAL_BLOCK_TYPE.BLOCK_RAINBOW)
+			else if ((a == SPECIAL_BLOCK_TYPE.BLOCK_RAINBOW || b == SPECIAL_BLOCK_TYPE.BLOCK_RAINBOW) &&
+			         !IsMatchedEffect(SPECIAL_BLOCK_TYPE.BLOCK_COLORING, SPECIAL_BLOCK_TYPE.BLOCK_RAINBOW, a, b))
 				specialBlockFunc = new MixRainbowFunction();
 			else if (IsMatchedEffect(SPECIAL_BLOCK_TYPE.BLOCK_COLORING, SPECIAL_BLOCK_TYPE.BLOCK_COLUMN_BOMB, a, b) ||
 			         IsMatchedEffect(SPECIAL_BLOCK_TYPE.BLOCK_COLORING, SPECIAL_BLOCK_TYPE.BLOCK_ROW_BOMB, a, b))
