@@ -271,9 +271,8 @@ namespace MibeRex
                         addMinX = newPos.x;
                 }
 
-                if(OnlyCanMoveMatched)
-                    newPosDicForNotMatched.Add(i, newPos);
-                else
+                newPosDicForNotMatched.Add(i, newPos);
+                if(OnlyCanMoveMatched == false)
                     draggingBlocks[i].SelfTransform.position = newPos;
             }
 
@@ -315,8 +314,7 @@ namespace MibeRex
                     continue;
                     
                 // Indexes by loop position, so this relies on every non-null dragging block having
-                // been added to the dictionary above, which happens only when OnlyCanMoveMatched
-                // is true; with it false the lookup throws.
+                // been added to the dictionary above.
                 Vector3 newPos = newPosDicForNotMatched[i];
 
                 BlockController overlappedBlock = gameManager.GetBlockWithWorldPosition(newPos);
