@@ -585,6 +585,7 @@ public class NetworkManager : XCSingletonSeamless<NetworkManager>
             return;
 
         SocialManager.instance.loginFailedEvent += SocialLoginFailed;
+        SocialManager.instance.loginSuccessEvent -= SocialLoginSuccess;
         SocialManager.instance.loginSuccessEvent += SocialLoginSuccess;
         SocialManager.instance.Login();
     }
@@ -595,6 +596,7 @@ public class NetworkManager : XCSingletonSeamless<NetworkManager>
             return;
 
         SocialManager.instance.loginFailedEvent += SocialLoginFailed;
+        SocialManager.instance.loginSuccessEvent -= SocialLoginSuccess;
         SocialManager.instance.loginSuccessEvent += SocialLoginSuccess;
         SocialManager.instance.LoginGoogle();
     }
