@@ -12,6 +12,7 @@ public class SpriteData : ScriptableObject
 /// <summary>
 /// One animation: its name, tag and frame sprites in order.
 /// </summary>
+[System.Serializable]
 public class SpriteDataItem
 {
     public string animationName = string.Empty;
