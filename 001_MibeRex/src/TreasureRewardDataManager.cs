@@ -65,6 +65,12 @@ public class TreasureRewardDataManager
             cost -= treasureReward.Cost;
 
             rewards.Add(treasureReward);
+
+            // An item that costs nothing is given once, since drawing it never lowers the budget.
+            if (treasureReward.Cost <= 0)
+            {
+                source.Remove(treasureReward);
+            }
         }
 
         return rewards;
