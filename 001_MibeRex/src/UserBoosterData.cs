@@ -155,7 +155,7 @@ public class UserBoosterData : IFileData
 		List<BoosterData> boosterList = DataManager.instance.Booster.GetBoosterList();
 		foreach (BoosterData item in boosterList)
 		{
-			if (GetBoosterInfo(item.InternalName) == null && item.PriceType == BoosterData.PRICE_TYPE.BPT_TIME && IsBoosterOpen(item))
+			if (!m_boosterInfos.ContainsKey(item.InternalName.GetHashCode()) && item.PriceType == BoosterData.PRICE_TYPE.BPT_TIME && IsBoosterOpen(item))
 			{
 				AddBooster(item.InternalName, 0, 0L, false);
 			}
