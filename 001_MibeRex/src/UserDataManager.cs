@@ -46,6 +46,7 @@ public class UserDataManager : XCSingletonSeamless<UserDataManager>
 
         // Cloud snapshots arrive through this handler, one call per requested snapshot, whether or
         // not the load succeeded.
+        GooglePlaySavedGamesManager.ActionGameSaveLoaded -= OnCloudDataReceivedAction;
         GooglePlaySavedGamesManager.ActionGameSaveLoaded += OnCloudDataReceivedAction;
 
     }
