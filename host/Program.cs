@@ -19,7 +19,7 @@ public static class Program
 		string data = Path.GetFullPath(Option(options, "data", "save"));
 		Directory.CreateDirectory(data);
 		string resources = Option(options, "resources", null) ?? FindResources();
-		if (resources == null) { Console.WriteLine("001_MibeRex/Resources not found: use --resources DIR"); return 1; }
+		if (resources == null) { Console.WriteLine("MibeRex/Resources not found: use --resources DIR"); return 1; }
 		StandInSettings settings = StandInSettings.Load(Option(options, "settings", Path.Combine(data, "standins.txt")));
 		SystemLanguage language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), Option(options, "language", "English"), true);
 
@@ -133,7 +133,7 @@ public static class Program
 		foreach (string start in new[] { AppDomain.CurrentDomain.BaseDirectory, Directory.GetCurrentDirectory() })
 			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 			{
-				string r = Path.Combine(d.FullName, "001_MibeRex", "Resources");
+				string r = Path.Combine(d.FullName, "MibeRex", "Resources");
 				if (Directory.Exists(r)) return r;
 			}
 		return null;

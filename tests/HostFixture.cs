@@ -24,7 +24,7 @@ public class HostFixture : IDisposable
 		get
 		{
 			string tests = Path.GetDirectoryName(ThisFile());
-			return Path.Combine(Path.GetDirectoryName(tests), "001_MibeRex", "Resources") + Path.PathSeparator + Path.Combine(tests, "Resources");
+			return Path.Combine(Path.GetDirectoryName(tests), "MibeRex", "Resources") + Path.PathSeparator + Path.Combine(tests, "Resources");
 		}
 	}
 
