@@ -4,7 +4,7 @@ using UnityEngine;
 using MibeRex;
 using Xunit;
 
-// Issue L: rewarded videos (continue after game over, a heart, a treasure box), each first with no
+// Rewarded videos (continue after game over, a heart, a treasure box), each first with no
 // video to show, then watched to the end; and the ad framework's rules.
 public class AdsTests : HostFixture
 {
@@ -35,7 +35,7 @@ public class AdsTests : HostFixture
 	const string NoVideo = "No video is available now. Try again later.";
 
 	[Fact]
-	public void G6_ContinueByAd()
+	public void ContinueByAd()
 	{
 		Lobby();
 		EnterStage("stage2");
@@ -63,7 +63,7 @@ public class AdsTests : HostFixture
 	}
 
 	[Fact]
-	public void L5_HeartByAdAndItsWaitTime()
+	public void HeartByAdAndItsWaitTime()
 	{
 		Lobby();
 		Click("HeartPlusButton");
@@ -89,7 +89,7 @@ public class AdsTests : HostFixture
 	}
 
 	[Fact]
-	public void L12_TreasureBoxByAd()
+	public void TreasureBoxByAd()
 	{
 		Lobby();
 		Click("TreasureBoxButton");

@@ -5,9 +5,9 @@ using Xunit;
 using Xunit.Abstractions;
 using static GameplayBoard;
 
-// Issue O, the block behaviours no stage reached before (gameplay jobs 11-13): stage4 spreads (infect,
-// rotten and unrotten tiles, the devourer) into its limits; stage5 moves (warp, exit, exit when
-// uncovered, random move, respawn, respawn reserve, restore HP) until its HP goal clears it.
+// The block behaviours of stages 4 and 5: stage4 spreads (infect, rotten and unrotten tiles, the
+// devourer) into its limits; stage5 moves (warp, exit, exit when uncovered, random move, respawn,
+// respawn reserve, restore HP) until its HP goal clears it.
 public class BlockBehaviourTests : HostFixture
 {
 	readonly ITestOutputHelper m_output;

@@ -2,7 +2,7 @@ using System.Linq;
 using MibeRex;
 using Xunit;
 
-// Issue O on stage6, the boss stage: the layers over and under the middle blocks and their breaking
+// Stage6, the boss stage: the layers over and under the middle blocks and their breaking
 // rules, the cell behaviours, the time bomb and the balance limit.
 public class BoardTests : HostFixture
 {

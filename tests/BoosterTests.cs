@@ -6,9 +6,9 @@ using MibeRex;
 using Xunit;
 using static GameplayBoard;
 
-// Issue F, boosters: bought in the lobby and in game (L9), the NPC's timed booster (L10), ready
-// boosters chosen on the stage info and applied before play (gameplay 20), in-game bombs on a
-// tapped block (gameplay 19, G2). Ready and in-game boosters are locked on stages 1-3.
+// Boosters: bought in the lobby and in game, the NPC's timed booster, ready boosters chosen on the
+// stage info and applied before play, in-game bombs on a tapped block. Ready and in-game boosters
+// are locked on stages 1-3.
 public class BoosterTests : HostFixture
 {
 	static UserDataManager User { get { return XCSingleton<UserDataManager>.instance; } }
@@ -26,10 +26,10 @@ public class BoosterTests : HostFixture
 		RunUntil(() => Find("stage5") != null && Find("TestConsole") == null);
 	}
 
-	// L9: short of gold, buying opens the gold shop and its close brings the panel back; with gold,
+	// Short of gold, buying opens the gold shop and its close brings the panel back; with gold,
 	// the price is paid and the booster counted, in the lobby and in game; both kept after a restart.
 	[Fact]
-	public void L9_BuyBoosterInLobbyAndInGame()
+	public void BuyBoosterInLobbyAndInGame()
 	{
 		LobbyAtStage5(true);
 		List<ProtoBuf.IExtensible> sent = RecordPackets();
@@ -66,9 +66,9 @@ public class BoosterTests : HostFixture
 		Assert.Equal(1, Count("ingame_bomb1"));
 	}
 
-	// L10: the NPC's booster opens with stage1; its panel counts down an hour, then gives one.
+	// The NPC's booster opens with stage1; its panel counts down an hour, then gives one.
 	[Fact]
-	public void L10_NpcBoosterAfterItsTimer()
+	public void NpcBoosterAfterItsTimer()
 	{
 		LobbyAtStage5();
 		Click("NpcBooster");
@@ -85,7 +85,7 @@ public class BoosterTests : HostFixture
 		Assert.Empty(Engine.Errors);
 	}
 
-	// Gameplay 20: all four chosen on stage5's info panel are spent, and before play add 3 turns,
+	// All four chosen on stage5's info panel are spent, and before play add 3 turns,
 	// make 2 bombs, break stones and double colour 1's respawn; then the board takes input.
 	[Fact]
 	public void ReadyBoostersApplyBeforePlay()
@@ -116,7 +116,7 @@ public class BoosterTests : HostFixture
 		Assert.Empty(Engine.Errors);
 	}
 
-	// Gameplay 19 / G2: the button arms the booster (its tip shows, the drag handler gives way), a tap
+	// The button arms the booster (its tip shows, the drag handler gives way), a tap
 	// on a block fires it, one is spent (c2s.BoosterUse) and the board shows its effect.
 	[Theory]
 	[InlineData("ingame_bomb1", 1, 2, 3)]

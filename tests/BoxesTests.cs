@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue J: treasure boxes, star boxes, ports and the menu's theme list, in the lobby.
+// Treasure boxes, star boxes, ports and the menu's theme list, in the lobby.
 public class BoxesTests : HostFixture
 {
 	static UserDataManager User { get { return XCSingleton<UserDataManager>.instance; } }
@@ -49,7 +49,7 @@ public class BoxesTests : HostFixture
 	}
 
 	[Fact]
-	public void L12_FreeTreasureBoxAndItsTimerAcrossARestart()
+	public void FreeTreasureBoxAndItsTimerAcrossARestart()
 	{
 		StartToTitle();
 		ToLobby();
@@ -84,7 +84,7 @@ public class BoxesTests : HostFixture
 	}
 
 	[Fact]
-	public void L12_BuyATreasureBoxForItsCost()
+	public void BuyATreasureBoxForItsCost()
 	{
 		StartToTitle();
 		ToLobby();
@@ -103,7 +103,7 @@ public class BoxesTests : HostFixture
 	}
 
 	[Fact]
-	public void L13_StarBoxReceivedOnceItsStarsAreReached()
+	public void StarBoxReceivedOnceItsStarsAreReached()
 	{
 		StartToTitle();
 		Clear(2, "stage1", "stage2");
@@ -132,7 +132,7 @@ public class BoxesTests : HostFixture
 	}
 
 	[Fact]
-	public void L14_PortOpenedForGoldMovesTheMapToTheNextTheme()
+	public void PortOpenedForGoldMovesTheMapToTheNextTheme()
 	{
 		StartToTitle();
 		Clear(1, "stage1", "stage2", "stage3");
@@ -158,7 +158,7 @@ public class BoxesTests : HostFixture
 	}
 
 	[Fact]
-	public void L14_PortOpensFreeOnceItsTimeIsUp()
+	public void PortOpensFreeOnceItsTimeIsUp()
 	{
 		StartToTitle();
 		Clear(1, "stage1", "stage2", "stage3");
@@ -178,7 +178,7 @@ public class BoxesTests : HostFixture
 	}
 
 	[Fact]
-	public void L15_ThemeListMovesTheMapAndOpensTheStarReward()
+	public void ThemeListMovesTheMapAndOpensTheStarReward()
 	{
 		StartToTitle();
 		Clear(2, "stage1", "stage2", "stage3");

@@ -4,7 +4,7 @@ using UnityEngine;
 using MibeRex;
 using Xunit;
 
-// Issue G: fever, character cards in a stage, boss stages, friends' markers on the scenery, and
+// Fever, character cards in a stage, boss stages, friends' markers on the scenery, and
 // the characters in the lobby.
 public class CharacterTests : HostFixture
 {
@@ -53,7 +53,7 @@ public class CharacterTests : HostFixture
 	static int MoveLimit { get { return Game.gameCondition.gameOverConditions.First(c => c != null).GetMaxCount(); } }
 
 	[Fact]
-	public void G15_FeverFillsFromMatchesCombosAndDamage_RunsThreeTurns()
+	public void FeverFillsFromMatchesCombosAndDamage_RunsThreeTurns()
 	{
 		Lobby();
 		StartStage("stage1");
@@ -82,7 +82,7 @@ public class CharacterTests : HostFixture
 	}
 
 	[Fact]
-	public void G16_CardEssenceFillsTheGaugeAndFiresTheSkill_PassiveSkillsAtTheStart()
+	public void CardEssenceFillsTheGaugeAndFiresTheSkill_PassiveSkillsAtTheStart()
 	{
 		// Rex at level 5: two more turns at the start; his skill adds 1000 points when the gauge is full.
 		Lobby(false, () => Equip("char_1", 1, 5));
@@ -114,7 +114,7 @@ public class CharacterTests : HostFixture
 	}
 
 	[Fact]
-	public void G17_BossStage_AttacksRageSkillsStunAndTheClear()
+	public void BossStage_AttacksRageSkillsStunAndTheClear()
 	{
 		Lobby(false, () => User.StageClearData.AddStageInfoForTest("stage6"));
 		EnterStage("stage6");
@@ -143,7 +143,7 @@ public class CharacterTests : HostFixture
 	}
 
 	[Fact]
-	public void G18_FriendsMarkerWhenTheScorePassesTheirs()
+	public void FriendsMarkerWhenTheScorePassesTheirs()
 	{
 		Settings.Friends = new Dictionary<string, string> { { Alice, "Alice" } };
 		Lobby(true, null, () =>
@@ -166,7 +166,7 @@ public class CharacterTests : HostFixture
 	}
 
 	[Fact]
-	public void L11_CharactersEquipLevelUpConvertAndTheNewBadge()
+	public void CharactersEquipLevelUpConvertAndTheNewBadge()
 	{
 		Lobby(true, () =>
 		{

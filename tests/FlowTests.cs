@@ -4,7 +4,7 @@ using UnityEngine;
 using MibeRex;
 using Xunit;
 
-// Issue E, the flow around the board: the stage map into a stage, the clear and its return, game
+// The flow around the board: the stage map into a stage, the clear and its return, game
 // over and continue, pause, retry, quit and the back key.
 public class FlowTests : HostFixture
 {
@@ -24,7 +24,7 @@ public class FlowTests : HostFixture
 	}
 
 	[Fact]
-	public void L1_L3_StageMapIntoAStage()
+	public void StageMapIntoAStage()
 	{
 		Lobby();
 		GUIStageMapCtrl map = XCSingleton<LobbyGUIManager>.instance.CurrentStageMapCtrl;
@@ -50,7 +50,7 @@ public class FlowTests : HostFixture
 	}
 
 	[Fact]
-	public void G4_L2_ClearSavedAndNextStageRevealed()
+	public void ClearSavedAndNextStageRevealed()
 	{
 		Lobby(true);
 		StartStage("stage1");
@@ -74,7 +74,7 @@ public class FlowTests : HostFixture
 		Assert.Equal(3, clear.star);
 		Assert.Equal(250, User.UserData.Gold);
 		Assert.True(Find("stage2").GetComponent<UIButton>().isEnabled);
-		// L2: the character jumps from stage1 to stage2, then stage2's info opens.
+		// The character jumps from stage1 to stage2, then stage2's info opens.
 		GUIStageMapCtrl map = XCSingleton<LobbyGUIManager>.instance.CurrentStageMapCtrl;
 		Assert.True(map.IsPlaying);
 		RunUntil(() => Find("StageInfoPanel") != null, 600);
@@ -85,7 +85,7 @@ public class FlowTests : HostFixture
 	}
 
 	[Fact]
-	public void G5_GameOverContinueByGold()
+	public void GameOverContinueByGold()
 	{
 		ToGameOver();
 		Assert.Equal(5, Game.gameCondition.CurrentTurn);
@@ -101,7 +101,7 @@ public class FlowTests : HostFixture
 	}
 
 	[Fact]
-	public void G5_NotEnoughGoldOpensTheGoldShop()
+	public void NotEnoughGoldOpensTheGoldShop()
 	{
 		ToGameOver();
 		Click("ContinueButton");
@@ -111,7 +111,7 @@ public class FlowTests : HostFixture
 		Click("GoldShopCloseButton");
 		RunUntil(() => Find("m_continuePopup") != null);
 		Assert.True(Game.IsGameEnd);
-		// G7: once the stage has ended, the back key asks to quit the app instead of pausing.
+		// Once the stage has ended, the back key asks to quit the app instead of pausing.
 		Frames(40);
 		Program.Run("back");
 		Assert.NotNull(Find("GameQuitPanel"));
@@ -119,7 +119,7 @@ public class FlowTests : HostFixture
 	}
 
 	[Fact]
-	public void G13_FiveTurnsWarning()
+	public void FiveTurnsWarning()
 	{
 		Lobby();
 		StartStage("stage1");
@@ -129,7 +129,7 @@ public class FlowTests : HostFixture
 	}
 
 	[Fact]
-	public void G3_PauseRetry()
+	public void PauseRetry()
 	{
 		Lobby(true);
 		StartStage("stage1");
@@ -144,7 +144,7 @@ public class FlowTests : HostFixture
 	}
 
 	[Fact]
-	public void G3_PauseQuit()
+	public void PauseQuit()
 	{
 		Lobby(true);
 		StartStage("stage1");
@@ -167,7 +167,7 @@ public class FlowTests : HostFixture
 	}
 
 	[Fact]
-	public void G7_BackKeyPausesTheGame()
+	public void BackKeyPausesTheGame()
 	{
 		Lobby();
 		StartStage("stage1");

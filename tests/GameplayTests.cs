@@ -6,7 +6,7 @@ using Xunit;
 using Xunit.Abstractions;
 using static GameplayBoard;
 
-// The board's jobs (gameplay jobs 1-12), each on a board laid out by a test stage file
+// The board's jobs, each on a board laid out by a test stage file
 // (tests/Resources/MibeRex/StageData/test_*.json), played by drags and taps at cells' screen points.
 public class GameplayTests : IDisposable
 {
@@ -32,7 +32,7 @@ public class GameplayTests : IDisposable
 
 	static int Specials(SPECIAL_BLOCK_TYPE type) { return Count(b => b.IsSpecial && b.SpecialBlockType == type); }
 
-	// Job 1: an opening board holding a match, or offering no move, is reshuffled before play.
+	// An opening board holding a match, or offering no move, is reshuffled before play.
 	[Fact]
 	public void OpeningBoardIsReshuffledWhenItMatchesOrHasNoMove()
 	{
@@ -51,7 +51,7 @@ public class GameplayTests : IDisposable
 		Assert.NotEmpty(Private<List<BlockController>>("m_hintFromBlocks"));
 	}
 
-	// Jobs 2 and 4: the group at a touched block is lifted, pushes aside what it is held over
+	// The group at a touched block is lifted, pushes aside what it is held over
 	// (live preview); dropped into a row of four it matches: 4 blocks at 10 points, combo 1, a turn used.
 	[Fact]
 	public void DraggedGroupPreviewsPushesAndMatches()
@@ -73,7 +73,7 @@ public class GameplayTests : IDisposable
 		Assert.Equal(0, Count(b => b.IsSpecial));
 	}
 
-	// Job 3: a drop that makes no group of four snaps back and costs no turn; a quick tap selects a
+	// A drop that makes no group of four snaps back and costs no turn; a quick tap selects a
 	// group and a second tap drops it (tap-then-tap mode).
 	[Fact]
 	public void DropWithoutMatchIsRefusedAndTapThenTapDrops()
@@ -95,7 +95,7 @@ public class GameplayTests : IDisposable
 		Assert.Equal(40, Game.Score);
 	}
 
-	// Job 5: the group's size and shape pick the special left on the dragged block.
+	// The group's size and shape pick the special left on the dragged block.
 	[Theory]
 	[InlineData("test_specials", 0, 0, SPECIAL_BLOCK_TYPE.BLOCK_ROW_BOMB)]
 	[InlineData("test_specials", 7, 1, SPECIAL_BLOCK_TYPE.BLOCK_COLUMN_BOMB)]
@@ -114,7 +114,7 @@ public class GameplayTests : IDisposable
 		Assert.Equal(expected, special.SpecialBlockType);
 	}
 
-	// Job 6: a tapped row bomb breaks its row, damages the stone in it and fires the column bomb it hits.
+	// A tapped row bomb breaks its row, damages the stone in it and fires the column bomb it hits.
 	[Fact]
 	public void TappedSpecialFiresAndSetsOffOthers()
 	{
@@ -138,7 +138,7 @@ public class GameplayTests : IDisposable
 		Assert.Equal(1, Specials(SPECIAL_BLOCK_TYPE.BLOCK_ROW_BOMB));
 	}
 
-	// Job 7: a special tapped beside another mixes with it: row and column bomb fire together.
+	// A special tapped beside another mixes with it: row and column bomb fire together.
 	[Fact]
 	public void TappedSpecialMixesWithItsNeighbour()
 	{
@@ -177,7 +177,7 @@ public class GameplayTests : IDisposable
 		Assert.Equal(GAME_PHASE.INPUTABLE, Game.gamePhase);
 	}
 
-	// Job 8: blocks fall into the cleared cells, a cell under a stone fills diagonally, and the
+	// Blocks fall into the cleared cells, a cell under a stone fills diagonally, and the
 	// respawn points give the blocks their conditions name (turn condition unmet, then list order).
 	[Fact]
 	public void BlocksFallAndRespawnPointsRefill()
@@ -194,7 +194,7 @@ public class GameplayTests : IDisposable
 		Assert.Equal(BLOCK_TYPE.BLOCK_3, At(2, 5).BlockType);
 	}
 
-	// Job 9: the move and its fixed refills leave no pair on the board, so it is shuffled (held
+	// The move and its fixed refills leave no pair on the board, so it is shuffled (held
 	// while the blocks move) into one with a move and no match.
 	[Fact]
 	public void BoardWithoutMoveIsShuffled()
@@ -215,8 +215,8 @@ public class GameplayTests : IDisposable
 		Assert.NotEmpty(Private<List<BlockController>>("m_hintFromBlocks"));
 	}
 
-	// Job 11: a match beside a box and a stone damages both (near damage; the stone also takes
-	// bombs, job 6), and the box's RestoreHPFunction heals it at its second turn start.
+	// A match beside a box and a stone damages both (near damage; the stone also takes
+	// bombs), and the box's RestoreHPFunction heals it at its second turn start.
 	[Fact]
 	public void ObstaclesTakeDamageAndHeal()
 	{
@@ -238,7 +238,7 @@ public class GameplayTests : IDisposable
 		Assert.Equal(120, Game.Score);
 	}
 
-	// Job 10: after 5 s without a drag the hinted cells glow and the hinted blocks bob.
+	// After 5 s without a drag the hinted cells glow and the hinted blocks bob.
 	[Fact]
 	public void HintShowsAfterIdle()
 	{
@@ -255,7 +255,7 @@ public class GameplayTests : IDisposable
 		Assert.NotEqual(Game.GetBlockPosition(from[0].XPos, from[0].YPos), from[0].SelfTransform.position);
 	}
 
-	// Job 12: reaching the score goal clears the stage; the turns left become specials that fire.
+	// Reaching the score goal clears the stage; the turns left become specials that fire.
 	[Fact]
 	public void ClearTurnsLeftoverTurnsIntoSpecials()
 	{

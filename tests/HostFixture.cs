@@ -14,7 +14,7 @@ public class HostFixture : IDisposable
 {
 	public readonly string DataPath = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
 	public StandInSettings Settings = new StandInSettings();
-	// The tutorials (issue H) stay off unless a test turns them on: the lobby's saved as cleared (its
+	// The tutorials stay off unless a test turns them on: the lobby's saved as cleared (its
 	// PlayerPrefs flag "t_0"), the game scene built without stage1's sequence.
 	public bool Tutorials;
 
@@ -132,7 +132,7 @@ public class HostFixture : IDisposable
 		Assert.Equal(GAME_PHASE.INPUTABLE, Game.gamePhase);
 	}
 
-	// Stage play (issue E). The game of the active game scene.
+	// Stage play. The game of the active game scene.
 	public static MibeRex.GameManager Game { get { return UnityEngine.Object.FindObjectOfType<MibeRex.GameManager>(); } }
 
 	public static T Private<T>(object owner, string field)

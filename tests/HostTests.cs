@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue D: the title, the terms, the start into the lobby, the social logins, sounds, session expiry, restart.
+// The title, the terms, the start into the lobby, the social logins, sounds, session expiry, restart.
 public class HostTests : HostFixture
 {
 	Animator Title { get { return Find("Title").GetComponent<Animator>(); } }
@@ -121,7 +121,7 @@ public class HostTests : HostFixture
 	}
 
 	[Fact]
-	public void L23_SessionExpiredPopup()
+	public void SessionExpiredPopup()
 	{
 		Start();
 		ToTitleEnd();

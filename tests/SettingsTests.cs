@@ -3,7 +3,7 @@ using SA.Common.Pattern;
 using UnityEngine;
 using Xunit;
 
-// Issue K: sound, language, terms, Google Play, the back key and quit, the review prompt, the test
+// Sound, language, terms, Google Play, the back key and quit, the review prompt, the test
 // console, the yes/no, system and server popups, the permission refusal.
 public class SettingsTests : HostFixture
 {
@@ -36,7 +36,7 @@ public class SettingsTests : HostFixture
 	}
 
 	[Fact]
-	public void L18_SoundOffStaysOffAfterRestart()
+	public void SoundOffStaysOffAfterRestart()
 	{
 		ToLobbyFromStart();
 		OpenSettings();
@@ -58,7 +58,7 @@ public class SettingsTests : HostFixture
 	}
 
 	[Fact]
-	public void L18_LanguageSwitchChangesLabels()
+	public void LanguageSwitchChangesLabels()
 	{
 		ToLobbyFromStart();
 		Assert.Equal("UIFont_en", XCSingleton<FontSelector>.instance.CurrentUIFont.name);
@@ -81,7 +81,7 @@ public class SettingsTests : HostFixture
 	}
 
 	[Fact]
-	public void L18_TermsGooglePlayAndAchievements()
+	public void TermsGooglePlayAndAchievements()
 	{
 		ToLobbyFromStart();
 		OpenSettings();
@@ -103,7 +103,7 @@ public class SettingsTests : HostFixture
 	}
 
 	[Fact]
-	public void L19_BackKeyClosesTopWindowThenOffersQuit()
+	public void BackKeyClosesTopWindowThenOffersQuit()
 	{
 		ToLobbyFromStart();
 		OpenSettings();
@@ -125,10 +125,10 @@ public class SettingsTests : HostFixture
 		AssertNoErrors();
 	}
 
-	// A boss stage's row (issue G) stands in for the stage just cleared; the test console replays the
+	// A boss stage's row stands in for the stage just cleared; the test console replays the
 	// map's opening, after which the prompt shows until it is answered.
 	[Fact]
-	public void L20_ReviewPromptShowsUntilAnswered()
+	public void ReviewPromptShowsUntilAnswered()
 	{
 		ToLobbyFromStart();
 		Google2u.ClientStageData.Instance.GetRow("stage1")._BossID = "boss1";
@@ -170,7 +170,7 @@ public class SettingsTests : HostFixture
 	}
 
 	[Fact]
-	public void L21_TestConsoleButtons()
+	public void TestConsoleButtons()
 	{
 		ToLobbyFromStart();
 		Click("TestConsoleButton");
@@ -192,7 +192,7 @@ public class SettingsTests : HostFixture
 	}
 
 	[Fact]
-	public void L23_YesOrNoPopup()
+	public void YesOrNoPopup()
 	{
 		ToLobbyFromStart();
 		int answer = -1;
@@ -214,7 +214,7 @@ public class SettingsTests : HostFixture
 	}
 
 	[Fact]
-	public void L23_ServerLoadingAndSystemPanels()
+	public void ServerLoadingAndSystemPanels()
 	{
 		ToLobbyFromStart();
 		GUIServerLoadingPanel server = GUIServerLoadingPanel.instance;

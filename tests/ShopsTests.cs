@@ -4,7 +4,7 @@ using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
-// Issue I: hearts and their refill, the heart panel, hearts with friends, the friends' ranking, the
+// Hearts and their refill, the heart panel, hearts with friends, the friends' ranking, the
 // gold and cash shops, the coupon, the support reward, rewards flying in to their counters.
 public class ShopsTests : HostFixture, IDisposable
 {
@@ -50,7 +50,7 @@ public class ShopsTests : HostFixture, IDisposable
 	void WaitClosed(string panel) { RunUntil(() => Find(panel) == null); }
 
 	[Fact]
-	public void L4_HeartsRefillOverTimeAndAcrossRestart()
+	public void HeartsRefillOverTimeAndAcrossRestart()
 	{
 		ToLobby(false);
 		User.UseHeart(3);
@@ -76,7 +76,7 @@ public class ShopsTests : HostFixture, IDisposable
 	}
 
 	[Fact]
-	public void L5_HeartPanel_BuyNotEnoughAndAd()
+	public void HeartPanel_BuyNotEnoughAndAd()
 	{
 		ToLobby(false);
 		User.UseHeart(2);
@@ -104,7 +104,7 @@ public class ShopsTests : HostFixture, IDisposable
 	}
 
 	[Fact]
-	public void L6_SendAndRequestHeartsWithFriends()
+	public void SendAndRequestHeartsWithFriends()
 	{
 		WithFriends();
 		ToLobby(true);
@@ -160,7 +160,7 @@ public class ShopsTests : HostFixture, IDisposable
 	}
 
 	[Fact]
-	public void L7_FriendsRankingForAStage()
+	public void FriendsRankingForAStage()
 	{
 		WithFriends();
 		Start();
@@ -179,7 +179,7 @@ public class ShopsTests : HostFixture, IDisposable
 	}
 
 	[Fact]
-	public void L7_ConnectFromTheRanking()
+	public void ConnectFromTheRanking()
 	{
 		WithFriends();
 		Start();
@@ -201,7 +201,7 @@ public class ShopsTests : HostFixture, IDisposable
 	}
 
 	[Fact]
-	public void L8_GoldShop()
+	public void GoldShop()
 	{
 		ToLobby(false);
 		Click("GoldPlusButton");
@@ -246,7 +246,7 @@ public class ShopsTests : HostFixture, IDisposable
 	}
 
 	[Fact]
-	public void L16_CouponOnce()
+	public void CouponOnce()
 	{
 		ToLobby(false);
 		Click("MenuButton");
@@ -268,7 +268,7 @@ public class ShopsTests : HostFixture, IDisposable
 	}
 
 	[Fact]
-	public void L17_SupportRewardOnce()
+	public void SupportRewardOnce()
 	{
 		Settings.SupportReward = 30;
 		ToLobby(false);
@@ -285,7 +285,7 @@ public class ShopsTests : HostFixture, IDisposable
 	}
 
 	[Fact]
-	public void L24_RewardFliesToItsCounter()
+	public void RewardFliesToItsCounter()
 	{
 		ToLobby(false);
 		LobbyGUIManager lobby = XCSingleton<LobbyGUIManager>.instance;

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static GameplayBoard;
 
-// Issue O: stage7 as the game loads it, with its placed guided missiles and colourings (alone and
+// Stage7 as the game loads it, with its placed guided missiles and colourings (alone and
 // mixed), its switch, switch bomb, crate maker (range effect) and form cell, and its four goals.
 public class SpecialsAndGoalsTests : HostFixture
 {

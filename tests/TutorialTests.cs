@@ -4,7 +4,7 @@ using MibeRex.GameTutorial;
 using MibeRex.GUITutorial;
 using Xunit;
 
-// Issue H: stage1's in-game tutorial and the lobby's, as a player meets them.
+// Stage1's in-game tutorial and the lobby's, as a player meets them.
 public class TutorialTests : HostFixture
 {
 	static TutorialManager InGame { get { return XCSingleton<TutorialManager>.instance; } }
