@@ -8,7 +8,7 @@ using MibeRex;
 // The game scene "MibeRex" and the prefabs its board and effects load through XCObjectPool.
 public static partial class GameScene
 {
-	// Prefabs and scene parts that later jobs add: boosters (GameScene.Boosters.cs), fever, cards,
+	// Prefabs and scene parts that the other GameScene files add: boosters (GameScene.Boosters.cs), fever, cards,
 	// bosses and friends (GameScene.Characters.cs), tutorials (GameScene.Tutorial.cs), ads (GameScene.Ads.cs).
 	static partial void RegisterBoosterPrefabs();
 	static partial void RegisterCharacterPrefabs();

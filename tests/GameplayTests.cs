@@ -6,7 +6,7 @@ using Xunit;
 using Xunit.Abstractions;
 using static GameplayBoard;
 
-// The board's jobs, each on a board laid out by a test stage file
+// The board's rules, each on a board laid out by a test stage file
 // (tests/Resources/MibeRex/StageData/test_*.json), played by drags and taps at cells' screen points.
 public class GameplayTests : IDisposable
 {

@@ -14,7 +14,7 @@ public class HostTests : HostFixture
 	}
 
 	[Fact]
-	public void T1_BootSplashAndTitle()
+	public void BootSplashAndTitle()
 	{
 		Start();
 		Assert.Equal("Ver " + Application.version, Label("VersionLabel"));
@@ -30,7 +30,7 @@ public class HostTests : HostFixture
 	}
 
 	[Fact]
-	public void T3_TermsOfServiceInKorean()
+	public void TermsOfServiceInKorean()
 	{
 		Start(SystemLanguage.Korean);
 		ToTitleEnd();
@@ -49,7 +49,7 @@ public class HostTests : HostFixture
 	}
 
 	[Fact]
-	public void T3_NoTermsInEnglish()
+	public void NoTermsInEnglish()
 	{
 		Start();
 		ToTitleEnd();
@@ -58,7 +58,7 @@ public class HostTests : HostFixture
 	}
 
 	[Fact]
-	public void T4_LD1_L0_StartIntoLobby()
+	public void StartIntoLobby()
 	{
 		Start();
 		ToTitleEnd();
@@ -76,7 +76,7 @@ public class HostTests : HostFixture
 	}
 
 	[Fact]
-	public void T5_FacebookLoginAndLogout()
+	public void FacebookLoginAndLogout()
 	{
 		Start();
 		ToTitleEnd();
@@ -96,7 +96,7 @@ public class HostTests : HostFixture
 	}
 
 	[Fact]
-	public void T6_GoogleLogin()
+	public void GoogleLogin()
 	{
 		Start();
 		ToTitleEnd();
@@ -110,7 +110,7 @@ public class HostTests : HostFixture
 	}
 
 	[Fact]
-	public void T7_SoundRefresh()
+	public void SoundRefresh()
 	{
 		Start();
 		ToTitleEnd();

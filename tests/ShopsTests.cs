@@ -223,7 +223,7 @@ public class ShopsTests : HostFixture, IDisposable
 	}
 
 	[Fact]
-	public void L8b_CashShopRefusesThePurchase()
+	public void CashShopRefusesThePurchase()
 	{
 		Settings.Products = new Dictionary<string, string> { { "essence_pack_1", "1,09 €" } };
 		ToLobby(false);

@@ -24,7 +24,7 @@ public class TutorialTests : HostFixture
 	}
 
 	[Fact]
-	public void H1_FirstStagePlaysItsTutorialToTheEnd()
+	public void FirstStagePlaysItsTutorialToTheEnd()
 	{
 		Stage1();
 		Click("Button");
@@ -40,7 +40,7 @@ public class TutorialTests : HostFixture
 	}
 
 	[Fact]
-	public void H2_ADragTheTutorialRefusesDoesNothing()
+	public void ADragTheTutorialRefusesDoesNothing()
 	{
 		Stage1();
 		Click("Button");
@@ -54,7 +54,7 @@ public class TutorialTests : HostFixture
 	}
 
 	[Fact]
-	public void H3_PauseButtonHiddenWhileItPlays()
+	public void PauseButtonHiddenWhileItPlays()
 	{
 		Stage1();
 		Assert.Null(Find("PauseButton"));
@@ -68,7 +68,7 @@ public class TutorialTests : HostFixture
 	}
 
 	[Fact]
-	public void H4_LobbySequenceRunsOnceOnStageOpen()
+	public void LobbySequenceRunsOnceOnStageOpen()
 	{
 		Tutorials = true;
 		Start();
