@@ -12,7 +12,7 @@ namespace MibeRex
 
 		public Color m_spriteColor = new Color();
 
-		private Color m_cachedSprite;
+		private Color m_cachedSpriteColor;
 		private MaterialPropertyBlock m_material = null;
 		private int m_colorID, m_addColorID;
 
@@ -60,9 +60,9 @@ namespace MibeRex
 		{
 			// Only touches the property block when the colour changed, so unchanged frames cost
 			// nothing.
-			if(m_cachedSprite != m_spriteColor)
+			if(m_cachedSpriteColor != m_spriteColor)
 			{
-				m_cachedSprite = m_spriteColor;
+				m_cachedSpriteColor = m_spriteColor;
 
 				if(m_material == null)
 				{

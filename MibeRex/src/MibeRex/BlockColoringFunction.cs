@@ -18,7 +18,7 @@ namespace MibeRex
             {
                 // FindIndex gives -1 when the type is absent, so the +1 yields 0 and the first
                 // respawn type is used; the last entry wraps to index 0.
-                int count = XCSingleton<GameManager>.instance.CurrentStageData.RespawnBlockTypes.FindIndex(x =>
+                int nextIndex = XCSingleton<GameManager>.instance.CurrentStageData.RespawnBlockTypes.FindIndex(x =>
                 {
                     if (x == blockController.BlockType)
                     {
@@ -26,11 +26,11 @@ namespace MibeRex
                     }
                     return false;
                 }) + 1;
-                if (count >= XCSingleton<GameManager>.instance.CurrentStageData.RespawnBlockTypes.Count || count < 0)
+                if (nextIndex >= XCSingleton<GameManager>.instance.CurrentStageData.RespawnBlockTypes.Count || nextIndex < 0)
                 {
-                    count = 0;
+                    nextIndex = 0;
                 }
-                blockType = XCSingleton<GameManager>.instance.CurrentStageData.RespawnBlockTypes[count];
+                blockType = XCSingleton<GameManager>.instance.CurrentStageData.RespawnBlockTypes[nextIndex];
                 
             }
             else

@@ -142,23 +142,22 @@ namespace MibeRex
             {
                 for (int i = 0; i < relativeRowIndexes.Count; i++)
                 {
-                    // Named up/down but these walk right and left along the row.
-                    CellIndex2 upIndex = centerIndex + new CellIndex2(m_rowCount, relativeRowIndexes[i]);
-                    if (XCSingleton<GameManager>.instance.IsValidTileXY(upIndex) == true)
+                    CellIndex2 rightIndex = centerIndex + new CellIndex2(m_rowCount, relativeRowIndexes[i]);
+                    if (XCSingleton<GameManager>.instance.IsValidTileXY(rightIndex) == true)
                     {
-                        if (!XCSingleton<GameManager>.instance.IsBlockBombCell(upIndex.Index))
+                        if (!XCSingleton<GameManager>.instance.IsBlockBombCell(rightIndex.Index))
                         {
-                            XCSingleton<GameManager>.instance.BombingBlock(blockController.GetBlockData(), damage, upIndex.Index, QUAD_8DIRECTION.RIGHT, 0, 0, specialEffectDataID);
+                            XCSingleton<GameManager>.instance.BombingBlock(blockController.GetBlockData(), damage, rightIndex.Index, QUAD_8DIRECTION.RIGHT, 0, 0, specialEffectDataID);
                         }
                         isFinished = false;
                     }
 
-                    CellIndex2 downIndex = centerIndex + new CellIndex2(-m_rowCount, relativeRowIndexes[i]);
-                    if (XCSingleton<GameManager>.instance.IsValidTileXY(downIndex) == true)
+                    CellIndex2 leftIndex = centerIndex + new CellIndex2(-m_rowCount, relativeRowIndexes[i]);
+                    if (XCSingleton<GameManager>.instance.IsValidTileXY(leftIndex) == true)
                     {
-                        if (!XCSingleton<GameManager>.instance.IsBlockBombCell(downIndex.Index))
+                        if (!XCSingleton<GameManager>.instance.IsBlockBombCell(leftIndex.Index))
                         {
-                            XCSingleton<GameManager>.instance.BombingBlock(blockController.GetBlockData(), damage, downIndex.Index, QUAD_8DIRECTION.LEFT, 0, 0, specialEffectDataID);
+                            XCSingleton<GameManager>.instance.BombingBlock(blockController.GetBlockData(), damage, leftIndex.Index, QUAD_8DIRECTION.LEFT, 0, 0, specialEffectDataID);
                         }
                         isFinished = false;
                     }

@@ -1236,9 +1236,7 @@ namespace MibeRex
                 XCSingleton<SoundManager>.instance.PlaySoundClip(m_blockData.BlockExplosionSoundName, string.Empty, false, 1);
             }
 
-            // This local effect name hides the field of the same name. The field is read through
-            // this. below.
-            string explosionEffectName = "eff_break_block";
+            string effectName = "eff_break_block";
             if (XCSingleton<GameManager>.instance.feverPhase == FEVER_PHASE.FEVER_WAIT)
             {
                 GameObject damageEffectPref = m_blockData.GetDamageEffectPref(curHP);
@@ -1249,28 +1247,28 @@ namespace MibeRex
 
                     if (m_isOnCheckedDraggingExplosionEffect == true)
                     {
-                        explosionEffectName = "eff_break_block2";
+                        effectName = "eff_break_block2";
                     }
                 }
                 else
                 {
-                    explosionEffectName = damageEffectPref.name;
+                    effectName = damageEffectPref.name;
                 }
             }
             else if (XCSingleton<GameManager>.instance.feverPhase == FEVER_PHASE.FEVER_PLAYING)
             {
-                explosionEffectName = "eff_break_block_hugtime";
+                effectName = "eff_break_block_hugtime";
             }
 
             // A one-shot name from the field wins over every choice above, and is cleared so it is
             // used only once.
-            if (!string.IsNullOrEmpty(this.explosionEffectName))
+            if (!string.IsNullOrEmpty(explosionEffectName))
             {
-                explosionEffectName = this.explosionEffectName;
-                this.explosionEffectName = string.Empty;
+                effectName = explosionEffectName;
+                explosionEffectName = string.Empty;
             }
 
-            GameObject explosionEffect = XCSingleton<XCObjectPool>.instance.CreateObject(explosionEffectName, string.Empty);
+            GameObject explosionEffect = XCSingleton<XCObjectPool>.instance.CreateObject(effectName, string.Empty);
             explosionEffect.transform.position = BlockAnimationTransform.position;
 
             return explosionEffect;
@@ -1490,7 +1488,7 @@ namespace MibeRex
             }
         }
 
-        private float s_rollingVelocity = 3.0f;
+        private float m_rollingVelocity = 3.0f;
 
         /// <summary>
         /// Moves at a fixed speed toward the current cell, then keeps swapping in the rolling
@@ -1507,7 +1505,7 @@ namespace MibeRex
 
             Vector3 diffPos = destPos - m_selfTransform.position;
 
-            if (diffPos.magnitude <= s_rollingVelocity * Time.deltaTime)
+            if (diffPos.magnitude <= m_rollingVelocity * Time.deltaTime)
             {
                 m_selfTransform.position = destPos;
 
@@ -1543,7 +1541,7 @@ namespace MibeRex
 
             m_willPlayLandingAnimation = true;
             diffPos.Normalize();
-            m_selfTransform.Translate(diffPos.x * s_rollingVelocity * Time.deltaTime, diffPos.y * s_rollingVelocity * Time.deltaTime, 0.0f);
+            m_selfTransform.Translate(diffPos.x * m_rollingVelocity * Time.deltaTime, diffPos.y * m_rollingVelocity * Time.deltaTime, 0.0f);
             m_blockAnimation.PlayDropping();
             return false;
         }
@@ -1642,7 +1640,7 @@ namespace MibeRex
                     bool isCheckDropDiagonalRoad = false;
 
                     CellInfo diagonalCell = XCSingleton<GameManager>.instance.GetStageDataCellInfo(bottomIndex.x, bottomIndex.y);
-                    int checkedIail = 0;
+                    int checkedCellCount = 0;
                     while (true)
                     {
                         CellIndex2 nextBottomIndex = new CellIndex2(diagonalCell.X, diagonalCell.Y) + diagonalCell.nearCells[XCSingleton<GameManager>.instance.GetQuad8DirectionToCellInfoIndex(QUAD_8DIRECTION.UP)];
@@ -1679,7 +1677,7 @@ namespace MibeRex
                             break;
                         }
 
-                        checkedIail++;
+                        checkedCellCount++;
                     }
 
                     if (isCheckDropDiagonalRoad == false)
@@ -2091,10 +2089,10 @@ namespace MibeRex
             yield return new WaitForSeconds(afterExplosionDuration + addAfterExplosionDuration);
 
             // Waits until every function reports its deleting effect as finished.
-            bool isPlaying2 = true;
-            while (isPlaying2 == true)
+            bool isAnyEffectPlaying = true;
+            while (isAnyEffectPlaying == true)
             {
-                isPlaying2 = false;
+                isAnyEffectPlaying = false;
                 for (int i = 0; i < m_blockFunctionDelegate.Count; ++i)
                 {
                     if (m_blockFunctionDelegate[i] == null)
@@ -2102,7 +2100,7 @@ namespace MibeRex
 
                     if (m_blockFunctionDelegate[i].PlayingDeletingEffect() == false)
                     {
-                        isPlaying2 = true;
+                        isAnyEffectPlaying = true;
                     }
                 }
 
@@ -2215,9 +2213,9 @@ namespace MibeRex
 
         public void CreateScoreGUIEffect()
         {
-            GameObject m_blockEffectPref = Resources.Load<GameObject>("MibeRex/Block_Score_Point");
+            GameObject scorePointPrefab = Resources.Load<GameObject>("MibeRex/Block_Score_Point");
 
-            GameObject newGUIEffect = XCSingleton<XCObjectPool>.instance.CreateNGUIObject(m_blockEffectPref, XCSingleton<GameGUIManager>.instance.gameObject);
+            GameObject newGUIEffect = XCSingleton<XCObjectPool>.instance.CreateNGUIObject(scorePointPrefab, XCSingleton<GameGUIManager>.instance.gameObject);
             GUIShowScoreCtrl showScore = newGUIEffect.GetComponent<GUIShowScoreCtrl>();
             showScore.Init(this, m_score);
         }

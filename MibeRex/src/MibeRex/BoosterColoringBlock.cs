@@ -263,10 +263,10 @@ namespace MibeRex
 
                             m_draggingBubbleCursor = XCSingleton<XCObjectPool>.instance.CreateObject("eff_boost1_bubble_cursor", string.Empty);
                             m_draggingBubbleCursor.transform.position = (Vector3) position;
-                            XCChangeColor changeColor2 = m_draggingBubbleCursor.GetComponent<XCChangeColor>();
-                            if (changeColor2 != null)
+                            XCChangeColor cursorChangeColor = m_draggingBubbleCursor.GetComponent<XCChangeColor>();
+                            if (cursorChangeColor != null)
                             {
-                                changeColor2.ChangeColor(m_selectedColor);
+                                cursorChangeColor.ChangeColor(m_selectedColor);
                             }
                         }
                     }

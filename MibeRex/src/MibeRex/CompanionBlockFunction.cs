@@ -13,10 +13,10 @@ namespace MibeRex
                 return;
             }
 
-            CellIndex2[] values = GameManager.instance.GetNearCellArray(blockController.CellIndex);
+            CellIndex2[] directions = GameManager.instance.GetNearCellArray(blockController.CellIndex);
 
-            for (int i = 0; i < values.Length; ++i) {
-                CellIndex2 index = blockController.CellIndex + values[i];
+            for (int i = 0; i < directions.Length; ++i) {
+                CellIndex2 index = blockController.CellIndex + directions[i];
                 BlockController blkCtrl = GameManager.instance.GetBlockByXY(index.x, index.y, blockController.GetBlockData().BlockLayer);
 
                 if (blkCtrl == null) {

@@ -297,16 +297,16 @@ namespace MibeRex
 
 			if(GameManager.gameStageData != null)
 			{
-				string stagename = string.Empty;
+				string achievementKey = string.Empty;
 				Google2u.ClientStageDataRow stageRow = Google2u.ClientStageData.Instance.GetRow(GameManager.gameStageData.InternalName);
 				if(stageRow != null)
 				{
-					stagename = stageRow._PGSAchievekey;
-					if( !string.IsNullOrEmpty(stagename))
+					achievementKey = stageRow._PGSAchievekey;
+					if( !string.IsNullOrEmpty(achievementKey))
 					{
 						// Unlocks an achievement only when the stage row has a non-empty
 						// achievement key.
-						SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.UnlockAchievementById(stagename);
+						SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.UnlockAchievementById(achievementKey);
 					}
 				}
 			}

@@ -9,11 +9,11 @@ namespace MibeRex
 	/// </summary>
 	public class GUIGetNormalBlockEffectCtrl : GameObserverMonobehaviourClass
 	{
-		private int m_param;
+		private int m_essenceAmount;
 			
-		public void Init (Vector3 position, int param)
+		public void Init (Vector3 position, int essenceAmount)
 		{
-			m_param = param;
+			m_essenceAmount = essenceAmount;
 
 			Camera gameCamera = XCSingleton<GameManager>.instance.GameCamera;
 			Camera guiCamera = XCSingleton<GameGUIManager>.instance.GUICamera;
@@ -43,7 +43,7 @@ namespace MibeRex
 		/// </summary>
 		public void AddSkillEssenceEffect()
 		{
-			XCSingleton<GameManager>.instance.AddSkillEssence(m_param);
+			XCSingleton<GameManager>.instance.AddSkillEssence(m_essenceAmount);
 		}
 
 		/// <summary>

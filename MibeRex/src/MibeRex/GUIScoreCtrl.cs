@@ -59,10 +59,10 @@ namespace MibeRex
 
         private void SetRankObject(int score, GameObject rankObject)
         {
-            float normIndex = ((float)score / (float)m_maxValue);
-            // Maps 0..1 onto 54..500 units, scaled by 0.26; e.g. normIndex 0.5 gives x = 0.26 *
+            float scoreRatio = ((float)score / (float)m_maxValue);
+            // Maps 0..1 onto 54..500 units, scaled by 0.26; e.g. scoreRatio 0.5 gives x = 0.26 *
             // 277 = 72.02.
-            rankObject.transform.localPosition = new Vector3(0.26f * (446 * normIndex + 54), 0);
+            rankObject.transform.localPosition = new Vector3(0.26f * (446 * scoreRatio + 54), 0);
         }
 
         void Update()
@@ -71,8 +71,8 @@ namespace MibeRex
             m_scoreGauge.sliderValue = (float)score / m_maxValue;
             // Markers are only turned on, never off, since the score does not drop during a level;
             // GetStar must not return more than m_scoreLevelMarker.Length.
-            int restar = m_gameStageData.GetStar(score);
-            for (var i = 0; i < restar; i++)
+            int starCount = m_gameStageData.GetStar(score);
+            for (var i = 0; i < starCount; i++)
             {
                 m_scoreLevelMarker[i].SetActive(true);
             }

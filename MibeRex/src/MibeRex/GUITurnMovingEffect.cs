@@ -69,15 +69,15 @@ namespace MibeRex
             GameObject.Destroy(gameObject);
         }
 
-        public void Init(Transform startPosition, Transform endPosition)
+        public void Init(Transform startTransform, Transform endTransform)
         {
             m_isComplete = false;
 
             if (m_tweenPosition == null)
                 m_tweenPosition = GetComponent<TweenPosition>();
 
-            m_tweenPosition.from = SelfTransform.parent.InverseTransformPoint(startPosition.position);
-            m_tweenPosition.to = SelfTransform.parent.InverseTransformPoint(endPosition.position);
+            m_tweenPosition.from = SelfTransform.parent.InverseTransformPoint(startTransform.position);
+            m_tweenPosition.to = SelfTransform.parent.InverseTransformPoint(endTransform.position);
 
             m_tweenPosition.PlayForward();
 

@@ -117,9 +117,9 @@ namespace MibeRex
 			m_addTurnPoint += addTurn;
 		}
 
-		public void RemoveTurn( int addTurn )
+		public void RemoveTurn( int turn )
 		{
-			m_addTurnPoint -= addTurn;
+			m_addTurnPoint -= turn;
 		}
 
 		public int CurrentTime
@@ -297,34 +297,34 @@ namespace MibeRex
 			}
 			
 			// Every rule is checked, but GameOver runs once at most per call.
-			bool isOK = false;
+			bool isGameOver = false;
 			for(int i = 0; i < m_gameOverConditions.Count; i ++ )
 			{
 				if( CheckGameOverCondition( m_gameOverConditions[i] ) )
 				{
-					isOK = true;
+					isGameOver = true;
 				}
 			}
 
-			if( isOK )
+			if( isGameOver )
 			{
 				XCSingleton<GameManager>.instance.GameOver();
 			}
 		}
 		
-		private bool CheckGameOverCondition( GameOverCondition goci )
+		private bool CheckGameOverCondition( GameOverCondition condition )
 		{
-			if( goci.Type == GAME_OVER_CONDITION.BALANCE_LIMIT )
+			if( condition.Type == GAME_OVER_CONDITION.BALANCE_LIMIT )
 			{
 				// Balance fails only outside the inclusive range min..max.
-				if( goci.GetCurCount() < goci.BalanceMinNumber || goci.GetCurCount() > goci.BalanceMaxNumber )
+				if( condition.GetCurCount() < condition.BalanceMinNumber || condition.GetCurCount() > condition.BalanceMaxNumber )
 				{
 					return true;
 				}
 			}
 			else
 			{
-				if( goci.GetCurCount() >= goci.GetMaxCount() )
+				if( condition.GetCurCount() >= condition.GetMaxCount() )
 				{
 					return true;
 				}
@@ -341,10 +341,10 @@ namespace MibeRex
 			}
 			// An empty clear list leaves this true, so a stage with no goals clears at its first
 			// TURNSTART.
-			bool isOK = true;
+			bool isCleared = true;
 			for(int i = 0; i < m_gameClearConditions.Count; i ++ )
 			{
-				isOK &= CheckGameClearCondition(m_gameClearConditions[i] );
+				isCleared &= CheckGameClearCondition(m_gameClearConditions[i] );
 			}
 			// On a boss stage only the boss's death decides the clear, and the goal results are
 			// ignored.
@@ -352,21 +352,21 @@ namespace MibeRex
 			{
 				if( XCSingleton<GameManager>.instance.bossController.IsDead) 
 				{
-					isOK = true;
+					isCleared = true;
 				} else {
-					isOK = false;
+					isCleared = false;
 				}
 			}
-			if( isOK )
+			if( isCleared )
 			{
 				// GameClearConditionの合格
 				XCSingleton<GameManager>.instance.GameClear();
 			}
 		}
 		
-		private bool CheckGameClearCondition( GameClearCondition gcci )
+		private bool CheckGameClearCondition( GameClearCondition condition )
 		{
-			if( gcci.GetCurCount() >= gcci.GetMaxCount() )
+			if( condition.GetCurCount() >= condition.GetMaxCount() )
 			{
 				return true;
 			}

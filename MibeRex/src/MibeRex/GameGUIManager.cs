@@ -324,7 +324,7 @@ namespace MibeRex
 				score = XCSingleton<GameManager>.instance.Score;
 			}
 			float animSpeed = 0;
-			bool immediate = false;
+			bool isGradual = false;
 			switch(animName)
 			{
 				case CHARACTER_ANIM_NAME.START:
@@ -337,7 +337,7 @@ namespace MibeRex
 						m_characterAnimator.SetBool ("IsCombo", false);
 						// Only IDLE uses the gradual background speed; every other case sets its
 						// speed at once, so most cases stop the background at speed 0.
-						immediate = true;
+						isGradual = true;
 						if(param == 1)
 						{
 							m_characterAnimator.SetBool ("IsFever", true);
@@ -418,7 +418,7 @@ namespace MibeRex
 						break;
 					}
 			}
-			if(immediate)
+			if(isGradual)
 			{
 				m_backgroundController.SetDestSpeed (animSpeed);
 			}

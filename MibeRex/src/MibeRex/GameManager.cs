@@ -2103,13 +2103,13 @@ namespace MibeRex
             }
 
             BlockController maxController = null;
-            int hp = 0;
+            int maxOrder = 0;
             for (int i = 0; i < fusionBombList.Count; i++)
             {
                 int order = GetSpecialBlockOrder(fusionBombList[i].GetBlockData().SpecialBlockType);
-                if (order >= hp)
+                if (order >= maxOrder)
                 {
-                    hp = order;
+                    maxOrder = order;
                     maxController = fusionBombList[i];
                 }
             }

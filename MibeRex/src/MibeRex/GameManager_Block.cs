@@ -415,8 +415,8 @@ namespace MibeRex
                 CellIndex2 checkIdx = idx;
                 for (int j = 0; j < checkRectArray.Length; j++)
                 {
-                    CellIndex2[] tmpSpaceArray = GetNearCellArray(checkIdx);
-                    checkIdx += tmpSpaceArray[(int)checkRectArray[j]];
+                    CellIndex2[] nearCells = GetNearCellArray(checkIdx);
+                    checkIdx += nearCells[(int)checkRectArray[j]];
                     if (IsValidTileXY(checkIdx) == false)
                     {
                         allRectFindSuccess = false;
@@ -566,8 +566,8 @@ namespace MibeRex
                         break;
                     }
 
-                    CellIndex2[] tmpSpaceArray = GetNearCellArray(checkIdx);
-                    checkIdx = checkIdx + tmpSpaceArray[(int)HEXA_DIRECTION.UPPER_LEFT];
+                    CellIndex2[] nearCells = GetNearCellArray(checkIdx);
+                    checkIdx = checkIdx + nearCells[(int)HEXA_DIRECTION.UPPER_LEFT];
                 }
                 if (count > maxCount)
                 {
@@ -616,8 +616,8 @@ namespace MibeRex
                         break;
                     }
 
-                    CellIndex2[] tmpSpaceArray = GetNearCellArray(checkIdx);
-                    checkIdx = checkIdx + tmpSpaceArray[(int)HEXA_DIRECTION.UPPER_RIGHT];
+                    CellIndex2[] nearCells = GetNearCellArray(checkIdx);
+                    checkIdx = checkIdx + nearCells[(int)HEXA_DIRECTION.UPPER_RIGHT];
                 }
                 if (count > maxCount)
                 {
@@ -740,14 +740,14 @@ namespace MibeRex
 
             for (int i = (int)BLOCK_LAYER.UPPER_UPPER; i >= 0; i--)
             {
-                var blockController2 = GetBlockControllerArray((BLOCK_LAYER)i);
-                if (blockController2[blockController.CellIndex.Index] == null)
+                var layerBlocks = GetBlockControllerArray((BLOCK_LAYER)i);
+                if (layerBlocks[blockController.CellIndex.Index] == null)
                     continue;
 
-                if (blockController2[blockController.CellIndex.Index].GetBlockData().IsLimitPickup)
+                if (layerBlocks[blockController.CellIndex.Index].GetBlockData().IsLimitPickup)
                 {
                     blockLayer = (BLOCK_LAYER)i;
-                    findBlockName = blockController2[blockController.CellIndex.Index].GetBlockData().BlockDataName;
+                    findBlockName = layerBlocks[blockController.CellIndex.Index].GetBlockData().BlockDataName;
                     break;
                 }
             }

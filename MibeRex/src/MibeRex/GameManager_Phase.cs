@@ -468,10 +468,8 @@ namespace MibeRex
         /// </summary>
         public NewSpecialBlockInfo CreateSpecialBlock(int matchBlockCount, BlockController blockController, System.Collections.Generic.List<CellIndex2> matchedCell)
         {
-            // matchedColumn holds the longest horizontal run, and matchedRow holds the longest
-            // vertical run.
-            int matchedColumn = CheckMaxRow(matchedCell);
-            int matchedRow = CheckMaxColumn(matchedCell);
+            int longestRow = CheckMaxRow(matchedCell);
+            int longestColumn = CheckMaxColumn(matchedCell);
 
             // 10 or more gives a rainbow and 8 or 9 a bomb. For 6 or 7: a cross bomb when both
             // runs are equal, a column bomb when the vertical run is longer, and a row bomb when
@@ -485,15 +483,15 @@ namespace MibeRex
             {
                 return new NewSpecialBlockInfo(blockController.BlockType, SPECIAL_BLOCK_TYPE.BLOCK_BOMB, blockController.CellIndex);
             }
-            if (matchBlockCount >= 6 && matchedColumn == matchedRow)
+            if (matchBlockCount >= 6 && longestRow == longestColumn)
             {
                 return new NewSpecialBlockInfo(blockController.BlockType, SPECIAL_BLOCK_TYPE.BLOCK_CROSS_BOMB, blockController.CellIndex);
             }
-            if (matchBlockCount >= 6 && matchedRow > matchedColumn)
+            if (matchBlockCount >= 6 && longestColumn > longestRow)
             {
                 return new NewSpecialBlockInfo(blockController.BlockType, SPECIAL_BLOCK_TYPE.BLOCK_COLUMN_BOMB, blockController.CellIndex);
             }
-            if (matchBlockCount >= 6 && matchedColumn > matchedRow)
+            if (matchBlockCount >= 6 && longestRow > longestColumn)
             {
                 return new NewSpecialBlockInfo(blockController.BlockType, SPECIAL_BLOCK_TYPE.BLOCK_ROW_BOMB, blockController.CellIndex);
             }

@@ -108,25 +108,25 @@ namespace MibeRex
 			}
 
 			// 3
-			List<SpriteRenderer> borderSprites1 = null;
-			Sprite borderSprite1 = null;
+			List<SpriteRenderer> diagonalSprites = null;
+			Sprite diagonalSprite = null;
 
 			// Diagonal 5 joins edges 0 and 2: an open diagonal with both edges closed gets an
 			// outer corner; all three open gets the plain diagonal sprite; otherwise it is cleared
 			// to null.
-			borderSprites1 = m_directionSprites[5].sprites;
+			diagonalSprites = m_directionSprites[5].sprites;
 			if( !borderSpriteState[0] && !borderSpriteState[2] && borderSpriteState[5] )
 			{
-				borderSprite1 = m_cornerSprite[0];
+				diagonalSprite = m_cornerSprite[0];
 			}
 			else if( borderSpriteState[0] && borderSpriteState[2] && borderSpriteState[5] )
 			{
-				borderSprite1 = m_gridSprite[5];
+				diagonalSprite = m_gridSprite[5];
 			}
 
-			for( int i = 0; i < borderSprites1.Count; ++i )
+			for( int i = 0; i < diagonalSprites.Count; ++i )
 			{
-				borderSprites1[i].sprite = borderSprite1;
+				diagonalSprites[i].sprite = diagonalSprite;
 			}
 
 			// Both edges open but the diagonal closed: the edge piece bends into an inner corner
@@ -147,11 +147,11 @@ namespace MibeRex
 			}
 			
 			// 4
-			borderSprite1 = null;
+			diagonalSprite = null;
 
 			// Same corner rules for diagonal 4 between edges 0 and 3; the inner-corner case is
-			// tested first here, so it keeps borderSprite1 null.
-			borderSprites1 = m_directionSprites[4].sprites;
+			// tested first here, so it keeps diagonalSprite null.
+			diagonalSprites = m_directionSprites[4].sprites;
 			if( borderSpriteState[0] && borderSpriteState[3] && !borderSpriteState[4] )
 			{
 				m_directionSprites[4].sprites[0].sprite = null;
@@ -160,16 +160,16 @@ namespace MibeRex
 			}		
 			else if( !borderSpriteState[0] && !borderSpriteState[3] && borderSpriteState[4] )
 			{
-				borderSprite1 = m_cornerSprite[1];
+				diagonalSprite = m_cornerSprite[1];
 			}
 			else if( borderSpriteState[0] && borderSpriteState[3] && borderSpriteState[4] )
 			{
-				borderSprite1 = m_gridSprite[4];
+				diagonalSprite = m_gridSprite[4];
 			}
 
-			for( int i = 0; i < borderSprites1.Count; ++i )
+			for( int i = 0; i < diagonalSprites.Count; ++i )
 			{
-				borderSprites1[i].sprite = borderSprite1;
+				diagonalSprites[i].sprite = diagonalSprite;
 			}
 
 			if( !borderSpriteState[0] && !borderSpriteState[4] && borderSpriteState[3] )
@@ -182,10 +182,10 @@ namespace MibeRex
 			}
 
 			// 7
-			borderSprite1 = null;
+			diagonalSprite = null;
 			
 			// Same corner rules for diagonal 7 between edges 1 and 2.
-			borderSprites1 = m_directionSprites[7].sprites;
+			diagonalSprites = m_directionSprites[7].sprites;
 			if( borderSpriteState[1] && borderSpriteState[2] && !borderSpriteState[7] )
 			{
 				m_directionSprites[7].sprites[0].sprite = null;
@@ -194,16 +194,16 @@ namespace MibeRex
 			}		
 			else if( !borderSpriteState[1] && !borderSpriteState[2] && borderSpriteState[7] )
 			{
-				borderSprite1 = m_cornerSprite[2];
+				diagonalSprite = m_cornerSprite[2];
 			}
 			else if( borderSpriteState[1] && borderSpriteState[2] && borderSpriteState[7] )
 			{
-				borderSprite1 = m_gridSprite[7];
+				diagonalSprite = m_gridSprite[7];
 			}
 
-			for( int i = 0; i < borderSprites1.Count; ++i )
+			for( int i = 0; i < diagonalSprites.Count; ++i )
 			{
-				borderSprites1[i].sprite = borderSprite1;
+				diagonalSprites[i].sprite = diagonalSprite;
 			}
 
 			if( !borderSpriteState[1] && !borderSpriteState[7] && borderSpriteState[2] )
@@ -216,10 +216,10 @@ namespace MibeRex
 			}
 
 			// 6
-			borderSprite1 = null;
+			diagonalSprite = null;
 
 			// Same corner rules for diagonal 6 between edges 1 and 3.
-			borderSprites1 = m_directionSprites[6].sprites;
+			diagonalSprites = m_directionSprites[6].sprites;
 			if( borderSpriteState[1] && borderSpriteState[3] && !borderSpriteState[6] )
 			{
 				m_directionSprites[6].sprites[0].sprite = null;
@@ -228,16 +228,16 @@ namespace MibeRex
 			}		
 			else if( !borderSpriteState[1] && !borderSpriteState[3] && borderSpriteState[6] )
 			{
-				borderSprite1 = m_cornerSprite[3];
+				diagonalSprite = m_cornerSprite[3];
 			}
 			else if( borderSpriteState[1] && borderSpriteState[3] && borderSpriteState[6] )
 			{
-				borderSprite1 = m_gridSprite[6];
+				diagonalSprite = m_gridSprite[6];
 			}
 
-			for( int i = 0; i < borderSprites1.Count; ++i )
+			for( int i = 0; i < diagonalSprites.Count; ++i )
 			{
-				borderSprites1[i].sprite = borderSprite1;
+				diagonalSprites[i].sprite = diagonalSprite;
 			}
 
 			if( !borderSpriteState[1] && !borderSpriteState[6] && borderSpriteState[3] )

@@ -32,13 +32,13 @@ namespace MibeRex
 					sum += blockController.GetBlockData().DedicatedHiddenBlock[i].respawnProb;
 					if( ranValue < sum)
 					{
-						BlockDataInfo bdf;
-						bdf = blockController.GetBlockData().DedicatedHiddenBlock[i].blockDataInfo;
-						// bdf is overwritten with this block's own position before the block is
+						BlockDataInfo hiddenBlockDataInfo;
+						hiddenBlockDataInfo = blockController.GetBlockData().DedicatedHiddenBlock[i].blockDataInfo;
+						// hiddenBlockDataInfo is overwritten with this block's own position before the block is
 						// created.
-						bdf.X = blockController.XPos;
-						bdf.Y = blockController.YPos;
-						CreateHiddenBlock(blockController.GetBlockData().DedicatedHiddenBlock[i].blockDataName, bdf);
+						hiddenBlockDataInfo.X = blockController.XPos;
+						hiddenBlockDataInfo.Y = blockController.YPos;
+						CreateHiddenBlock(blockController.GetBlockData().DedicatedHiddenBlock[i].blockDataName, hiddenBlockDataInfo);
 						break;
 					}
 				}

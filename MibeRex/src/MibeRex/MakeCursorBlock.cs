@@ -530,7 +530,7 @@ namespace MibeRex
                 draggingBlocks[0].PlayDraggingBlockEffect();
             }
 
-            NewSpecialBlockInfo prevSpecialBlockID = NewSpecialBlockInfo.Null;
+            NewSpecialBlockInfo newSpecialBlockInfo = NewSpecialBlockInfo.Null;
             for (int i = 0; i < GameManager.MaxBlockNumber; i++)
             {
                 // Turns the linear index i into x and y for a board of MaxWidth by MaxHeight.
@@ -572,11 +572,11 @@ namespace MibeRex
                     //체크를 옮겨서 한곳에서 처리하도록 함.
                     if (draggingBlocks.Count > 0 && isContainDragging == true)
                     {
-                        NewSpecialBlockInfo newSpecialBlockID = XCSingleton<GameManager>.instance.CreateSpecialBlock(matchedBlockNumber, draggingBlocks[0], connectedCells);
+                        NewSpecialBlockInfo specialBlockInfo = XCSingleton<GameManager>.instance.CreateSpecialBlock(matchedBlockNumber, draggingBlocks[0], connectedCells);
 
-                        if (newSpecialBlockID != NewSpecialBlockInfo.Null)
+                        if (specialBlockInfo != NewSpecialBlockInfo.Null)
                         {
-                            prevSpecialBlockID = newSpecialBlockID;
+                            newSpecialBlockInfo = specialBlockInfo;
                         }
 
                     }
@@ -605,11 +605,11 @@ namespace MibeRex
             }
 
             //특수 블록 생성 예고 블록.
-            if (prevSpecialBlockID != NewSpecialBlockInfo.Null)
+            if (newSpecialBlockInfo != NewSpecialBlockInfo.Null)
             {
                 // The guide bubble sits half a unit right of and one unit above the pivot's
                 // preview cell, with z at -10 toward the camera.
-                XCSingleton<GameManager>.instance.CurGUISpecialBlockGuide.ActiveGuideBubble(prevSpecialBlockID, XCSingleton<GameManager>.instance.GetBlockPosition(draggingBlocks[0].PreviewCellIndex.x, draggingBlocks[0].PreviewCellIndex.y, BLOCK_LAYER.MIDDLE) + new Vector3(0.5f, 1.0f, -10.0f));
+                XCSingleton<GameManager>.instance.CurGUISpecialBlockGuide.ActiveGuideBubble(newSpecialBlockInfo, XCSingleton<GameManager>.instance.GetBlockPosition(draggingBlocks[0].PreviewCellIndex.x, draggingBlocks[0].PreviewCellIndex.y, BLOCK_LAYER.MIDDLE) + new Vector3(0.5f, 1.0f, -10.0f));
             }
             else
             {
@@ -650,7 +650,7 @@ namespace MibeRex
                 // The flag stays true only when every picked block has IsUnpickableWithSameBlock
                 // set, and that cancels the pick. Any block that is not pickable cancels it at
                 // once.
-                bool isExistedLockedBlock = true; //blank꾸러미가 선택 리스트에 포함되었는지 알아낸다. ... 그 경우에 엔진스톱 ㄱ
+                bool isAllUnpickable = true; //blank꾸러미가 선택 리스트에 포함되었는지 알아낸다. ... 그 경우에 엔진스톱 ㄱ
                 for (int i = 0; i < draggingBlocks.Count; i++)
                 {
                     if (draggingBlocks[i] == null)
@@ -660,17 +660,17 @@ namespace MibeRex
                     if (false == draggingBlocks[i].IsPickable)
                     {
                         ClearDraggingBlocks();
-                        isExistedLockedBlock = false;
+                        isAllUnpickable = false;
                         break;
                     }
 
                     if (false == draggingBlocks[i].GetBlockData().IsUnpickableWithSameBlock)
                     {
-                        isExistedLockedBlock = false;
+                        isAllUnpickable = false;
                     }
                 }
 
-                if (isExistedLockedBlock)
+                if (isAllUnpickable)
                 {
                     ClearDraggingBlocks();
                 }

@@ -23,7 +23,7 @@ namespace MibeRex
 			// #2 대상을 찾는다
 			BLOCK_TYPE targetBlockSubType = BLOCK_TYPE.BLOCK_NO_COLOR;
 			BLOCK_TYPE targetBlockType = BLOCK_TYPE.BLOCK_NO_COLOR;
-			SPECIAL_BLOCK_TYPE eSPECIAL_BLOCK_TYPE = SPECIAL_BLOCK_TYPE.BLOCK_NORMAL;
+			SPECIAL_BLOCK_TYPE spawnSpecialBlockType = SPECIAL_BLOCK_TYPE.BLOCK_NORMAL;
 
 			// Whichever side is the colouring piece gives one target colour; the other side gives
 			// the second colour and the special type to spawn.
@@ -31,13 +31,13 @@ namespace MibeRex
 			{
 				targetBlockSubType = specialBlockFunction.MixedBlockA.BlockType;
 				targetBlockType = specialBlockFunction.MixedBlockB.BlockType;
-				eSPECIAL_BLOCK_TYPE = specialBlockFunction.MixedBlockB.SpecialBlockType;
+				spawnSpecialBlockType = specialBlockFunction.MixedBlockB.SpecialBlockType;
 			}
 			else if (specialBlockFunction.MixedBlockB.SpecialBlockType == SPECIAL_BLOCK_TYPE.BLOCK_COLORING)
 			{
 				targetBlockSubType = specialBlockFunction.MixedBlockB.BlockType;
 				targetBlockType = specialBlockFunction.MixedBlockA.BlockType;
-				eSPECIAL_BLOCK_TYPE = specialBlockFunction.MixedBlockA.SpecialBlockType;
+				spawnSpecialBlockType = specialBlockFunction.MixedBlockA.SpecialBlockType;
 			}
 
 			// Targets are gathered before any firing, so pieces changed by the explosions are not
@@ -62,7 +62,7 @@ namespace MibeRex
 			foreach (BlockController b in list)
 			{
 				// 스페셜 블럭 생성
-				SpecialBlockFunction specialBlockFunction2 = SpecialBlockFunction.CreateSpecialBlockFunction(eSPECIAL_BLOCK_TYPE);
+				SpecialBlockFunction specialBlockFunction2 = SpecialBlockFunction.CreateSpecialBlockFunction(spawnSpecialBlockType);
 				// Each target first runs the special action at its own cell, then is bombed
 				// itself.
 				specialBlockFunction2.Init(b);

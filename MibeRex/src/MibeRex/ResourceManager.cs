@@ -121,10 +121,10 @@ namespace MibeRex
             return m_defaultBlockData[(int)m_stageData.RespawnBlockTypes[Random.Range(0, m_stageData.RespawnBlockTypes.Count)]];
         }
 
-        public BlockData GetSpecialBlockData( BLOCK_TYPE type, SPECIAL_BLOCK_TYPE blockType ) {
+        public BlockData GetSpecialBlockData( BLOCK_TYPE blockType, SPECIAL_BLOCK_TYPE specialBlockType ) {
             // Indexes by special type first, then by base block type; both enums must match the
             // list and array order.
-            return m_specialBlockData[(int)blockType].blockData[(int)type];
+            return m_specialBlockData[(int)specialBlockType].blockData[(int)blockType];
         }
 
         public Sprite GetTagImage( string tagName ) {

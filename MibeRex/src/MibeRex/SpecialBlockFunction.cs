@@ -197,8 +197,8 @@ namespace MibeRex
 		}
 		
 		/// <summary>
-		/// Bombs a (2r+1) square around this block and skips off-board cells. Each cell is tagged
-		/// with its ring distance. Radius 1 gives the center tag 0 and the eight neighbors tag 1.
+		/// Bombs a (2r+1) square around this block and skips off-board cells. Each cell's deleting
+		/// order is its ring distance. Radius 1 gives the center order 0 and the eight neighbors 1.
 		/// </summary>
 		public void BombingRange(int damage, int radius)
 		{
@@ -209,8 +209,8 @@ namespace MibeRex
 					if (!XCSingleton<GameManager>.instance.IsValidTileXY(cur))
 						continue;
 					
-					int deletingTag = Mathf.Max(new int[] { Mathf.Abs(x), Mathf.Abs(y) });
-					XCSingleton<GameManager>.instance.BombingBlock(blockController.GetBlockData(), damage, cur.Index, QUAD_8DIRECTION.CENTER, blockController.DeletingTag, deletingTag, string.Empty);
+					int deletingOrder = Mathf.Max(new int[] { Mathf.Abs(x), Mathf.Abs(y) });
+					XCSingleton<GameManager>.instance.BombingBlock(blockController.GetBlockData(), damage, cur.Index, QUAD_8DIRECTION.CENTER, blockController.DeletingTag, deletingOrder, string.Empty);
 				}
 			}
 		}

@@ -187,15 +187,15 @@ namespace MibeRex
             Vector3 currentNewPos = currentPos + inputMargin;
             Vector3 currentHeadPos = gameManager.GetBlockPosition(draggingBlocks[0].XPos, draggingBlocks[0].YPos, BLOCK_LAYER.MIDDLE);
 
-            CellIndex2 prevPreviewPos = new CellIndex2(0, 0);
+            CellIndex2 displacement = new CellIndex2(0, 0);
             Dictionary<int, Vector3> newPosDicForNotMatched = new Dictionary<int, Vector3>();
             List<BlockController> matchedBlocks = new List<BlockController>();
             List<BlockController> overlappedBlocks = new List<BlockController>();
 
 
-            bool isFirstBlock = false;
-            Vector3 headBlockPos = Vector3.zero;
-            Vector3 tempNewPos = Vector3.zero;
+            bool hasLowestNewPos = false;
+            Vector3 lowestNewPos = Vector3.zero;
+            Vector3 headNewPos = Vector3.zero;
             for (int i = 0; i < draggingBlocks.Count; i++)
             {
                 if (draggingBlocks[i] == null)
@@ -206,14 +206,14 @@ namespace MibeRex
                 newPos.z = GameManager.TakeBlockLayerOrder; 
 
                 if (i == 0)
-                    tempNewPos = newPos;
+                    headNewPos = newPos;
 
-                if (isFirstBlock == false) {
-                    isFirstBlock = true;
-                    headBlockPos = newPos;
+                if (hasLowestNewPos == false) {
+                    hasLowestNewPos = true;
+                    lowestNewPos = newPos;
                 } else {
-                    if (newPos.y < headBlockPos.y) {
-                        headBlockPos = newPos;
+                    if (newPos.y < lowestNewPos.y) {
+                        lowestNewPos = newPos;
                     }
                 }
 
@@ -242,7 +242,7 @@ namespace MibeRex
                     // Shifts the whole group by the gap between the first block's target and the
                     // lowest block's target, so a group whose first block is not its bottom block
                     // is not pulled below the finger.
-                    newPos.y += (tempNewPos.y - headBlockPos.y);
+                    newPos.y += (headNewPos.y - lowestNewPos.y);
                     // Eases the block a third of the way toward its target each call instead of
                     // snapping, so repeated drag frames glide the group; e.g. a block at y=0
                     // aiming at y=1.5 moves to y=1.0.
@@ -349,25 +349,25 @@ namespace MibeRex
 
                 // Offset from the target cell back to the block's own cell; the last value found
                 // is reused below as the push direction for displaced blocks.
-                prevPreviewPos = draggingBlocks[i].CellIndex - overlappedBlock.CellIndex;
+                displacement = draggingBlocks[i].CellIndex - overlappedBlock.CellIndex;
 
                 // A zero offset means a block would land on its own cell without being the
                 // overlapped block itself, so the whole move is refused.
-                if (prevPreviewPos.x == 0 && prevPreviewPos.y == 0) {
+                if (displacement.x == 0 && displacement.y == 0) {
                     result = false;
                     break;
                 }
 
                 draggingBlocks[i].SetPreviewBlockIndex(overlappedBlock.CellIndex);
 
-                bool isContainedDraggingBlocks2 = false;
+                bool isOverlappedBlockDragged = false;
                 for (int j = 0; j < draggingBlocks.Count; j++) {
                     if (overlappedBlock == draggingBlocks[j]) {
-                        isContainedDraggingBlocks2 = true;
+                        isOverlappedBlockDragged = true;
                     }
                 }
 
-                if (isContainedDraggingBlocks2 == true) {
+                if (isOverlappedBlockDragged == true) {
                     matchedBlocks.Add(overlappedBlock);
                     continue;
                 }
@@ -455,7 +455,7 @@ namespace MibeRex
 
             // Direction of travel reduced to one cell per axis, e.g. an offset of (3, 0) becomes
             // (1, 0).
-            CellIndex2 newPreviewPos = new CellIndex2(Mathf.Clamp(prevPreviewPos.x, -1, 1), Mathf.Clamp(prevPreviewPos.y, -1, 1));
+            CellIndex2 stepDirection = new CellIndex2(Mathf.Clamp(displacement.x, -1, 1), Mathf.Clamp(displacement.y, -1, 1));
             if (result == true) {
 
                 for (int i = 0; i < m_prevOverlappedBlocks.Count; i++) {
@@ -467,7 +467,7 @@ namespace MibeRex
                     // displaced cells, counting matched ones, so the displaced block is previewed
                     // past the matched run plus the drag offset.
                     for (int j = 1; j < System.Math.Max(GameManager.MaxWidth, GameManager.MaxHeight); j++) {
-                        CellIndex2 addIndex = j * newPreviewPos;
+                        CellIndex2 addIndex = j * stepDirection;
                         CellIndex2 targetCell = m_prevOverlappedBlocks[i].CellIndex + addIndex;
 
                         if (gameManager.IsValidTileXY(targetCell) == false)
@@ -481,7 +481,7 @@ namespace MibeRex
                             numMatched++;
                     }
 
-                    CellIndex2 resultIndex = m_prevOverlappedBlocks[i].CellIndex + (numMatched * newPreviewPos) + prevPreviewPos;
+                    CellIndex2 resultIndex = m_prevOverlappedBlocks[i].CellIndex + (numMatched * stepDirection) + displacement;
                     m_prevOverlappedBlocks[i].SetPreviewBlockIndex(resultIndex);
                 }
                 
