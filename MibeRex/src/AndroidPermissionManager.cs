@@ -57,17 +57,17 @@ public class AndroidPermissionManager : MonoBehaviour
             return;
         }
 
-        bool isHasPermission = false;
+        bool isMissingPermission = false;
         for(int i = 0; i < permissions.Length; ++i)
         {
             if(false == PermissionsManager.IsPermissionGranted(permissions[i]))
             {
-                isHasPermission = true;
+                isMissingPermission = true;
                 break;
             }
         }
 
-        if(isHasPermission == false)
+        if(isMissingPermission == false)
         {
             IsPermissionManagerActive = false;
             return;
@@ -134,8 +134,8 @@ public class AndroidPermissionManager : MonoBehaviour
     
     public void OpenWindow()
     {
-        AndroidMessage mygameResult = AndroidMessage.Create(permissionFailedTitle, permissionFailedDesc, permissionFailedOK);
-        mygameResult.ActionComplete += QuitGame;
+        AndroidMessage dialog = AndroidMessage.Create(permissionFailedTitle, permissionFailedDesc, permissionFailedOK);
+        dialog.ActionComplete += QuitGame;
     }
 
     /// <summary>

@@ -370,9 +370,9 @@ public class FirebaseManager : XCSingletonSeamless<FirebaseManager>
 			}
 		}
 		
-		foreach (var friendIDList_Value in friendIDList)
+		foreach (var friendEntry in friendIDList)
 		{
-			int uid = m_firebaseUnityDatabase.Call<int>("LoadDataFromMainDatabase", friendIDList_Value.Value + "/stage/stage_clear_info");
+			int uid = m_firebaseUnityDatabase.Call<int>("LoadDataFromMainDatabase", friendEntry.Value + "/stage/stage_clear_info");
 			while (true)
 			{
 				string loadData = m_firebaseUnityDatabase.Call<string>("PopLoadDataResult", uid);
@@ -385,7 +385,7 @@ public class FirebaseManager : XCSingletonSeamless<FirebaseManager>
 						{
 							Hashtable hash = root;
 							s2c.FriendInfo friendInfo = new s2c.FriendInfo();
-							friendInfo.username = friendIDList_Value.Key;
+							friendInfo.username = friendEntry.Key;
 							foreach (DictionaryEntry entry in hash)
 							{
 								Hashtable item = entry.Value as Hashtable;
@@ -820,8 +820,8 @@ public class FirebaseManager : XCSingletonSeamless<FirebaseManager>
 	{
 		UserBoosterData boosterData = XCSingleton<UserDataManager>.instance.Booster;
 		
-		String characterDataJson = boosterData.WriteToJson();
-		m_firebaseUnityDatabase.Call("UpdateChildrenToMyDatabase", characterDataJson, "boosters");
+		String boosterDataJson = boosterData.WriteToJson();
+		m_firebaseUnityDatabase.Call("UpdateChildrenToMyDatabase", boosterDataJson, "boosters");
 	}
 	
 	public void SaveStageData()

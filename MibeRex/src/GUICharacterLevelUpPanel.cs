@@ -356,15 +356,15 @@ public class GUICharacterLevelUpPanel : MonoBehaviour
 
 
 		m_effectExpLabel.enabled = false;
-		float sliderValue = 1f;
+		float progress = 1f;
 		float timeCnt = 0f;
 		float timeLimit = 0.8f;
 		while (timeCnt < timeLimit)
 		{
 			timeCnt += Time.deltaTime;
 			// Gauge drains linearly; at 0.4 s of 0.8 s the slider is 1 - 0.5 = 0.5.
-			sliderValue = timeCnt / timeLimit;
-			m_effectExpSlider.value = 1f - sliderValue;
+			progress = timeCnt / timeLimit;
+			m_effectExpSlider.value = 1f - progress;
 
 			yield return new WaitForEndOfFrame();
 		}

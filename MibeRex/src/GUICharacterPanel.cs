@@ -131,18 +131,18 @@ public class GUICharacterPanel : MonoBehaviour
 			m_levelupBtn.isEnabled = false;
 			
 			// level 1에 맞게 설정
-			Google2u.CharacterSkillDataRow skillRow1 = characterData.GetActiveSkill(1);
-			if (skillRow1 == null)
+			Google2u.CharacterSkillDataRow activeSkillRow = characterData.GetActiveSkill(1);
+			if (activeSkillRow == null)
 				m_activeSkillLabel.text = string.Empty;
 			else
-				m_activeSkillLabel.text = DataManager.instance.String.Get(skillRow1._Desc);
+				m_activeSkillLabel.text = DataManager.instance.String.Get(activeSkillRow._Desc);
 			m_activeSkillGaugeLabel.text = string.Empty;
 			
-			Google2u.CharacterSkillDataRow skillRow2 = characterData.GetPassiveSkill(1);
-			if (skillRow2 == null)
+			Google2u.CharacterSkillDataRow passiveSkillRow = characterData.GetPassiveSkill(1);
+			if (passiveSkillRow == null)
 				m_passiveSkillLabel.text = string.Empty;
 			else
-				m_passiveSkillLabel.text = DataManager.instance.String.Get(skillRow2._Desc);							
+				m_passiveSkillLabel.text = DataManager.instance.String.Get(passiveSkillRow._Desc);							
 		}
 		else
 		{
@@ -158,21 +158,21 @@ public class GUICharacterPanel : MonoBehaviour
 			}
 			
 			// character. level 에 맞게 설정				
-			Google2u.CharacterSkillDataRow skillRow1 = characterData.GetActiveSkill(characterCardInfo.Level);
-			if (skillRow1 == null)
+			Google2u.CharacterSkillDataRow activeSkillRow = characterData.GetActiveSkill(characterCardInfo.Level);
+			if (activeSkillRow == null)
 				m_activeSkillLabel.text = string.Empty;
 			else
-				m_activeSkillLabel.text = DataManager.instance.String.Get(skillRow1._Desc);
+				m_activeSkillLabel.text = DataManager.instance.String.Get(activeSkillRow._Desc);
 			if (characterCardInfo.Level == 1)
 				m_activeSkillGaugeLabel.text = string.Empty;
 			else
 				m_activeSkillGaugeLabel.text = DataManager.instance.String.Get("skill_active_" + characterCardInfo.Level.ToString() + "level_desc");
 				
-			Google2u.CharacterSkillDataRow skillRow2 = characterData.GetPassiveSkill(characterCardInfo.Level);
-			if (skillRow2 == null)
+			Google2u.CharacterSkillDataRow passiveSkillRow = characterData.GetPassiveSkill(characterCardInfo.Level);
+			if (passiveSkillRow == null)
 				m_passiveSkillLabel.text = DataManager.instance.String.Get("skill_passive_5level_desc");// 패시브스킬이 없으면 5레벨에 맞는 스킬을 출력
 			else
-				m_passiveSkillLabel.text = DataManager.instance.String.Get(skillRow2._Desc);
+				m_passiveSkillLabel.text = DataManager.instance.String.Get(passiveSkillRow._Desc);
 		}
 	}
 	

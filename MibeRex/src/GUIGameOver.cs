@@ -69,18 +69,18 @@ public class GUIGameOver : MonoBehaviour
 		{
 			m_continuePopup.SetActive(true);
 			
-			string index = string.Empty;
+			string boosterName = string.Empty;
 
 			if(continueNum == 0)
 			{
-				index = "gobooster_turn1";
+				boosterName = "gobooster_turn1";
 			}
 			else if(continueNum == 1)
 			{
-				index = "gobooster_turn2";
+				boosterName = "gobooster_turn2";
 			}
 
-			BoosterData data = DataManager.instance.Booster.GetBoosterData(index);
+			BoosterData data = DataManager.instance.Booster.GetBoosterData(boosterName);
 			m_boosterIcon.spriteName = data.IconName;
 			m_boosterParamLabel.text = "+" + data.EffectParam.ToString() + DataManager.instance.String.Get("ui_common_turn");
 			SetPriceIconLabel(data.PriceType, data.PriceParam, data.BuyAmount);

@@ -548,7 +548,7 @@ public class GUIStageMapCtrl : MonoBehaviour {
 
 	public IEnumerator OnStartFinalStageEffect()
 	{
-		bool m_playAnim = false;
+		bool isClearEffectPlayed = false;
 
 		for (int i = 0, max = m_stageClearEffects.Length; i < max; i++)
 		{
@@ -561,12 +561,12 @@ public class GUIStageMapCtrl : MonoBehaviour {
 			{
 				m_stageClearEffects[i].PlayAnim();
 				m_followTransform = m_stageClearEffects[i].SelfTransform;
-				m_playAnim = true;
+				isClearEffectPlayed = true;
 				break;
 			}
 		}
 
-		if (m_playAnim == true)
+		if (isClearEffectPlayed == true)
 		{
 			// The camera stays on the effect for 3 seconds, then goes back to the character.
 			yield return new WaitForSeconds(3.0f);
@@ -672,7 +672,7 @@ public class GUIStageMapCtrl : MonoBehaviour {
 		}
 
 		yield return new WaitForSeconds(1.0f);
-		bool m_playAnim = false;
+		bool isClearEffectPlayed = false;
 		for (int i = 0; i < m_stageClearEffects.Length; i++)
 		{
 			if (m_stageClearEffects[i] == null)
@@ -684,12 +684,12 @@ public class GUIStageMapCtrl : MonoBehaviour {
 			{
 				m_stageClearEffects[i].PlayAnim();
 				m_followTransform = m_stageClearEffects[i].SelfTransform;
-				m_playAnim = true;
+				isClearEffectPlayed = true;
 				break;
 			}
 		}
 
-		if (m_playAnim == true)
+		if (isClearEffectPlayed == true)
 		{
 			yield return new WaitForSeconds(1.0f);
 			m_followTransform = m_userCharacterTransform;
@@ -800,21 +800,21 @@ public class GUIStageMapCtrl : MonoBehaviour {
 			"easetype", iTween.EaseType.linear, "delay", 0.11f));
 
 		Vector3 scale = m_userCharacterTransform.localScale;
-		Vector3 tempPortScale = m_userCharacterPortraitTrnasform.localScale;
+		Vector3 portraitScale = m_userCharacterPortraitTrnasform.localScale;
 		// Faces the character toward the new stage by the sign of the x distance; the portrait is
 		// flipped to match.
 		if (((m_newOpenedStage.SelfTransform.position - m_userCharacterTransform.position).x) > 0.0f)
 		{
 			scale.x = Mathf.Abs(scale.x);
-			tempPortScale.x = Mathf.Abs(tempPortScale.x);
+			portraitScale.x = Mathf.Abs(portraitScale.x);
 		}
 		else
 		{
 			scale.x = -Mathf.Abs(scale.x);
-			tempPortScale.x = -Mathf.Abs(tempPortScale.x);
+			portraitScale.x = -Mathf.Abs(portraitScale.x);
 		}
 		m_userCharacterTransform.localScale = scale;
-		m_userCharacterPortraitTrnasform.localScale = tempPortScale;
+		m_userCharacterPortraitTrnasform.localScale = portraitScale;
 
 		XCSingleton<SoundManager>.instance.PlaySoundClip("stage_move");
 	}

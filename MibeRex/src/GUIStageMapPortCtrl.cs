@@ -138,13 +138,13 @@ public class GUIStageMapPortCtrl : MonoBehaviour
                 // Local state is updated and the animation started before the server is contacted.
                 // The map therefore unlocks whatever the send outcome. If the session refresh
                 // fails, the packet goes to ServerSyncManager instead.
-                PortOpen.PortOpenInfo t_info = new PortOpen.PortOpenInfo();
-                t_info.port_id = PortData.ID;
-                t_info.price_type = 2;
-                t_info.price_param = 0;
-                t_info.open_time = XCSingleton<TimeManager>.instance.CurUnixTime;
+                PortOpen.PortOpenInfo info = new PortOpen.PortOpenInfo();
+                info.port_id = PortData.ID;
+                info.price_type = 2;
+                info.price_param = 0;
+                info.open_time = XCSingleton<TimeManager>.instance.CurUnixTime;
 
-                XCSingleton<UserDataManager>.instance.OnPortOpen(t_info);
+                XCSingleton<UserDataManager>.instance.OnPortOpen(info);
 
                 StartPortAnimation(true);
 
@@ -153,7 +153,7 @@ public class GUIStageMapPortCtrl : MonoBehaviour
                         PortOpen packet = new PortOpen();
 
                         packet.session_key = XCSingleton<SessionManager>.instance.SessionKey;
-                        packet.infos.Add(t_info);
+                        packet.infos.Add(info);
 
                         if (success)
                         {
@@ -200,8 +200,8 @@ public class GUIStageMapPortCtrl : MonoBehaviour
 
         if( m_isNext )
         {
-            var nextTheme = DataManager.instance.GameTheme.GetThemeData(clearStage.Theme);
-            XCSingleton<LobbyGUIManager>.instance.ChangeGUIStageMapCtrl(nextTheme.NextThemeName, m_isNext, true);
+            var clearStageTheme = DataManager.instance.GameTheme.GetThemeData(clearStage.Theme);
+            XCSingleton<LobbyGUIManager>.instance.ChangeGUIStageMapCtrl(clearStageTheme.NextThemeName, m_isNext, true);
         }
         else
         {

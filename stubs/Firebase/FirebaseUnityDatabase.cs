@@ -101,8 +101,8 @@ namespace FirebaseStandIn
 				if (d == null || !d.TryGetValue(key, out node))
 					return null;
 			}
-			Dictionary<string, object> empty = node as Dictionary<string, object>;
-			return empty != null && empty.Count == 0 ? null : node;
+			Dictionary<string, object> dictionary = node as Dictionary<string, object>;
+			return dictionary != null && dictionary.Count == 0 ? null : node;
 		}
 
 		static string[] Split(string path)
