@@ -38,8 +38,7 @@ public static partial class GameScene
 			// The prefab's own value: a group's pieces fly into their new special block in 0.5 s (the class default is 8 s).
 			block.m_makingSpecialBlockDuration = 0.5f;
 			GameObject anim = SceneKit.Child(block.gameObject, "BlockAnimation");
-			DefaultBlockAnimation2D a = Fill(anim.AddComponent<DefaultBlockAnimation2D>(), 1);
-			block.m_blockAnimation = a;
+			block.m_blockAnimation = Fill(anim.AddComponent<DefaultBlockAnimation2D>(), 1);
 			return block.gameObject;
 		});
 		Engine.RegisterPrefab("MibeRex/hexgrid", delegate

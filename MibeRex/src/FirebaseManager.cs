@@ -191,27 +191,27 @@ public class FirebaseManager : XCSingletonSeamless<FirebaseManager>
 
 	private void InitHandler()
 	{
-		AddPacketHandler(typeof(c2s.Login), (PacketHandler)ReceivedLogin);
-		AddPacketHandler(typeof(c2s.Load), (PacketHandler)ReceivedLoad);
-		AddPacketHandler(typeof(c2s.LoadFriends), (PacketHandler)ReceivedLoadFriends);
-		AddPacketHandler(typeof(c2s.SocialLogin), (PacketHandler)ReceivedSocialLogin);
-		AddPacketHandler(typeof(c2s.StageLog), (PacketHandler)ReceivedStageLog);
-		AddPacketHandler(typeof(c2s.StageStart), (PacketHandler)ReceivedStageStart);
-		AddPacketHandler(typeof(c2s.StageClear), (PacketHandler)ReceivedStageClear);
-		AddPacketHandler(typeof(c2s.StageFail), (PacketHandler)ReceivedStageFail);
-		AddPacketHandler(typeof(c2s.StageAllReset), (PacketHandler)ReceivedStageAllReset);
-		AddPacketHandler(typeof(c2s.BoosterBuy), (PacketHandler)ReceivedBoosterBuy);
-		AddPacketHandler(typeof(c2s.BoosterUse), (PacketHandler)ReceivedBoosterUse);
-		AddPacketHandler(typeof(c2s.StarBoxReceive), (PacketHandler)ReceivedStarBoxReceive);
-		AddPacketHandler(typeof(c2s.TreasureOpen), (PacketHandler)ReceivedTreasureOpen);
-		AddPacketHandler(typeof(c2s.CashBuy), (PacketHandler)ReceivedCashBuy);
-		AddPacketHandler(typeof(c2s.GoldBuy), (PacketHandler)ReceivedGoldBuy);
-		AddPacketHandler(typeof(c2s.PortOpen), (PacketHandler)ReceivedPortOpen);
-		AddPacketHandler(typeof(c2s.CharacterEquip), (PacketHandler)ReceivedCharacterEquip);
-		AddPacketHandler(typeof(c2s.CharacterLevelUp), (PacketHandler)ReceivedCharacterLevelUp);
-		AddPacketHandler(typeof(c2s.CharacterConvert), (PacketHandler)ReceivedCharacterConvert);
-		AddPacketHandler(typeof(c2s.RegisterPushId), (PacketHandler)ReceivedRegisterPushId);
-		AddPacketHandler(typeof(c2s.RegisterCountryCode), (PacketHandler)ReceivedRegisterCountryCode);
+		AddPacketHandler(typeof(c2s.Login), ReceivedLogin);
+		AddPacketHandler(typeof(c2s.Load), ReceivedLoad);
+		AddPacketHandler(typeof(c2s.LoadFriends), ReceivedLoadFriends);
+		AddPacketHandler(typeof(c2s.SocialLogin), ReceivedSocialLogin);
+		AddPacketHandler(typeof(c2s.StageLog), ReceivedStageLog);
+		AddPacketHandler(typeof(c2s.StageStart), ReceivedStageStart);
+		AddPacketHandler(typeof(c2s.StageClear), ReceivedStageClear);
+		AddPacketHandler(typeof(c2s.StageFail), ReceivedStageFail);
+		AddPacketHandler(typeof(c2s.StageAllReset), ReceivedStageAllReset);
+		AddPacketHandler(typeof(c2s.BoosterBuy), ReceivedBoosterBuy);
+		AddPacketHandler(typeof(c2s.BoosterUse), ReceivedBoosterUse);
+		AddPacketHandler(typeof(c2s.StarBoxReceive), ReceivedStarBoxReceive);
+		AddPacketHandler(typeof(c2s.TreasureOpen), ReceivedTreasureOpen);
+		AddPacketHandler(typeof(c2s.CashBuy), ReceivedCashBuy);
+		AddPacketHandler(typeof(c2s.GoldBuy), ReceivedGoldBuy);
+		AddPacketHandler(typeof(c2s.PortOpen), ReceivedPortOpen);
+		AddPacketHandler(typeof(c2s.CharacterEquip), ReceivedCharacterEquip);
+		AddPacketHandler(typeof(c2s.CharacterLevelUp), ReceivedCharacterLevelUp);
+		AddPacketHandler(typeof(c2s.CharacterConvert), ReceivedCharacterConvert);
+		AddPacketHandler(typeof(c2s.RegisterPushId), ReceivedRegisterPushId);
+		AddPacketHandler(typeof(c2s.RegisterCountryCode), ReceivedRegisterCountryCode);
 	}
 
 	private void AddPacketHandler(System.Type type, PacketHandler handler)
@@ -383,10 +383,9 @@ public class FirebaseManager : XCSingletonSeamless<FirebaseManager>
 						Hashtable root = JsonManager.ReadJsonString(loadData);
 						if (root != null)
 						{
-							Hashtable hash = root;
 							s2c.FriendInfo friendInfo = new s2c.FriendInfo();
 							friendInfo.username = friendEntry.Key;
-							foreach (DictionaryEntry entry in hash)
+							foreach (DictionaryEntry entry in root)
 							{
 								Hashtable item = entry.Value as Hashtable;
 								s2c.StageClearInfo info = new s2c.StageClearInfo();

@@ -18,8 +18,7 @@ public class GUICardSkillGauge : MonoBehaviour {
 		// Fill is current over max. For example, 30 of 60 gives 0.5. The max effect shows at 1.0
 		// or above.
 		m_gauge.fillAmount = (float)MibeRex.GameManager.instance.characterController.CurrentEssense / MibeRex.GameManager.instance.characterController.MaxEssense;
-		float gaugeFillAmount = m_gauge.fillAmount;
-		if(gaugeFillAmount >= 1.0f){
+		if(m_gauge.fillAmount >= 1.0f){
 			m_maxEffect.SetActive(true);
         }
         else

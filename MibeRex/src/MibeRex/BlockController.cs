@@ -1415,8 +1415,7 @@ namespace MibeRex
                     m_blockAnimation.PlayLanding();
                     if (string.IsNullOrEmpty(m_blockData.BlockMovingSoundName) == true)
                     {
-                        string sfx = "block_fall_1";
-                        XCSingleton<SoundManager>.instance.PlaySoundClip(sfx, string.Empty, false, 1);
+                        XCSingleton<SoundManager>.instance.PlaySoundClip("block_fall_1", string.Empty, false, 1);
                     }
                     else
                     {
@@ -1524,8 +1523,7 @@ namespace MibeRex
                     m_blockAnimation.PlayLanding();
                     if (string.IsNullOrEmpty(m_blockData.BlockMovingSoundName) == true)
                     {
-                        string sfx = "block_fall_1";
-                        XCSingleton<SoundManager>.instance.PlaySoundClip(sfx, string.Empty, false, 1);
+                        XCSingleton<SoundManager>.instance.PlaySoundClip("block_fall_1", string.Empty, false, 1);
                     }
                     else
                     {

@@ -85,8 +85,7 @@ namespace MibeRex
         /// <returns></returns>
         public string GetBlockAnimationHash(string blockDataName, int animationStateHash, int blockHpState)
         {
-            var key = string.Concat(blockDataName, animationStateHash, blockHpState);
-            return key;
+            return string.Concat(blockDataName, animationStateHash, blockHpState);
         }
 
         /// <summary>

@@ -111,8 +111,7 @@ namespace MibeRex
 		/// </param>
 		public void AddCurCountByEffect(int damage)
 		{
-			int num = GetBlockCount(damage);
-			m_curCount += num;
+			m_curCount += GetBlockCount(damage);
 			
 			// block을 깼을 때에, 아이템을 흔들어준다.
 			iTween.PunchScale(m_clearConditionImage.gameObject, iTween.Hash("amount", new Vector3(2f, 2f, 2f), "time", 0.1f));
@@ -130,7 +129,7 @@ namespace MibeRex
 				m_curCount = Mathf.Min(m_maxCount, m_gameClearCondtion.GetCurCount());
 			}
 			
-			m_clearConditionText.text = ((int)(m_maxCount - m_curCount)).ToString();
+			m_clearConditionText.text = (m_maxCount - m_curCount).ToString();
 			
 			if (m_maxCount <= m_curCount)
 			{

@@ -2064,8 +2064,7 @@ namespace MibeRex
 
         public BlockController GetBlockByXY(int x, int y, BLOCK_LAYER blockLayer = BLOCK_LAYER.MIDDLE)
         {
-            BlockController[] blockControllers = GetBlockControllerArray(blockLayer);
-            return GetBlockByXY(x, y, blockControllers);
+            return GetBlockByXY(x, y, GetBlockControllerArray(blockLayer));
         }
 
         private System.Collections.Generic.List<BlockController> m_selectedBlock =

@@ -521,9 +521,7 @@ namespace MibeRex
 
 		public static StageData CreateBlankStageData()
 		{
-			StageData bsd = new StageData();
-
-			return bsd;
+			return new StageData();
 		}
 	}
 }

@@ -251,20 +251,18 @@ namespace MibeRex
 
 			if( m_checkGridSprite != null )
 			{
-				CellIndex2 grid8Index1 = new CellIndex2( index, GameManager.MaxWidth, GameManager.MaxHeight );
-
 				// Any integer modulo 1 is 0, so this branch is always taken and every cell shows
 				// the check sprite.
-				if( grid8Index1.y % 1 == 0 )
+				if( grid8Index.y % 1 == 0 )
 				{
-					if( grid8Index1.x % 1 == 0 )
+					if( grid8Index.x % 1 == 0 )
 					{
 						m_checkGridSprite.enabled = true;
 					}
 				}
 				else
 				{
-					if( grid8Index1.x % 2 != 0 )
+					if( grid8Index.x % 2 != 0 )
 					{
 						m_checkGridSprite.enabled = true;
 					}

@@ -42,8 +42,7 @@ namespace MibeRex
 			{
 				// Range(0, 2) on integers returns 0 or 1, so each target independently gets a row
 				// or column blast at even odds.
-				int nRet = UnityEngine.Random.Range(0, 2);
-				SpecialBlockFunction specialBlockFunction2 = SpecialBlockFunction.CreateSpecialBlockFunction((nRet == 0) ? SPECIAL_BLOCK_TYPE.BLOCK_ROW_BOMB : SPECIAL_BLOCK_TYPE.BLOCK_COLUMN_BOMB);
+				SpecialBlockFunction specialBlockFunction2 = SpecialBlockFunction.CreateSpecialBlockFunction((UnityEngine.Random.Range(0, 2) == 0) ? SPECIAL_BLOCK_TYPE.BLOCK_ROW_BOMB : SPECIAL_BLOCK_TYPE.BLOCK_COLUMN_BOMB);
 				specialBlockFunction2.Init(b);
 				specialBlockFunction2.DoSpecialBlockAction(false, QUAD_8DIRECTION.CENTER);
 			}

@@ -150,9 +150,7 @@ namespace MibeRex
 						}
 					
 						// The entry's shared info is reused for every cell.
-						BlockDataInfo bdfTemp = respawnList[i].BlockDataInfo;
-					
-						XCSingleton<GameManager>.instance.CreateBlock( blockData, targetBlockIndex, bdfTemp );
+						XCSingleton<GameManager>.instance.CreateBlock( blockData, targetBlockIndex, respawnList[i].BlockDataInfo );
 					}
 				}
 			}
