@@ -286,7 +286,7 @@ public class GUIGameOver : MonoBehaviour
 	public void OnRetry()
 	{
 		// Records the failure before retrying, using the same value as GUIGameOverCtrl.
-		XCSingleton<MibeRex.GameManager>.instance.SendStageFailPacket(10000);
+		XCSingleton<MibeRex.GameManager>.instance.SendStageFailPacket(StageFailCode.GAME_OVER);
 		XCSingleton<MibeRex.GameManager>.instance.Retry();
 		m_continuePopup.SetActive(false);
 	}

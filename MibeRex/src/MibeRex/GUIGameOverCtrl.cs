@@ -9,7 +9,7 @@ namespace MibeRex
 		/// </summary>
 		public void OnEnable()
 		{
-			XCSingleton<MibeRex.GameManager>.instance.SendStageFailPacket(10000);
+			XCSingleton<MibeRex.GameManager>.instance.SendStageFailPacket(StageFailCode.GAME_OVER);
 		}
 	}
 }

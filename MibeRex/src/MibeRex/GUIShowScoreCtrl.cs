@@ -24,7 +24,7 @@ namespace MibeRex
 			
 			// Raises or lowers the label by layer: (layer - 2) times a third of the cell height.
 			// Layer 2 gives 0, layer 3 gives +1/3 cell, layer 1 gives -1/3 cell.
-			float offsetY = ((int)blockController.GetBlockData().BlockLayer - 2) * (XCSingleton<GameManager>.instance.CellMargin.y / 3);
+			float offsetY = ((int)blockController.GetBlockData().BlockLayer - (int)BLOCK_LAYER.MIDDLE) * (XCSingleton<GameManager>.instance.CellMargin.y / 3);
 			Vector3 screenPos = guiCamera.ViewportToWorldPoint(gameCamera.WorldToViewportPoint(blockController.BlockAnimationTransform.position + new Vector3(0, offsetY, 0)));
 			screenPos.z = 0f;
 			SelfTransform.position = screenPos;

@@ -1569,7 +1569,7 @@ namespace MibeRex
                 if (m_currentStageData.RespawnBlockTypes.Count == 0)
                 {
                     // A stage without respawn types gets all seven colours, types 0 to 6.
-                    for (int i = 0; i < 7; i++)
+                    for (int i = 0; i < (int)BLOCK_TYPE.BLOCK_TYPE_MAX; i++)
                     {
                         m_currentStageData.RespawnBlockTypes.Add((BLOCK_TYPE)i);
                     }
@@ -1635,7 +1635,7 @@ namespace MibeRex
 
                 // Layers load bottom to top, 0 to 4. A missing block data entry is logged and that
                 // cell is skipped.
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < (int)BLOCK_LAYER.MAX; i++)
                 {
                     System.Collections.Generic.List<BlockDataInfo> blockDataInfos = stageData.GetBlockDataInfosByLayer((BLOCK_LAYER)i);
                     for (int j = 0; j < blockDataInfos.Count; j++)
@@ -1769,7 +1769,7 @@ namespace MibeRex
         /// </summary>
         public float GetBlockZOrder(BLOCK_LAYER blockLayer)
         {
-            return BlockLayerOrder + (2f - (int)blockLayer) * layerMargin;
+            return BlockLayerOrder + ((int)BLOCK_LAYER.MIDDLE - (int)blockLayer) * layerMargin;
         }
 
         public Vector3 GetBlockPosition(int x, int y, BLOCK_LAYER blockLayer = BLOCK_LAYER.MIDDLE)

@@ -867,7 +867,7 @@ namespace MibeRex
         /// </summary>
         public void AddSpecialBlockByBooster(SPECIAL_BLOCK_TYPE specialBlock)
         {
-            BLOCK_TYPE blockType = (BLOCK_TYPE)(m_currentStageData.RespawnBlockTypes.Count == 0 ? Random.Range(0, 7) : (int)m_currentStageData.RespawnBlockTypes[Random.Range(0, m_currentStageData.RespawnBlockTypes.Count)]);
+            BLOCK_TYPE blockType = (BLOCK_TYPE)(m_currentStageData.RespawnBlockTypes.Count == 0 ? Random.Range(0, (int)BLOCK_TYPE.BLOCK_TYPE_MAX) : (int)m_currentStageData.RespawnBlockTypes[Random.Range(0, m_currentStageData.RespawnBlockTypes.Count)]);
             BlockData blockData = XCSingleton<ResourceManager>.instance.GetSpecialBlockData(blockType, specialBlock);
             List<BlockController> normalBlocks = new List<BlockController>();
             for (int i = 0; i < m_block_middle.Length; i++)

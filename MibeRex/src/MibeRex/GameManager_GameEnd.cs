@@ -210,7 +210,7 @@ namespace MibeRex
             }
             else
             {
-                blockType = (BLOCK_TYPE)Random.Range(0, 7);
+                blockType = (BLOCK_TYPE)Random.Range(0, (int)BLOCK_TYPE.BLOCK_TYPE_MAX);
             }
 
             CreateBlock(XCSingleton<ResourceManager>.instance.GetSpecialBlockData(blockType, specialBlockProbs[Random.Range(0, specialBlockProbs.Count)]), cellIdx, null);

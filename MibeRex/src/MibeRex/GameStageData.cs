@@ -257,7 +257,7 @@ namespace MibeRex
 				{
 					// The fallback fills in the first seven enum values, 0 to 6. This only runs
 					// when the key held an ArrayList. If the key is absent, the list stays empty.
-					for (int i = 0; i < 7; ++i)
+					for (int i = 0; i < (int)BLOCK_TYPE.BLOCK_TYPE_MAX; ++i)
 					{
 						this.RespawnBlockTypes.Add((BLOCK_TYPE)i);
 					}
@@ -395,7 +395,7 @@ namespace MibeRex
 			this.RespawnBlockTypes.Clear();
 
 			// Only bits 0 to 6 are read, so types 7 and above in the mask are dropped.
-			for (int i=0; i<7; ++i)
+			for (int i=0; i<(int)BLOCK_TYPE.BLOCK_TYPE_MAX; ++i)
 			{
 				if ((mask & (1 << i)) != 0)
 				{

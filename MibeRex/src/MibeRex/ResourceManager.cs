@@ -105,7 +105,7 @@ namespace MibeRex
             if( m_stageData == null ) {
                 // Without stage data, picks among the first seven defaults; the integer overload
                 // of Random.Range excludes 7, giving indices 0 to 6.
-                var randomNumber            = Random.Range( 0, 7 );
+                var randomNumber            = Random.Range( 0, (int)BLOCK_TYPE.BLOCK_TYPE_MAX );
                 return m_defaultBlockData[randomNumber];
             }
 
