@@ -104,7 +104,7 @@ public class GUIMileageConvertPanel : MonoBehaviour
 		info.used_card = m_convertCount;
 		info.add_mileage = m_convertCount * m_characterData.GetMileageConvertNum();
 
-		// Local state first, as the other card jobs do; a failed session hands the packet to the sync manager.
+		// Local state first, as level-up and equip do; a failed session hands the packet to the sync manager.
 		XCSingleton<UserDataManager>.instance.OnCharacterConvert(info);
 
 		XCSingleton<NetworkManager>.instance.CheckAndRefreshSession((success) =>

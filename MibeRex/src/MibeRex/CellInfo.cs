@@ -63,7 +63,7 @@ namespace MibeRex
                     info.RespawnProbability = ParseUtil.ConvertInt(tb["respawnProbability"], 0);
                     info.RespawnCount = ParseUtil.ConvertInt(tb["respawnCount"], 0);
                     // Stored as an int, so the enum round-trips through its numeric value,
-                    // matching the cast at line 102.
+                    // matching the (int) cast in GetHashtable.
                     info.Type = (RESPAWN_CONDITION)ParseUtil.ConvertInt(tb["type"], 0);
                     info.IntParam = ParseUtil.ConvertInt(tb["intParam"], 0);
                     // Every condition entry must carry "stringParam", since ToString is called on
