@@ -127,11 +127,11 @@ public class StageClearData : IFileData
 		}
 		if (stageClearInfo == null)
 		{
-			foreach (KeyValuePair<int, StageClearInfo> stageClearInfo2 in m_stageClearInfos)
+			foreach (KeyValuePair<int, StageClearInfo> entry in m_stageClearInfos)
 			{
-				if (stageClearInfo2.Value.GameStageData.Type == GameStageData.STAGE_TYPE.ST_NORMAL)
+				if (entry.Value.GameStageData.Type == GameStageData.STAGE_TYPE.ST_NORMAL)
 				{
-					stageClearInfo = stageClearInfo2.Value;
+					stageClearInfo = entry.Value;
 					break;
 				}
 			}
@@ -141,12 +141,12 @@ public class StageClearData : IFileData
 			}
 			return GetLastStageClearInfo(stageClearInfo);
 		}
-		StageClearInfo stageClearInfo3 = GetStageClearInfo(stageClearInfo.GameStageData.NextStageName);
-		if (stageClearInfo3 == null)
+		StageClearInfo nextClearInfo = GetStageClearInfo(stageClearInfo.GameStageData.NextStageName);
+		if (nextClearInfo == null)
 		{
 			return stageClearInfo;
 		}
-		return GetLastStageClearInfo(stageClearInfo3);
+		return GetLastStageClearInfo(nextClearInfo);
 	}
 
 	public void AddStagePlayInfo(c2s.StageStart.StageStartInfo start)
@@ -248,7 +248,7 @@ public class StageClearData : IFileData
 	/// </summary>
 	public int GetThemeStarNum(string themeName)
 	{
-		int num = 0;
+		int starNum = 0;
 		GameThemeData themeData = DataManager.instance.GameTheme.GetThemeData(themeName);
 		if (themeData != null)
 		{
@@ -257,11 +257,11 @@ public class StageClearData : IFileData
 				StageClearInfo stageClearInfo = GetStageClearInfo(stageData);
 				if (stageClearInfo != null)
 				{
-					num += stageClearInfo.Star;
+					starNum += stageClearInfo.Star;
 				}
 			}
 		}
-		return num;
+		return starNum;
 	}
 
 	public void AddStarBoxInfo(c2s.StarBoxReceive.StarBoxReceiveInfo info)
@@ -364,31 +364,31 @@ public class StageClearData : IFileData
 	public void WriteTo(BinaryWriter writer)
 	{
 		writer.Write(m_stageClearInfos.Count);
-		foreach (StageClearInfo value in m_stageClearInfos.Values)
+		foreach (StageClearInfo clearInfo in m_stageClearInfos.Values)
 		{
-			writer.Write(value.StageInternalName);
-			writer.Write(value.Score);
-			writer.Write(value.Star);
-			writer.Write(value.PlayCount);
+			writer.Write(clearInfo.StageInternalName);
+			writer.Write(clearInfo.Score);
+			writer.Write(clearInfo.Star);
+			writer.Write(clearInfo.PlayCount);
 		}
 		writer.Write(m_starBoxInfos.Count);
-		foreach (StarBoxInfo value2 in m_starBoxInfos.Values)
+		foreach (StarBoxInfo starBoxInfo in m_starBoxInfos.Values)
 		{
-			writer.Write(value2.StarBoxInternalName);
-			writer.Write(value2.Received);
+			writer.Write(starBoxInfo.StarBoxInternalName);
+			writer.Write(starBoxInfo.Received);
 		}
 		writer.Write(m_stagePlayInfos.Count);
-		foreach (StagePlayInfo value3 in m_stagePlayInfos.Values)
+		foreach (StagePlayInfo playInfo in m_stagePlayInfos.Values)
 		{
-			writer.Write(value3.StageName);
-			writer.Write(value3.PlayCount);
+			writer.Write(playInfo.StageName);
+			writer.Write(playInfo.PlayCount);
 		}
 		writer.Write(m_portInfos.Count);
-		foreach (PortInfo value4 in m_portInfos.Values)
+		foreach (PortInfo portInfo in m_portInfos.Values)
 		{
-			writer.Write(value4.PortName);
-			writer.Write(value4.OpenTime);
-			writer.Write(value4.Passed);
+			writer.Write(portInfo.PortName);
+			writer.Write(portInfo.OpenTime);
+			writer.Write(portInfo.Passed);
 		}
 		// The save time is stamped on every write, so even an unchanged save gets a new time.
 		m_lastModifiedTime = DateTime.UtcNow.Ticks;
@@ -401,8 +401,8 @@ public class StageClearData : IFileData
 	/// </summary>
 	public void ReadFrom(BinaryReader reader)
 	{
-		int num = reader.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int count = reader.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			string stageName = reader.ReadString();
 			int score = reader.ReadInt32();
@@ -410,22 +410,22 @@ public class StageClearData : IFileData
 			int playCount = reader.ReadInt32();
 			AddStageClearInfo(stageName, score, star, playCount);
 		}
-		num = reader.ReadInt32();
-		for (int j = 0; j < num; j++)
+		count = reader.ReadInt32();
+		for (int j = 0; j < count; j++)
 		{
 			string starBoxName = reader.ReadString();
 			bool received = reader.ReadBoolean();
 			AddStarBoxInfo(starBoxName, received);
 		}
-		num = reader.ReadInt32();
-		for (int k = 0; k < num; k++)
+		count = reader.ReadInt32();
+		for (int k = 0; k < count; k++)
 		{
-			string stageName2 = reader.ReadString();
-			int playCount2 = reader.ReadInt32();
-			AddStagePlayInfo(stageName2, playCount2);
+			string stageName = reader.ReadString();
+			int playCount = reader.ReadInt32();
+			AddStagePlayInfo(stageName, playCount);
 		}
-		num = reader.ReadInt32();
-		for (int l = 0; l < num; l++)
+		count = reader.ReadInt32();
+		for (int l = 0; l < count; l++)
 		{
 			string portName = reader.ReadString();
 			long openTime = reader.ReadInt64();
@@ -442,46 +442,46 @@ public class StageClearData : IFileData
 	public string WriteToJson()
 	{
 		Hashtable hashtable = new Hashtable();
-		Hashtable hashtable2 = new Hashtable();
-		hashtable.Add("stage_clear_info", hashtable2);
-		foreach (StageClearInfo value in m_stageClearInfos.Values)
+		Hashtable clearTable = new Hashtable();
+		hashtable.Add("stage_clear_info", clearTable);
+		foreach (StageClearInfo clearInfo in m_stageClearInfos.Values)
 		{
-			Hashtable hashtable3 = new Hashtable();
-			hashtable3.Add("stage_internal_name", value.StageInternalName);
-			hashtable3.Add("star", value.Star);
-			hashtable3.Add("score", value.Score);
-			hashtable3.Add("play_count", value.PlayCount);
+			Hashtable clearEntry = new Hashtable();
+			clearEntry.Add("stage_internal_name", clearInfo.StageInternalName);
+			clearEntry.Add("star", clearInfo.Star);
+			clearEntry.Add("score", clearInfo.Score);
+			clearEntry.Add("play_count", clearInfo.PlayCount);
 			// Each section is keyed by name, so JSON keys are the names while the in-memory keys
 			// are their hash codes.
-			hashtable2.Add(value.StageInternalName, hashtable3);
+			clearTable.Add(clearInfo.StageInternalName, clearEntry);
 		}
-		Hashtable hashtable4 = new Hashtable();
-		hashtable.Add("stage_play_info", hashtable4);
-		foreach (StagePlayInfo value2 in m_stagePlayInfos.Values)
+		Hashtable playTable = new Hashtable();
+		hashtable.Add("stage_play_info", playTable);
+		foreach (StagePlayInfo playInfo in m_stagePlayInfos.Values)
 		{
-			Hashtable hashtable5 = new Hashtable();
-			hashtable5.Add("stage_name", value2.StageName);
-			hashtable5.Add("play_count", value2.PlayCount);
-			hashtable4.Add(value2.StageName, hashtable5);
+			Hashtable playEntry = new Hashtable();
+			playEntry.Add("stage_name", playInfo.StageName);
+			playEntry.Add("play_count", playInfo.PlayCount);
+			playTable.Add(playInfo.StageName, playEntry);
 		}
-		Hashtable hashtable6 = new Hashtable();
-		hashtable.Add("star_box_info", hashtable6);
-		foreach (StarBoxInfo value3 in m_starBoxInfos.Values)
+		Hashtable starBoxTable = new Hashtable();
+		hashtable.Add("star_box_info", starBoxTable);
+		foreach (StarBoxInfo starBoxInfo in m_starBoxInfos.Values)
 		{
-			Hashtable hashtable7 = new Hashtable();
-			hashtable7.Add("star_box_internal_name", value3.StarBoxInternalName);
-			hashtable7.Add("received", value3.Received);
-			hashtable6.Add(value3.StarBoxInternalName, hashtable7);
+			Hashtable starBoxEntry = new Hashtable();
+			starBoxEntry.Add("star_box_internal_name", starBoxInfo.StarBoxInternalName);
+			starBoxEntry.Add("received", starBoxInfo.Received);
+			starBoxTable.Add(starBoxInfo.StarBoxInternalName, starBoxEntry);
 		}
-		Hashtable hashtable8 = new Hashtable();
-		hashtable.Add("port_info", hashtable8);
-		foreach (PortInfo value4 in m_portInfos.Values)
+		Hashtable portTable = new Hashtable();
+		hashtable.Add("port_info", portTable);
+		foreach (PortInfo portInfo in m_portInfos.Values)
 		{
-			Hashtable hashtable9 = new Hashtable();
-			hashtable9.Add("port_name", value4.PortName);
-			hashtable9.Add("passed", value4.Passed);
-			hashtable9.Add("open_time", value4.OpenTime);
-			hashtable8.Add(value4.PortName, hashtable9);
+			Hashtable portEntry = new Hashtable();
+			portEntry.Add("port_name", portInfo.PortName);
+			portEntry.Add("passed", portInfo.Passed);
+			portEntry.Add("open_time", portInfo.OpenTime);
+			portTable.Add(portInfo.PortName, portEntry);
 		}
 		m_lastModifiedTime = DateTime.UtcNow.Ticks;
 		hashtable.Add("last_modified_time", m_lastModifiedTime);
@@ -494,32 +494,32 @@ public class StageClearData : IFileData
 		{
 			foreach (DictionaryEntry item in hashtable["stage_clear_info"] as Hashtable)
 			{
-				Hashtable hashtable2 = item.Value as Hashtable;
-				AddStageClearInfo(Convert.ToString(hashtable2["stage_internal_name"]), Convert.ToInt32(hashtable2["score"]), Convert.ToInt32(hashtable2["star"]), Convert.ToInt32(hashtable2["play_count"]));
+				Hashtable entry = item.Value as Hashtable;
+				AddStageClearInfo(Convert.ToString(entry["stage_internal_name"]), Convert.ToInt32(entry["score"]), Convert.ToInt32(entry["star"]), Convert.ToInt32(entry["play_count"]));
 			}
 		}
 		if (hashtable["stage_play_info"] != null)
 		{
-			foreach (DictionaryEntry item2 in hashtable["stage_play_info"] as Hashtable)
+			foreach (DictionaryEntry item in hashtable["stage_play_info"] as Hashtable)
 			{
-				Hashtable hashtable3 = item2.Value as Hashtable;
-				AddStagePlayInfo(Convert.ToString(hashtable3["stage_name"]), Convert.ToInt32(hashtable3["play_count"]));
+				Hashtable entry = item.Value as Hashtable;
+				AddStagePlayInfo(Convert.ToString(entry["stage_name"]), Convert.ToInt32(entry["play_count"]));
 			}
 		}
 		if (hashtable["star_box_info"] != null)
 		{
-			foreach (DictionaryEntry item3 in hashtable["star_box_info"] as Hashtable)
+			foreach (DictionaryEntry item in hashtable["star_box_info"] as Hashtable)
 			{
-				Hashtable hashtable4 = item3.Value as Hashtable;
-				AddStarBoxInfo(Convert.ToString(hashtable4["star_box_internal_name"]), Convert.ToBoolean(hashtable4["received"]));
+				Hashtable entry = item.Value as Hashtable;
+				AddStarBoxInfo(Convert.ToString(entry["star_box_internal_name"]), Convert.ToBoolean(entry["received"]));
 			}
 		}
 		if (hashtable["port_info"] != null)
 		{
-			foreach (DictionaryEntry item4 in hashtable["port_info"] as Hashtable)
+			foreach (DictionaryEntry item in hashtable["port_info"] as Hashtable)
 			{
-				Hashtable hashtable5 = item4.Value as Hashtable;
-				AddPortInfo(Convert.ToString(hashtable5["port_name"]), Convert.ToInt64(hashtable5["open_time"]), Convert.ToBoolean(hashtable5["passed"]));
+				Hashtable entry = item.Value as Hashtable;
+				AddPortInfo(Convert.ToString(entry["port_name"]), Convert.ToInt64(entry["open_time"]), Convert.ToBoolean(entry["passed"]));
 			}
 		}
 		// A missing last_modified_time converts to 0.

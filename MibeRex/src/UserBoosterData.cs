@@ -172,10 +172,9 @@ public class UserBoosterData : IFileData
 		BoosterData.OpenCondition[] openConditions = booster.OpenConditions;
 		foreach (BoosterData.OpenCondition openCondition in openConditions)
 		{
-			BoosterData.OpenCondition.Type_e type = openCondition.Type;
-			// Only condition type zero is checked; every such condition must have its stage
+			// Only STAGE_COMPLETE conditions are checked; every such condition must have its stage
 			// cleared, other types are ignored.
-			if (type != 0)
+			if (openCondition.Type != BoosterData.OpenCondition.Type_e.STAGE_COMPLETE)
 			{
 				continue;
 			}
@@ -214,8 +213,8 @@ public class UserBoosterData : IFileData
 	/// </summary>
 	public void ReadFrom(BinaryReader reader)
 	{
-		int num = reader.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int boosterCount = reader.ReadInt32();
+		for (int i = 0; i < boosterCount; i++)
 		{
 			string boosterName = reader.ReadString();
 			int count = reader.ReadInt32();
@@ -233,11 +232,11 @@ public class UserBoosterData : IFileData
 		Hashtable hashtable = new Hashtable();
 		foreach (BoosterInfo value in m_boosterInfos.Values)
 		{
-			Hashtable hashtable2 = new Hashtable();
-			hashtable2.Add("booster_name", value.BoosterName);
-			hashtable2.Add("count", value.Count);
-			hashtable2.Add("last_update_time", value.LastUpdateTime);
-			hashtable.Add(value.BoosterName, hashtable2);
+			Hashtable boosterTable = new Hashtable();
+			boosterTable.Add("booster_name", value.BoosterName);
+			boosterTable.Add("count", value.Count);
+			boosterTable.Add("last_update_time", value.LastUpdateTime);
+			hashtable.Add(value.BoosterName, boosterTable);
 		}
 		m_lastModifiedTime = DateTime.UtcNow.Ticks;
 		hashtable.Add("last_modified_time", m_lastModifiedTime);
@@ -254,8 +253,8 @@ public class UserBoosterData : IFileData
 			{
 				continue;
 			}
-			Hashtable hashtable2 = item.Value as Hashtable;
-			AddBoosterInfo(new BoosterInfo(Convert.ToString(hashtable2["booster_name"]), Convert.ToInt32(hashtable2["count"]), Convert.ToInt64(hashtable2["last_update_time"])));
+			Hashtable boosterTable = item.Value as Hashtable;
+			AddBoosterInfo(new BoosterInfo(Convert.ToString(boosterTable["booster_name"]), Convert.ToInt32(boosterTable["count"]), Convert.ToInt64(boosterTable["last_update_time"])));
 		}
 		m_lastModifiedTime = Convert.ToInt64(hashtable["last_modified_time"]);
 	}

@@ -156,14 +156,14 @@ public class UserCharacterData : IFileData
 	/// </summary>
 	public void ReadFrom(BinaryReader reader)
 	{
-		int num = reader.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int cardCount = reader.ReadInt32();
+		for (int i = 0; i < cardCount; i++)
 		{
 			string charName = reader.ReadString();
-			int num2 = reader.ReadInt32();
+			int num = reader.ReadInt32();
 			int level = reader.ReadInt32();
 			int exp = reader.ReadInt32();
-			AddCharacterInfo(charName, num2, level, exp);
+			AddCharacterInfo(charName, num, level, exp);
 		}
 		// The trailing save time is optional so files without it still load.
 		if (reader.BaseStream.Position < reader.BaseStream.Length)
@@ -177,12 +177,12 @@ public class UserCharacterData : IFileData
 		Hashtable hashtable = new Hashtable();
 		foreach (CharacterCardInfo value in m_characterInfos.Values)
 		{
-			Hashtable hashtable2 = new Hashtable();
-			hashtable2.Add("character_name", value.CharacterName);
-			hashtable2.Add("num", value.Num);
-			hashtable2.Add("level", value.Level);
-			hashtable2.Add("exp", value.Exp);
-			hashtable.Add(value.CharacterName, hashtable2);
+			Hashtable cardTable = new Hashtable();
+			cardTable.Add("character_name", value.CharacterName);
+			cardTable.Add("num", value.Num);
+			cardTable.Add("level", value.Level);
+			cardTable.Add("exp", value.Exp);
+			hashtable.Add(value.CharacterName, cardTable);
 		}
 		m_lastModifiedTime = DateTime.UtcNow.Ticks;
 		hashtable.Add("last_modified_time", m_lastModifiedTime);
@@ -201,8 +201,8 @@ public class UserCharacterData : IFileData
 			{
 				continue;
 			}
-			Hashtable hashtable2 = item.Value as Hashtable;
-			AddCharacterInfo(Convert.ToString(hashtable2["character_name"]), Convert.ToInt32(hashtable2["num"]), Convert.ToInt32(hashtable2["level"]), Convert.ToInt32(hashtable2["exp"]));
+			Hashtable cardTable = item.Value as Hashtable;
+			AddCharacterInfo(Convert.ToString(cardTable["character_name"]), Convert.ToInt32(cardTable["num"]), Convert.ToInt32(cardTable["level"]), Convert.ToInt32(cardTable["exp"]));
 		}
 		m_lastModifiedTime = Convert.ToInt64(hashtable["last_modified_time"]);
 	}
