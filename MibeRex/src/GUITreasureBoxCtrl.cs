@@ -22,9 +22,9 @@ public class GUITreasureBoxCtrl : MonoBehaviour {
     }
 
     void UpdateTimer() {
-        long currentTime = XCSingleton<UserDataManager>.instance.UserData.TreasureOpenRemainTime;
-        if(currentTime > 0) {
-            System.TimeSpan span = new System.TimeSpan(currentTime);
+        long remainTime = XCSingleton<UserDataManager>.instance.UserData.TreasureOpenRemainTime;
+        if(remainTime > 0) {
+            System.TimeSpan span = new System.TimeSpan(remainTime);
             m_timeLabel.text = ((int)span.TotalHours) + ":" + span.Minutes + ":" + span.Seconds.ToString("D2");
             m_timeSprite.spriteName = "item_slot3";
             m_backgroundTween.enabled = false;

@@ -32,13 +32,13 @@ public class GUITreasureBoxPanel : MonoBehaviour
 
     private void UpdateTimer()
     {
-        long leftSeconds = XCSingleton<UserDataManager>.instance.UserData.TreasureOpenRemainTime;
+        long leftTicks = XCSingleton<UserDataManager>.instance.UserData.TreasureOpenRemainTime;
 
-        if (leftSeconds > 0)
+        if (leftTicks > 0)
         {
             long coolTime = new DateTime(0).AddSeconds(DataManager.instance.Common.TreasureOpenSeconds).Ticks;
-            TimeSpan ts = new TimeSpan(leftSeconds);
-            m_timeSlider.value = 1.0f - (float)leftSeconds / (float)coolTime;
+            TimeSpan ts = new TimeSpan(leftTicks);
+            m_timeSlider.value = 1.0f - (float)leftTicks / (float)coolTime;
 
             m_timeLabel.text = new StringBuilder().Append((int)ts.TotalHours).Append(":").Append(ts.Minutes.ToString("D2")).
                 Append(":").Append(ts.Seconds.ToString("D2")).ToString();
@@ -61,7 +61,7 @@ public class GUITreasureBoxPanel : MonoBehaviour
                     XCSingleton<UserDataManager>.instance.UserData.FreeTreasureName = boxData.InternalName;
                     XCSingleton<UserDataManager>.instance.SaveUserData();
                 }
-                m_freeBoxTexture.mainTexture = Resources.Load<Texture>("MibeRex/Images/" + boxData.ClosedImage) as Texture;
+                m_freeBoxTexture.mainTexture = Resources.Load<Texture>("MibeRex/Images/" + boxData.ClosedImage);
             }
         }
 

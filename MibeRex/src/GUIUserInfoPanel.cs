@@ -27,26 +27,26 @@ public class GUIUserInfoPanel : MonoBehaviour
 
     void Update()
     {
-        bool heartMoving = true;
-        bool goldMoving = true;
-        bool cashMoving = true;
+        bool refreshHeart = true;
+        bool refreshGold = true;
+        bool refreshCash = true;
         for (int i = 0; i < m_rewardMoveItems.Count; i++)
         {
             if (m_rewardMoveItems[i].rewardType == REWARD_TYPE.RT_HEART)
             {
-                heartMoving = false;
+                refreshHeart = false;
             }
             else if (m_rewardMoveItems[i].rewardType == REWARD_TYPE.RT_GOLD)
             {
-                goldMoving = false;
+                refreshGold = false;
             }
             else if (m_rewardMoveItems[i].rewardType == REWARD_TYPE.RT_ESSENCE)
             {
-                cashMoving = false;
+                refreshCash = false;
             }
         }
 
-        if (heartMoving == true)
+        if (refreshHeart == true)
         {
             m_heartNumber.text = XCSingleton<UserDataManager>.instance.UserData.Heart.ToString("n0");
 
@@ -65,12 +65,12 @@ public class GUIUserInfoPanel : MonoBehaviour
             }
         }
 
-        if (goldMoving == true)
+        if (refreshGold == true)
         {
             m_goldNumber.text = XCSingleton<UserDataManager>.instance.UserData.Gold.ToString("n0");
         }
 
-        if (cashMoving == true)
+        if (refreshCash == true)
         {
             m_crystalNumber.text = XCSingleton<UserDataManager>.instance.UserData.Essence.ToString("n0");
         }

@@ -56,8 +56,7 @@ public class GUIYesOrNoPanel : MonoBehaviour
     {
         if (this.windowBtnEvent != null)
         {
-            // Index 0 means No and 1 means Yes.
-            this.windowBtnEvent(this, 0);
+            this.windowBtnEvent(this, (int)ButtonIndex.NO);
         }
         // Handlers are dropped after each press, so callers must subscribe again before each
         // OpenPanel. A handler added from inside the callback is dropped too.
@@ -68,7 +67,7 @@ public class GUIYesOrNoPanel : MonoBehaviour
     {
         if (this.windowBtnEvent != null)
         {
-            this.windowBtnEvent(this, 1);
+            this.windowBtnEvent(this, (int)ButtonIndex.YES);
         }
         this.windowBtnEvent = null;
     }

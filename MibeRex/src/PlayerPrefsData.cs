@@ -520,10 +520,10 @@ public class PlayerPrefsData
         }
     }
 
-    public static void SetCharacterCardNewInfo(string characterName, bool info)
+    public static void SetCharacterCardNewInfo(string characterName, bool isNew)
     {
         LoadCharacterCardNewInfo();
-        if (info)
+        if (isNew)
         {
             // The list never holds duplicates when filled through this method.
             if (s_characterNewInfo.Exists(x => x == characterName) == false)

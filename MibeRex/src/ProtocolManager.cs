@@ -132,8 +132,7 @@ public class ProtocolManager
     public ProtoBuf.IExtensible GetMessage(uint id, Stream stream)
     {
         ProtoReader reader = new ProtoReader(stream, m_protocol, null);
-        ProtoBuf.IExtensible message = m_protocol.Deserialize(reader, null, GetMessageType(id)) as ProtoBuf.IExtensible;
-        return message;
+        return m_protocol.Deserialize(reader, null, GetMessageType(id)) as ProtoBuf.IExtensible;
     }
 
     public delegate object MessageHandler(Stream stream, object value, Type type);

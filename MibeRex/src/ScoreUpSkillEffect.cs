@@ -29,7 +29,7 @@ public class ScoreUpSkillEffect : BlockEffectController
         var gameCamera = XCSingleton<GameManager>.instance.GameCamera;
         var guiCamera = XCSingleton<GameGUIManager>.instance.GUICamera;
 
-        var isJoker = false;
+        var isFlatPath = false;
         p0 = XCSingleton<GameGUIManager>.instance.m_starEffectDestination.position;
         // With no end block, m_boolParam picks the game-over number text; otherwise the score text
         // is the target, on a flat path.
@@ -42,7 +42,7 @@ public class ScoreUpSkillEffect : BlockEffectController
             else
             {
                 p3 = XCSingleton<GameGUIManager>.instance.scoreTextTransform.position;
-                isJoker = true;
+                isFlatPath = true;
             }
         }
         else
@@ -52,7 +52,7 @@ public class ScoreUpSkillEffect : BlockEffectController
             p3 = guiCamera.ViewportToWorldPoint(gameCamera.WorldToViewportPoint(m_endBlockController.SelfTransform.position));
         }
 
-        if (isJoker)
+        if (isFlatPath)
         {
             Vector2 temp = p3 - p0;
 

@@ -18,18 +18,18 @@ public class StarBoxDataManager
 
 		foreach(Hashtable hash in root)
 		{
-            StarBoxData storeData = new StarBoxData(hash);
+            StarBoxData boxData = new StarBoxData(hash);
         
             // A repeated key makes Add throw. The error is logged and loading moves on to the next
             // row.
             try
 			{
-                m_data.Add(storeData.InternalName.GetHashCode(), storeData);
-                m_idToInternalName.Add(storeData.ID, storeData.InternalName);
+                m_data.Add(boxData.InternalName.GetHashCode(), boxData);
+                m_idToInternalName.Add(boxData.ID, boxData.InternalName);
 			}
 			catch (Exception e)
 			{
-				Debug.LogError("StarBox Error : " + storeData.InternalName + "\n" + e.ToString());
+				Debug.LogError("StarBox Error : " + boxData.InternalName + "\n" + e.ToString());
 			}
 		}
 	}

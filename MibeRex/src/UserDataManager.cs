@@ -155,12 +155,12 @@ public class UserDataManager : XCSingletonSeamless<UserDataManager>
     {
         GameStageData gameStageData = DataManager.instance.GameStage.GetStageData(clear.stage_id);
         StageClearInfo stageClearInfo = StageClearData.GetStageClearInfo(gameStageData.InternalName);
-        int oldStage = 0;
+        int oldStar = 0;
         int newStar = clear.star;
         // The earlier star count is read before AddStageClearInfo overwrites the record. A first
         // clear leaves it at 0.
         if (stageClearInfo != null)
-            oldStage = stageClearInfo.Star;
+            oldStar = stageClearInfo.Star;
 
         foreach (c2s.Reward reward in clear.rewards)
         {
@@ -465,7 +465,7 @@ public class UserDataManager : XCSingletonSeamless<UserDataManager>
 
     private void LoadData(string fileName, IFileData data)
     {
-        BinaryReader reader = ReadFileWrite(fileName);
+        BinaryReader reader = OpenFileRead(fileName);
         if (reader != null)
         {
             data.ReadFrom(reader);
@@ -570,7 +570,7 @@ public class UserDataManager : XCSingletonSeamless<UserDataManager>
         return new BinaryWriter(stream);
     }
 
-    protected BinaryReader ReadFileWrite(string fileName)
+    protected BinaryReader OpenFileRead(string fileName)
     {
         if (!Directory.Exists(DATA_PATH + FOLDER_NAME))
         {
