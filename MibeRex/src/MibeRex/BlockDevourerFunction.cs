@@ -79,14 +79,15 @@ namespace MibeRex
             {
                 CellIndex2 previewCellIndex = blockController.PreviewCellIndex;
 				// Closes one eighth of the remaining gap per update, giving an eased return.
-				Vector3 position = blockController.SelfTransform.position + (GameManager.instance.GetBlockPosition(previewCellIndex.x, previewCellIndex.y, BLOCK_LAYER.MIDDLE) - blockController.SelfTransform.position) / 8;
+				Vector3 home = GameManager.instance.GetBlockPosition(previewCellIndex.x, previewCellIndex.y, BLOCK_LAYER.MIDDLE);
+				Vector3 position = blockController.SelfTransform.position + (home - blockController.SelfTransform.position) / 8;
 				position.z = GameManager.DevourerMovingBlockLayerOrder;
                 // This checks the new position's distance from the home cell in the plane.
-                Vector3 homeGap = GameManager.instance.GetBlockPosition(previewCellIndex.x, previewCellIndex.y, BLOCK_LAYER.MIDDLE) - position;
+                Vector3 homeGap = home - position;
                 homeGap.z = 0;
                 if (homeGap.sqrMagnitude < 0.0001f)
 				{
-					position = GameManager.instance.GetBlockPosition(previewCellIndex.x, previewCellIndex.y, BLOCK_LAYER.MIDDLE);
+					position = home;
                     m_isAttacked = false;
 				}
 				blockController.SelfTransform.position = position;
