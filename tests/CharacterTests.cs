@@ -108,8 +108,8 @@ public class CharacterTests : HostFixture
 		Equip("char_2", 2, 1);
 		EnterStage("stage2");
 		Assert.True(Game.Score >= 300, "score " + Game.Score);
-		Assert.Equal(1, Enumerable.Range(0, GameManager.MaxBlockNumber).Select(i => Game.GetBlockByIndex(i)).Count(b => b != null && b.IsSpecial));
-		Assert.True(12 > Enumerable.Range(0, GameManager.MaxBlockNumber).Select(i => Game.GetBlockByIndex(i)).Where(b => b != null && b.GetBlockData().BlockDataName == "Stone").Sum(b => b.CurHP), "no Stone hit");
+		Assert.Equal(1, Blocks.Count(b => b.IsSpecial));
+		Assert.True(12 > Blocks.Where(b => b.GetBlockData().BlockDataName == "Stone").Sum(b => b.CurHP), "no Stone hit");
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using MibeRex;
 using UnityEngine;
@@ -134,6 +135,9 @@ public class HostFixture : IDisposable
 
 	// Stage play. The game of the active game scene.
 	public static MibeRex.GameManager Game { get { return UnityEngine.Object.FindObjectOfType<MibeRex.GameManager>(); } }
+
+	// The blocks on the board's middle layer.
+	public static IEnumerable<BlockController> Blocks { get { return Enumerable.Range(0, GameManager.MaxBlockNumber).Select(i => Game.GetBlockByIndex(i)).Where(b => b != null); } }
 
 	public static T Private<T>(object owner, string field)
 	{

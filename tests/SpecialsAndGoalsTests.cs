@@ -10,8 +10,6 @@ using static GameplayBoard;
 // mixed), its switch, switch bomb, crate maker (range effect) and form cell, and its four goals.
 public class SpecialsAndGoalsTests : HostFixture
 {
-	static IEnumerable<BlockController> Blocks { get { return Enumerable.Range(0, GameManager.MaxBlockNumber).Select(i => Game.GetBlockByIndex(i)).Where(b => b != null); } }
-
 	static int Goal(GAME_CLEAR_CONDITION type) { return Game.gameCondition.gameClearConditions.First(c => c.Type == type).GetCurCount(); }
 
 	// Taps the special at (x, y) on stage7 in a fresh start and runs its first decision pass, before the
