@@ -12,8 +12,9 @@ public class GameplayBoard : IDisposable
 
 	public static GameManager Game { get { return XCSingleton<GameManager>.instance; } }
 
-	// The game scene entered as the stage info panel enters it; stage1's table row, this stage file's board.
-	public void Load(string stageFile, int seed = 1)
+	// The game scene entered as the stage info panel enters it; stage1's table row, this stage file's
+	// board; the intro tapped until the game reaches the phase.
+	public void Load(string stageFile, int seed = 1, GAME_PHASE phase = GAME_PHASE.INPUTABLE)
 	{
 		m_host.Start();
 		GameManager.gameStageData = DataManager.instance.GameStage.GetStageData("stage1");
@@ -22,7 +23,7 @@ public class GameplayBoard : IDisposable
 		UnityEngine.Random.InitState(seed);
 		Engine.LoadScene("MibeRex");
 		// The intro panel closes on a tap, made off the board.
-		for (int i = 0; i < 1200 && Game.gamePhase != GAME_PHASE.INPUTABLE; i++)
+		for (int i = 0; i < 1200 && Game.gamePhase != phase; i++)
 		{
 			Input.SetMouse(new Vector3(50f, 50f, 0f), i % 20 < 2);
 			Engine.RunFrame();
@@ -30,7 +31,7 @@ public class GameplayBoard : IDisposable
 		Input.SetMouse(new Vector3(50f, 50f, 0f), false);
 		Engine.RunFrame();
 		Assert.Empty(Engine.Errors);
-		Assert.Equal(GAME_PHASE.INPUTABLE, Game.gamePhase);
+		Assert.Equal(phase, Game.gamePhase);
 	}
 
 	public void Dispose()

@@ -32,7 +32,8 @@ public class GameplayTests : IDisposable
 
 	static int Specials(SPECIAL_BLOCK_TYPE type) { return Count(b => b.IsSpecial && b.SpecialBlockType == type); }
 
-	// An opening board holding a match, or offering no move, is reshuffled before play.
+	// An opening board holding a match, or offering no move, is reshuffled before play; with no
+	// stage data the board opens full of random blocks (and, with no goals, clears at once).
 	[Fact]
 	public void OpeningBoardIsReshuffledWhenItMatchesOrHasNoMove()
 	{
@@ -49,6 +50,12 @@ public class GameplayTests : IDisposable
 		Assert.NotEqual("123451\n", Board().Substring(Board().Length - 7));
 		Assert.False(Game.IsExistsMatchedBlock());
 		Assert.NotEmpty(Private<List<BlockController>>("m_hintFromBlocks"));
+		m_board.Dispose();
+
+		m_board.Load("test_no_such_board", 1, GAME_PHASE.GAMEEND);
+		Print("opened without stage data, and with no goals cleared");
+		Assert.Equal(GameManager.MaxBlockNumber, Count(b => b.IsNormalBlock));
+		Assert.False(Game.IsExistsMatchedBlock());
 	}
 
 	// The group at a touched block is lifted, pushes aside what it is held over

@@ -174,7 +174,7 @@ namespace MibeRex
 			}
 			
 			m_gameClearConditions.Clear();
-			for( int i = 0; i < m_stageData.GameClearConditionInfos.Count; i ++ )
+			for( int i = 0; m_stageData != null && i < m_stageData.GameClearConditionInfos.Count; i ++ )
 			{
 				if( m_stageData.GameClearConditionInfos[i] == null ) 
 				{
@@ -184,7 +184,7 @@ namespace MibeRex
 			}
 			
 			m_gameOverConditions.Clear();
-			for( int i = 0; i < m_stageData.GameOverConditionInfos.Count; i ++ )
+			for( int i = 0; m_stageData != null && i < m_stageData.GameOverConditionInfos.Count; i ++ )
 			{
 				if( m_stageData.GameOverConditionInfos[i] == null ) 
 				{

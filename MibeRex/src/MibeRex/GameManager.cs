@@ -1672,7 +1672,7 @@ namespace MibeRex
                 gridObj.transform.position = GetBlockPosition(blockXY.x, blockXY.y, BLOCK_LAYER.DEEP_BOTTOM) +
                     new Vector3(0f, 0f, 1f);
                 m_grid[i] = gridObj.GetComponent<GridController>();
-                m_grid[i].Init(i, m_currentStageData.CellDirectionInfos[i]);
+                m_grid[i].Init(i, m_currentStageData == null ? null : m_currentStageData.CellDirectionInfos[i]);
             }
 
             for (int i = 0; i < readyBoosters.Length; i++)
@@ -1684,7 +1684,7 @@ namespace MibeRex
             RefreshAllBlockMiddlePreview();            
             
             // Example: a height of 9 gives a fever maximum of 135.
-            m_feverGaugeMax = 15 * stageData.MaxHeightIdx;
+            m_feverGaugeMax = 15 * MaxHeight;
 
 
             // The opening board is reshuffled when it already holds a match or offers no move.
