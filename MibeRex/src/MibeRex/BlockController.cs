@@ -1292,7 +1292,9 @@ namespace MibeRex
 
             for (int i = 0; i < m_blockFunctionDelegate.Count; ++i)
             {
-                // This loop has no null check, unlike the other loops over the list.
+                if (m_blockFunctionDelegate[i] == null)
+                    continue;
+
                 m_blockFunctionDelegate[i].OnDestroy();
                 XCSingleton<ObserverManager>.instance.RemoveGameObserver(m_blockFunctionDelegate[i]);
             }
@@ -2404,7 +2406,7 @@ namespace MibeRex
             List<BlockFunctionDelegate> removeFunctions = new List<BlockFunctionDelegate>();
             for (int i = 0; i < m_blockFunctionDelegate.Count; ++i)
             {
-                if (m_blockFunctionDelegate[i].BlockFunctionType == BLOCK_FUNCTION_TYPE.SPECIAL)
+                if (m_blockFunctionDelegate[i] != null && m_blockFunctionDelegate[i].BlockFunctionType == BLOCK_FUNCTION_TYPE.SPECIAL)
                 {
                     removeFunctions.Add(m_blockFunctionDelegate[i]);
                 }
