@@ -120,6 +120,8 @@ public class BoosterSwapTouch : BoosterDelegate
 
         CellIndex2 selectedCellIndex = m_selectedBlockController.PreviewCellIndex;
         CellIndex2 targetCellIndex = m_targetBlockController.PreviewCellIndex;
+        m_selectedBlockController.SetBlockIndex(targetCellIndex);
+        m_targetBlockController.SetBlockIndex(selectedCellIndex);
 
         // The coroutine is hosted on GameManager, not on this object, so it keeps running however
         // this delegate's lifetime ends.
